@@ -1,0 +1,6 @@
+namespace Assets.LorriTra.Core.Scripts.Router.View.Mediator
+{
+    public abstract class LocalMediatorView
+    {
+    }
+}

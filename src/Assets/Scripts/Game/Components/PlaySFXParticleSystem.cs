@@ -1,0 +1,33 @@
+using Assets.LorriTra.Core.Scripts.Sounds;
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Components
+{
+    [RequireComponent(typeof(ParticleSystem))]
+    public class PlaySFXParticleSystem : MonoBehaviour
+    {
+        [SerializeField] private string m_KeySFX = null;
+        [SerializeField] private ParticleSystem m_ParticuSystem = null;
+
+        [SerializeField, Header("Time (lifetime) that particule will play Sfx"), Range(0,1)] private float m_TimePlaySfx;
+
+        public void Update()
+        {
+            ParticleSystem.Particle[] particles = new ParticleSystem.Particle[m_ParticuSystem.main.maxParticles];
+            var resultParticlesCount = m_ParticuSystem.GetParticles(particles);
+
+            for (int i = 0; i < resultParticlesCount; i++)
+            {
+                if (particles[i].remainingLifetime > 0 && particles[i].remainingLifetime <= (1 - m_TimePlaySfx))
+                {
+                    this.PlaySfx();
+                }
+            }
+        }
+
+        private void PlaySfx()
+        {
+            SoundManagerView.m_Instance.PlaySfx(m_KeySFX);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
+using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using System.Linq;
+using Assets.LorriTra.Core.Scripts.Utils;
+
+namespace Assets.Scripts.Game.Data.GameConfigurations.Clubs.sub
+{
+    /// <summary>
+    /// Class handler for name per city type
+    /// </summary>
+    public class ClubTypeNamesSubCH : ModelSubCH<ClubTypeNamesSubCHData, ClubEconomicCH>
+    {
+        /// <summary>
+        /// Name of city type
+        /// </summary>
+        public string[] ClubTypes
+        {
+            get
+            {
+                for (int i = 0; i < Data.m_ClubTypes.Length; i++)
+                {
+                    Data.m_ClubTypes[i] = Data.m_ClubTypes[i].Translate();
+                }
+                return Data.m_ClubTypes.ToArray();
+            }
+        }
+
+        public ClubTypeNamesSubCH(ClubTypeNamesSubCHData data, DataContext context, ClubEconomicCH mainHandler) : base(data, context, mainHandler)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Assets.Scripts.Game.Data.GameConfigurations.FrenzyMode.sub
+{
+    [Serializable]
+    public class IconsWeightSubCHData
+    {
+        public int m_IconGenerationConfigID;
+        public float[] m_IconsWeight;
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+namespace Assets.LorriTra.Core.Scripts.Utils.Attributes
+{
+    public class ReadOnlyAttribute : PropertyAttribute { }
+}

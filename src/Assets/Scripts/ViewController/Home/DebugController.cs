@@ -1,0 +1,16 @@
+using Assets.LorriTra.Core.Scripts.Router;
+using Assets.LorriTra.Core.Scripts.Router.Controller;
+using Assets.LorriTra.Core.Scripts.Router.View;
+using UnityEngine;
+
+namespace Assets.Scripts.ViewController.Home
+{
+    public class DebugController : InstantViewController<DebugView>
+    {
+        public DebugController()
+        {
+            RouteLayerType = Route.Main;
+            ViewID = "Debug";
+        }
+    }
+}

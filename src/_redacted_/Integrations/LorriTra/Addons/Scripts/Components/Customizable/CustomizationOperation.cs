@@ -1,0 +1,9 @@
+namespace Assets.LorriTra.Addons.Scripts.Components.Customizable
+{
+    public enum CustomizationOperation
+    {
+        SpriteSwap,
+        Recolor,
+        PrefabSwap,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Assets.LorriTra.Addons.Scripts.Data.Currency
+{
+    public enum CurrencyType
+    {
+        SC,
+        HC,
+        XP,
+        UC,
+        TP
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.LorriTra.Addons.Scripts.Data.Currency
+{
+    public enum NumberTranslation
+    {
+        Gaming,
+        Literal,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.LorriTra.Core.Scripts.AssetManagement.Links
+{
+    public enum AssetLinkClearTypes
+    {
+        OnUse,
+        OnSceneSwitch,
+        NoClear
+    }
+}

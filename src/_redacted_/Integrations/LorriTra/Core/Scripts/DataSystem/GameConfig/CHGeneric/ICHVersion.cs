@@ -1,0 +1,7 @@
+namespace Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric
+{
+    public interface ICHVersion
+    {
+        string DataVersion { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.LorriTra.Core.Scripts.Localization
+{
+    public enum LanguageKeyGroup
+    {
+        Global = 0,
+        Buildings = 1
+    }
+}

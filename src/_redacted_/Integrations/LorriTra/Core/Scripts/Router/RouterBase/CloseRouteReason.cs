@@ -1,0 +1,8 @@
+namespace Assets.LorriTra.Core.Scripts.Router.RouterBase
+{
+    public enum CloseRouteReason
+    {
+        NoReason,
+        ChangeScene,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.LorriTra.Core.Scripts.Router
+{
+    public enum RouterState
+    {
+        First,
+        Restart,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.LorriTra.Core.Scripts.Router.View
+{
+    public enum ViewQualityTypes
+    {
+        NOTVISIBLE,
+        MINIMAL,
+        NORMAL,
+        HIGHEST
+    }
+}

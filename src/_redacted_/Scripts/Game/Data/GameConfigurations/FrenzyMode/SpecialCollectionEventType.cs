@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Game.Data.GameConfigurations.FrenzyMode
+{
+    public enum SpecialCollectionEventType
+    {
+        Business, 
+        Matchday
+    }
+}

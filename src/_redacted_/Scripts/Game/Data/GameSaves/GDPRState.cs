@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Game.Data.GameSaves
+{
+    public enum GDPRState
+    {
+        Accepted,
+        Refused,
+        Notviewed
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Game.Data.GameSaves
+{
+    public enum GameSaveStateType
+    {
+        Ok,
+        NewUser,
+        Restart,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.ViewController.Home
+{
+    public enum ClubDetailsState
+    {
+        Normal,
+        Highlighted,
+        Hidden
+    }
+}
