@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.LorriTra.Core.Scripts.DataSystem.Firebase;
 using Assets.LorriTra.Core.Scripts.DataSystem.HandlerGeneric;
 
 namespace Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric

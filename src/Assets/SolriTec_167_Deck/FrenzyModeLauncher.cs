@@ -2,7 +2,6 @@ using Assets.LorriTra.Addons.Scripts.Services.Analytics;
 using Assets.LorriTra.Addons.Scripts.Services.Ads;
 using Assets.LorriTra.Core.Scripts.Sounds;
 using Assets.LorriTra.Core.Scripts.Utils.Attributes;
-using Assets.LorriTra.Core.Scripts.Utils.Events;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.Scripts.Game.Data.GameConfigurations.AdsService;
 using Assets.Scripts.Game.Data.GameConfigurations.AdsService.sub;
@@ -14,7 +13,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Assets.LorriTra.Core.Scripts.Utils.Observables;
 
 public class FrenzyModeLauncher : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
-using Assets.Scripts.Game.MediatorControllers.ServicesMC;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.Scripts.Game.MediatorControllers.ServicesMC;
 using System;
 
 namespace Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals

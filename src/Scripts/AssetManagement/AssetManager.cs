@@ -53,7 +53,7 @@ namespace Assets.LorriTra.Core.Scripts.AssetManagement
         {
             for (var index = 0; index < claim.m_Dependencies.Count; index++)
             {
-                DependencyProcess(claim.m_Dependencies[index], report.AddProcess("Dependency_" + index, claim.m_Dependencies[index].NeededBeforeOpen));
+                DependencyProcess(claim.m_Dependencies[index], report.AddProcess("Dependency_" + index, neededToComplete: claim.m_Dependencies[index].NeededBeforeOpen));
             }
 
             report.SetAsWaitForNeededSubOperationToComplete();

@@ -13,16 +13,13 @@ using Assets.Scripts.Game.Components;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
 using Assets.Scripts.Game.Data.GameConfigurations.Players;
 using Assets.Scripts.Game.Data.GameConfigurations.Players.sub;
-using Assets.Scripts.Game.Data.GameConfigurations.Teams;
 using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.Data.Sounds;
-using Assets.Scripts.Game.Helpers;
 using Assets.Scripts.Game.MediatorControllers;
 using Assets.Scripts.Game.ViewController.Home.sub;
 using Assets.Scripts.Game.ViewController.Player;
-using Assets.Scripts.Game.ViewController.Player.AnimatorScene;
 using Assets.Scripts.Game.ViewController.Player.Card;
 using Assets.Scripts.Game.ViewController.Tooltip;
 using Newtonsoft.Json;
@@ -33,7 +30,7 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.ViewController.Player
 {
-    [RouterBase.OpenOnce]
+    [Assets.LorriTra.Core.Scripts.Router.RouterBase.OpenOnce]
     public class PlayerDetailsController : DelayViewController<PlayerDetailsView>
     {
         private readonly PlayerSubGSH m_PlayerData;

@@ -3,7 +3,6 @@ using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.Controller;
 using Assets.LorriTra.Core.Scripts.Router.View.Mediator;
 using Assets.LorriTra.Core.Scripts.Utils.Errors;
-using Assets.Scripts.Game.Data.GameConfigurations.Messages;
 using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.MediatorControllers;

@@ -15,7 +15,7 @@ namespace Assets.LorriTra.Core.Scripts.AssetManagement.Claim
             Claimer = claimer;
         }
 
-        public void BeginDependencyGroup(Action OnDependencyOK, bool neededBeforeOpen)
+        public void BeginDependencyGroup(Action OnDependencyOK = null, bool neededBeforeOpen = true)
         {
             current = new DependencyGroup(OnDependencyOK, neededBeforeOpen);
         }

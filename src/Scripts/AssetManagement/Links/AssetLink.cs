@@ -72,7 +72,7 @@ namespace Assets.LorriTra.Core.Scripts.AssetManagement.Links
             if (m_Asset == null) return null;
             var output = GameObject.Instantiate(m_Asset, parent);
 
-            if (m_ClearMemoryType == AssetLinkClearTypes.AutoOnSpawn)
+            if (m_ClearMemoryType == AssetLinkClearTypes.OnUse)
             {
                 ClearMemory(true, false);
             }

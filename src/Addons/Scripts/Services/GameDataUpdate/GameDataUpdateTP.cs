@@ -6,9 +6,6 @@ using Assets.LorriTra.Core.Scripts.DataSystem.LiveOperations.GameConfigurationVe
 using Assets.LorriTra.Core.Scripts.Localization;
 using Assets.LorriTra.Core.Scripts.Router.Controller.Mediator;
 using Assets.LorriTra.Core.Scripts.Services;
-using Assets.LorriTra.Core.Scripts.Services.Access;
-using Assets.LorriTra.Core.Scripts.Services.ConfigurationManager;
-using Assets.LorriTra.Core.Scripts.Services.GameSave;
 using Assets.LorriTra.Core.Scripts.Utils.Errors;
 using Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals;
 using Assets.Scripts.Game.Data.GameSaves;

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Assets.LorriTra.Addons.Scripts.ViewControllers.Sounds
 {
-    [RouterBase.DontCloseOnSceneChange]
+    [Assets.LorriTra.Core.Scripts.Router.RouterBase.DontCloseOnSceneChange]
     public class SoundManagerController : InstantViewController<SoundManagerView>
     {
         private LocalUserGSH m_UserData;

@@ -1,4 +1,3 @@
-using Dorrobex.Utils;
 using System.Collections;
 using System.Linq;
 using UnityEngine;

@@ -7,12 +7,7 @@ using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE.sub;
 using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
-using Assets.Scripts.Game.Data.GameSaves.sub.Stadium;
 using Assets.Scripts.Game.Data.GameSaves.sub.User;
-using Assets.Scripts.Game.Data.GameSaves.sub.UserSquad;
-using Assets.Scripts.Game.Data.Jukebox;
-using Assets.Scripts.Game.Logics;
-using Assets.Scripts.Game.Logics.Lottery;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.MediatorControllers

@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.Cores.Numbers;
 using Assets.Scripts.Game.Data.GameConfigurations.Clubs;
 using Assets.Scripts.Game.Data.GameConfigurations.Clubs.sub;
 using Assets.Scripts.Game.Data.GameConfigurations.Players;
@@ -14,11 +13,7 @@ using Assets.LorriTra.Core.Scripts.Router.Controller.Mediator;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.Scripts.Game.Data.GameConfigurations.AdsService;
 using Assets.Scripts.Game.Data.GameConfigurations.AdsService.sub;
-using Assets.LorriTra.Core.Scripts.Utils.Container;
 using Assets.Scripts.Game.Data.GameConfigurations.Globals;
-using Assets.Scripts.Game.Data.GameSaves.sub.AchievementData;
-using Kernel;
-using Assets.Scripts.Game.Data.GameConfigurations.Achievements;
 using Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate;
 using Assets.LorriTra.Addons.Scripts.Data.Currency;
 

@@ -1,6 +1,4 @@
-using Assets.LorriTra.Core.Scripts.PlayerDatas;
 using Assets.LorriTra.Core.Scripts.Router.Controller.Mediator;
-using Assets.LorriTra.Core.Scripts.Router.Model;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.GameConfigurations.Clubs;

@@ -1,4 +1,3 @@
-using Assets.LorriTra.Addons.Scripts.Data.Types;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.Timers;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using System;

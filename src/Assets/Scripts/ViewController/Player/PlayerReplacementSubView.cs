@@ -1,7 +1,6 @@
 using System;
 using Assets.LorriTra.Core.Scripts.AssetManagement.Claim;
 using Assets.LorriTra.Core.Scripts.Router.View.SubViewBehaviour;
-using Assets.LorriTra.Core.Scripts.Router.View.ViewBehaviour;
 using Assets.LorriTra.Core.Scripts.Utils;
 using Assets.Scripts.Game.Components;
 using Assets.Scripts.Game.Data.GameConfigurations.Players.sub;

@@ -1,9 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.LorriTra.Core.Scripts.Router.View.ViewBehaviour;
 using Assets.Scripts.Game.Components;
-using Assets.Scripts.Game.Components.AdsStatesButtons;
+using static Assets.Scripts.Game.Components.AdsStatesButtons;
 using Assets.Scripts.Game.Data.Sounds;
 using TMPro;
 using UnityEngine;

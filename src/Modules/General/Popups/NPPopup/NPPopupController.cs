@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Data.GameConfigurations;
-using Assets.Scripts.Game.Data.GameConfigurations.Messages;
 using Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals;
 using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub;

@@ -1,7 +1,7 @@
 using Assets.LorriTra.Addons.Scripts.Data.Currency.sub;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using System;
 using System.Collections.Generic;
 

@@ -4,8 +4,6 @@ using Assets.Scripts.Game.Components;
 using Assets.Scripts.Game.Data.Sounds;
 using System;
 using TMPro;
-using UITools;
-using UITools.Data.Model;
 using UnityEngine;
 
 namespace Assets.Scripts.ViewController.Popups

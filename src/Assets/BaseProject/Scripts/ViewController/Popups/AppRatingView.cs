@@ -1,7 +1,6 @@
 using Assets.LorriTra.Core.Scripts.Router.View;
 using Assets.LorriTra.Core.Scripts.Utils.Attributes;
 using Assets.Scripts.Game.Components;
-using Assets.LorriTra.Core.Scripts.Rendering.Vanish.Attributes;
 using Assets.Scripts.Game.Data.Sounds;
 using System;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer;
 using Assets.LorriTra.Core.Scripts.Localization;
-using Assets.LorriTra.Core.Scripts.Pools;
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.RouterBase;
 using Assets.LorriTra.Core.Scripts.Router.Controller;
@@ -12,7 +11,6 @@ using Assets.Scripts.Game.Data.GameConfigurations.Team;
 using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub;
 using Assets.Scripts.Game.MediatorControllers;
-using Assets.Scripts.Game.Util;
 using Assets.Scripts.Game.Data.GameConfigurations.FrenzyMode;
 using Assets.Scripts.Game.Data.GameConfigurations.Players;
 using Assets.Scripts.Game.ViewController.FrenzyMode;
@@ -20,11 +18,7 @@ using Assets.Scripts.Game.ViewController.Home.sub;
 using Assets.Scripts.ViewController.Home;
 using Assets.Scripts.ViewController.Home.sub;
 using Assets.Scripts.ViewController.Popups.ClubDetails.sub;
-using Assets.Scripts.Game.ViewController.Currency.sub;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
-using Assets.Scripts.Game.Globals;
-using Assets.Scripts.Game.Util.Upgrade.Management;
-using Assets.Scripts.Game.ViewController.Currency;
 using Assets.Scripts.Game.ViewController.Player.Card;
 using Assets.Scripts.Game.ViewController.ShareView;
 using Assets.Scripts.ViewController.Popups;
@@ -37,10 +31,7 @@ using UnityEngine;
 using Assets.LorriTra.Addons.Scripts.Services.Analytics;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE.sub;
-using Assets.Scripts.Game.Data.GameConfigurations.Season;
-using Assets.Scripts.Game.Data.GameConfigurations.Settings;
 using Assets.Scripts.Game.Data.Sounds;
-using UnityEngine.Playables;
 using Assets.LorriTra.Core.Scripts.Sounds;
 
 namespace Assets.Scripts.Game.ViewController.Home

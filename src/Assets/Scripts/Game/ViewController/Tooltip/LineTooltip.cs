@@ -1,20 +1,11 @@
 using System;
-using Assets.LorriTra.Core.Scripts.Localization.Tables;
-using Assets.LorriTra.Core.Scripts.Localization.Tables.Number;
 using Assets.LorriTra.Core.Scripts.Router.View.SubViewBehaviour;
-using Assets.LorriTra.Core.Scripts.Script.Routines.Scopes;
 using Assets.LorriTra.Core.Scripts.Utils;
-using Assets.LorriTra.Core.Scripts.Utils.ErrorHandling;
-using Assets.LorriTra.Core.Scripts.Utils.Extensions;
-using Assets.Scripts.Game.Data.GameConfigurations.Gameplay;
 using Assets.Scripts.Game.Data.GameSaves;
-using Assets.Scripts.Game.Data.GameSaves.sub.Fabrics;
 using Assets.Scripts.Game.MediatorControllers;
-using Assets.Scripts.Game.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using AssetType = Assets.Scripts.Game.Data.GameConfigurations.AssetType;
 using ExtensionsMethods = Assets.LorriTra.Core.Scripts.Utils.ExtensionsMethods;
 using Object = UnityEngine.Object;
 

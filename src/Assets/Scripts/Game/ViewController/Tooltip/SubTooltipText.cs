@@ -1,10 +1,8 @@
 using Assets.LorriTra.Core.Scripts.Router.View.SubViewBehaviour;
 using Assets.LorriTra.Core.Scripts.Utils;
-using Assets.LorriTra.Core.Scripts.Utils.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using AssetType = Assets.Scripts.Game.Data.GameConfigurations.AssetType;
 using ExtensionsMethods = Assets.LorriTra.Core.Scripts.Utils.ExtensionsMethods;
 
 namespace Assets.Scripts.Game.ViewController.Tooltip

@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.ViewController.Popups.ClubDetails
 {
-    [RouterBase.OpenOnce]
+    [Assets.LorriTra.Core.Scripts.Router.RouterBase.OpenOnce]
     public class ClubColorsController : DelayViewController<ClubColorsView>
     {
         private readonly ClubAppearance m_SelectedClub;

@@ -16,7 +16,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using static AssetBank;
 
 namespace Assets.Scripts.ViewController.Popups.ClubDetails
 {

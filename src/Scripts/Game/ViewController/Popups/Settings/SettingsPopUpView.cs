@@ -12,7 +12,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Assets.Scripts._NoFootprint.HexController.Shared.HexUtilities.ExtensionMethods;
 
 namespace Assets.Scripts.Game.ViewController.Popups.Settings
 {

@@ -194,7 +194,7 @@ namespace Assets.LorriTra.Core.Scripts.Router
 
             mainController.AssignContext(m_ControllerContext.Clone());
                 
-            if (mainController.SceneSwitch != MainConfig.SceneEnum.None)
+            if (mainController.SceneSwitch != RouteScene.AllScene)
             {
                 if (SceneManager.GetActiveScene().name != mainController.SceneSwitch.ToString())
                 {

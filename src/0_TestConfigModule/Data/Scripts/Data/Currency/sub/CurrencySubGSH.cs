@@ -1,5 +1,5 @@
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.Scripts.Game.Data.GameSaves;
 using System;
 

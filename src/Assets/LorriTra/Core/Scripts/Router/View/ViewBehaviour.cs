@@ -87,7 +87,7 @@ namespace Assets.LorriTra.Core.Scripts.Router.View
                 m_SubViews[i].ChangeViewQuality(quality);
             }
 
-            gameObject.SetActive(quality != ViewQualityTypes.NONE);
+            gameObject.SetActive(quality != ViewQualityTypes.NOTVISIBLE);
         }
 
         public virtual void Dispose(bool propagation = false)

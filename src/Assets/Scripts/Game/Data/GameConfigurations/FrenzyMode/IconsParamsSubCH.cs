@@ -1,9 +1,6 @@
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using System.Collections.Generic;
-using Assets.LorriTra.Core.Scripts.LevelPart.View.PlayerAssets;
-using Assets.Scripts.Game.Controllers.FrenzyModeController.Model.IconObject;
-using Assets.Scripts.Game.UI.Prefabs.Generic;
 using UnityEngine;
 using Assets.LorriTra.Core.Scripts.Utils;
 

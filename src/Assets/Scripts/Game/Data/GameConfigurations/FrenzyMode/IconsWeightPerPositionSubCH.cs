@@ -1,7 +1,6 @@
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.LorriTra.Core.Scripts.Utils;
-using Assets.LorriTra.Core.Scripts.LevelPart.View.PlayerAssets;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Data.GameConfigurations.FrenzyMode.sub

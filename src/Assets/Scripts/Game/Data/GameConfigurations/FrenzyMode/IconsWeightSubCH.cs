@@ -1,6 +1,6 @@
 using System.Linq;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 
 namespace Assets.Scripts.Game.Data.GameConfigurations.FrenzyMode.sub
 {

@@ -2,7 +2,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Loading
 {
     using System;
     using LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-    using LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+    using static LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 
     public class LoadingQuotesSubCH : ModelSubCH<LoadingQuotesSubCHData, LoadingCH>
     {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using IndieMarc.StatesMachine;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
 using Assets.Scripts.Game.Data.GameSaves.sub;
 using Assets.LorriTra.Core.Scripts.Utils;

@@ -2,7 +2,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Globals.Sub
 {
     using System;
     using LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-    using LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+    using static LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
     using ServiceGlobals;
 
     public class AppRatingSubCH : ModelSubCH<AppRatingSubCHData, ServiceGlobalsCH>

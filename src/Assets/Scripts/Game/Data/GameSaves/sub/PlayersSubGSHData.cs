@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
-using Assets.LorriTra.Core.Scripts.Utils.Services;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.Scripts.Game.Data.GameConfigurations.Clubs;
 using Assets.Scripts.Game.Data.GameConfigurations.Clubs.sub;

@@ -4,7 +4,6 @@ using Assets.LorriTra.Core.Scripts.Router.View.SubViewBehaviour;
 using Assets.LorriTra.Core.Scripts.Utils.Attributes;
 using Assets.Scripts.Game.Data.GameConfigurations.FrenzyMode;
 using TMPro;
-using Ui;
 using UnityEngine;
 using UnityEngine.UI;
 

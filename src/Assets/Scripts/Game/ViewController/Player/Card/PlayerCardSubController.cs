@@ -1,6 +1,5 @@
 using System;
 using Assets.LorriTra.Core.Scripts.Router.Controller.Sub;
-using Assets.LorriTra.Core.Scripts.Utils.Modules;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.LorriTra.Core.Scripts.Localization;
 using Assets.LorriTra.Addons.Scripts.Data.Currency;

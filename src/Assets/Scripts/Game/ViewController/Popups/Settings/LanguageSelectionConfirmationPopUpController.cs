@@ -2,7 +2,6 @@ using Assets.LorriTra.Core.Scripts.Localization;
 using Assets.LorriTra.Core.Scripts.Localization.sub;
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.Controller;
-using Assets.LorriTra.Core.Scripts.Router.Model;
 using Assets.Scripts.Game.Data.GameSaves;
 using System;
 

@@ -8,7 +8,6 @@ using Assets.LorriTra.Core.Scripts.Utils;
 using Assets.LorriTra.Core.Scripts.Utils.Errors;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using Random = UnityEngine.Random;
 

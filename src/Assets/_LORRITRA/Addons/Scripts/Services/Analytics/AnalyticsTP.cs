@@ -6,7 +6,6 @@ using Assets.LorriTra.Core.Scripts.Utils;
 using Assets.LorriTra.Core.Scripts.Utils.Errors;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.LorriTra.Core.Scripts.Utils.Identifiers;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
 using Assets.Scripts.Game.Data.GameSaves;

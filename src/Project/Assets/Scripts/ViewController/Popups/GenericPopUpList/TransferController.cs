@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.ViewController.Player
   using Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer;
   using Assets.LorriTra.Core.Scripts.Router.Controller;
   using Assets.LorriTra.Core.Scripts.Router.RouterBase;
-  using Assets.LorriTra.Core.Scripts.Router.Route;
+  using Assets.LorriTra.Core.Scripts.Router;
   using Assets.LorriTra.Core.Scripts.Utils.Errors;
   using Assets.Scripts.Game.Data.GameConfigurations.AdsService;
   using Assets.Scripts.Game.Data.GameConfigurations.AdsService.sub;

@@ -127,7 +127,7 @@ namespace Assets.LorriTra.Core.Scripts.Router.Controller
                 subView.Render(true);
                 subController.OnViewReady();
                 onViewControllerReady?.Invoke((TView)subView, subController);
-            });
+            }, null);
 
             ProcessViewDependency(subView, processDependencyReport);
         }

@@ -8,6 +8,8 @@ namespace Assets.LorriTra.Core.Scripts.Router.Controller.Sub
     {
         public Action<SubController> OnDestroy;
 
+        protected SubView m_AssignedView;
+
         protected RouterManipulator RouterAccess => m_NestContext.m_RouterAccessor;
 
 

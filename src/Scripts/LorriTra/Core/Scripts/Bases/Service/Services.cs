@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.LorriTra.Core.Scripts.DataSystem;
 using Assets.LorriTra.Core.Scripts.Utils;
-using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Assets.LorriTra.Core.Scripts.Services

@@ -1,4 +1,3 @@
-using Assets.LorriTra.Core.Scripts.Ads;
 using Assets.LorriTra.Core.Scripts.Utils.Attributes;
 using TMPro;
 using UnityEngine;

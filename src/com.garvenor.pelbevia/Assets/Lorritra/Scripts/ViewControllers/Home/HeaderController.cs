@@ -1,5 +1,4 @@
 using Assets.LorriTra.Addons.Scripts.Data.Currency;
-using Assets.LorriTra.Core.ExtensionsTools;
 using Assets.LorriTra.Core.Scripts.Router.Controller;
 using Assets.Scripts.Game.Components;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE.sub;
@@ -9,13 +8,9 @@ using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.Data.GameSaves.sub.User;
 using Assets.Scripts.Game.Data.Sounds;
-using Assets.Scripts.Game.Gameplay_Modes.RankedMap;
 using Assets.Scripts.Game.MediatorControllers;
 using Assets.Scripts.ViewController.Popups.UserLevelling;
 using Assets.Scripts.ViewController.Popups.ClubDetails;
-using Assets.Scripts.Game.Utils.UI;
-using LorriTra.Core.ExtensionsTools;
-using LorriTra.Core.Scripts.Router.View.Mediator;
 using UnityEngine;
 using System;
 

@@ -6,7 +6,6 @@ using Assets.Scripts.Game.Data.GameConfigurations.Globals;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.Data.GameSaves.sub.User;
 using Assets.Scripts.Game.Data.Sounds;
-using Assets.Scripts.Game.Utils.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -17,7 +16,6 @@ using Assets.Scripts.ViewController.Popups.ClubDetails;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
-using LorriTra.Core.Scripts.Router.View.Mediator;
 
 namespace Assets.Scripts.ViewController.Home
 {

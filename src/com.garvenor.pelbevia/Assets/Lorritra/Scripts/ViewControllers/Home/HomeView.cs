@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.LorriTra.Addons.Scripts.UI;
 using Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer;
 using Assets.LorriTra.Core.Scripts.AssetManagement;
 using Assets.LorriTra.Core.Scripts.Router.View;
@@ -11,7 +10,6 @@ using Assets.Scripts.Game.Data.Sounds;
 using Assets.Scripts.Game.ViewController.Home.sub;
 using Assets.Scripts.ViewController.Home.sub;
 using Assets.Scripts.ViewController.Popups.ClubDetails.sub;
-using LorriTra.Core.Scripts.AssetManagement;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

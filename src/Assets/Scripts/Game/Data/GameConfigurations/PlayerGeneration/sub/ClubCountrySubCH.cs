@@ -5,7 +5,7 @@ using UnityEngine;
 
 using Assets.LorriTra.Core.Scripts.Utils;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 
 namespace Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration.sub {
     public class ClubCountrySubCH : ModelSubCH<ClubCountrySubCHData, PlayerGenerationCH> {

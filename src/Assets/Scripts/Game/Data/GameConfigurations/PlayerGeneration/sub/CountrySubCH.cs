@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Assets.LorriTra.Core.Scripts.Utils;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 
 namespace Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration.sub
 {

@@ -2,7 +2,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration.sub
 {
     using System.Linq;
     using LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-    using LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+    using static LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
     using LorriTra.Core.Scripts.Utils;
     using GameSaves.sub;
     using UnityEngine;

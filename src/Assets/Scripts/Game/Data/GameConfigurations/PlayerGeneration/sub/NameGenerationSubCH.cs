@@ -1,7 +1,7 @@
 namespace Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration.sub
 {
     using LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-    using LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+    using static LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 
     public class NameGenerationSubCH : ModelSubCH<NameGenerationSubCHData, PlayerGenerationCH>
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.Timers;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.LorriTra.Core.Scripts.Utils;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.Scripts.Game.Components;

@@ -1,11 +1,9 @@
 using System;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE.sub;
 using Action = System.Action;
-using Assets.Scripts.Game.Data.GameConfigurations.Items;
-using Assets.Scripts.Game.Data.GameConfigurations.Items.sub;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Data.GameSaves.sub.User

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
 using Action = System.Action;
 

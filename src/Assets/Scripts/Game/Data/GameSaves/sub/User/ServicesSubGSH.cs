@@ -1,6 +1,6 @@
 using System;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.Scripts.Game.ViewController.Popups.NPPopup;
 
 namespace Assets.Scripts.Game.Data.GameSaves.sub

@@ -1,5 +1,5 @@
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Assets.LorriTra.Core.Scripts.Utils.Time;
 
 namespace Assets.Scripts.Game.Data.GameSaves.sub.User

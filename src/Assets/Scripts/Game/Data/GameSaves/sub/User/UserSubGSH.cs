@@ -1,11 +1,7 @@
 using System;
 using Assets.LorriTra.Addons.Scripts.Data.Currency;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
-using Assets.Scripts.Game.Data.GameConfigurations.Items;
-using Assets.Scripts.Game.Data.GameConfigurations.Items.sub;
-using Assets.Scripts.Game.Data.GameConfigurations.LevelsProgression;
-using Assets.Scripts.Game.ViewController.GenericComponent.RewardedComponent;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using Action = System.Action;
 
 namespace Assets.Scripts.Game.Data.GameSaves.sub.User

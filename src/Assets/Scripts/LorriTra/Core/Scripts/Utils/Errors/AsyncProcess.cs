@@ -21,12 +21,12 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
         {
             this.onCompleteOK = onCompleteOK;
             this.onCompleteError = onCompleteError;
-            m_StartTime = Time.time;
+            m_StartTime = UnityEngine.Time.time;
         }
 
         public AsyncProcess()
         {
-            m_StartTime = Time.time;
+            m_StartTime = UnityEngine.Time.time;
         }
 
         public AsyncProcess<TSubReturn> AddProcess<TSubReturn>(AsyncProcess<TSubReturn> process, object subject = null, bool neededToComplete = true)

@@ -26,25 +26,25 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
         {
             this.onCompleteOK = onCompleteOK;
             this.onCompleteError = onCompleteError;
-            this.startTime = Time.time;
+            this.startTime = UnityEngine.Time.time;
         }
 
         public AsyncProcessReport(Action<AsyncProcessReport> onCompleteOK, Action<AsyncProcessReport> onCompleteError, object subject)
         {
             this.onCompleteOK = onCompleteOK;
             this.onCompleteError = onCompleteError;
-            this.startTime = Time.time;
+            this.startTime = UnityEngine.Time.time;
         }
 
         public AsyncProcessReport(object subject)
         {
             Subject = subject;
-            startTime = Time.time;
+            startTime = UnityEngine.Time.time;
         }
 
         public AsyncProcessReport()
         {
-            this.startTime = Time.time;
+            this.startTime = UnityEngine.Time.time;
         }
 
         public object Subject { get; private set; }
@@ -66,7 +66,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
         {
             get
             {
-                if (Time.time - startTime > MaximumProcessTime)
+                if (UnityEngine.Time.time - startTime > MaximumProcessTime)
                 {
                     CompleteProcess(ErrorTypes.TimeOut);
                 }

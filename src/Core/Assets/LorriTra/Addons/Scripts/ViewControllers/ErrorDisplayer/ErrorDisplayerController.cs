@@ -1,8 +1,6 @@
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.Controller;
-using Assets.LorriTra.Core.Scripts.Sanctuaries.Input;
 using Assets.LorriTra.Core.Scripts.Utils.Errors;
-using Assets.LorriTra.Core.Scripts.Utils.Settings;
 using UnityEngine;
 
 namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ErrorDisplayer

@@ -1,6 +1,6 @@
 using System;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 
 namespace Assets.Scripts.Game.Data.GameConfigurations.FTUE.sub
 {

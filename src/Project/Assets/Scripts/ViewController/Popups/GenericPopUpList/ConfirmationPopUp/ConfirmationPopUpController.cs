@@ -1,7 +1,7 @@
 namespace Assets.Scripts.Game.ViewController.Popups.ConfirmationPopUp
 {
   using Assets.LorriTra.Core.Scripts.Router.Controller;
-  using Assets.LorriTra.Core.Scripts.Router.Route;
+  using Assets.LorriTra.Core.Scripts.Router;
 
   using UnityEngine.Events;
 

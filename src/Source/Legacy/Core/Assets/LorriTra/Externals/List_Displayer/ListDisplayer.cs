@@ -4,12 +4,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Assets.LorriTra.Core.Scripts.AssetManagement.Claim;
-using Assets.LorriTra.Core.Scripts.CodeArchitecture;
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.Controller;
 using Assets.LorriTra.Core.Scripts.Router.View;
 using Assets.LorriTra.Core.Scripts.Router.View.SubViewBehaviour;
-using Assets.LorriTra.Core.Scripts.Sanctuaries.Input;
 using Assets.LorriTra.Core.Scripts.Utils;
 
 namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer

@@ -1,5 +1,5 @@
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig.CHGeneric;
-using Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
+using static Assets.LorriTra.Core.Scripts.DataSystem.GlobalDataManager;
 using System;
 
 namespace Assets.Scripts.Game.Data.GameConfigurations.Team.sub

@@ -1,10 +1,7 @@
 using System;
 using Assets.LorriTra.Core.Scripts.AssetManagement;
 using Assets.LorriTra.Core.Scripts.Services;
-using Assets.LorriTra.Core.Scripts.Services.Encryption;
-using Assets.LorriTra.Core.Scripts.Services.Network.Global;
 using Assets.LorriTra.Core.Scripts.Utils;
-using Assets.LorriTra.Core.Scripts.Utils.Extensions;
 using Assets.Scripts.Game.Data.GameSaves;
 using SA.Android.App;
 using SA.Android.Content;

@@ -1,0 +1,91 @@
+// Stand-in for UnityEngine.Events: UnityEvent with runtime listeners and persistent (serialized, prefab-wired)
+// calls, which Instantiate copies with their targets remapped. Written for this project; not Unity's code.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.StandIn;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    [Serializable]
+    public abstract class UnityEventBase : IClonedByEngine
+    {
+        private readonly List<(Object target, string method)> m_PersistentCalls = new List<(Object, string)>();
+        protected readonly List<Delegate> m_Listeners = new List<Delegate>();
+
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
+
+        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].method;
+
+        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
+
+        public void RemoveAllListeners() => m_Listeners.Clear();
+
+        /// <summary>A call the prefab held (the stand-in's data wiring adds these).</summary>
+        internal void AddPersistentListener(Object target, string method) => m_PersistentCalls.Add((target, method));
+
+        protected void InvokePersistent(object argument)
+        {
+            foreach ((Object target, string method) in m_PersistentCalls.ToArray())
+                if (target) Messages.Invoke(target, method, argument);
+        }
+
+        protected void InvokeListeners(Action<Delegate> call)
+        {
+            foreach (Delegate listener in m_Listeners.ToArray())
+                call(listener);
+        }
+
+        void IClonedByEngine.CopyTo(object target, Func<object, object> remap)
+        {
+            UnityEventBase other = (UnityEventBase)target;
+            other.m_PersistentCalls.Clear();
+            foreach ((Object t, string m) in m_PersistentCalls)
+                other.m_PersistentCalls.Add(((Object)remap(t), m));
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => m_Listeners.Add(call);
+        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
+
+        public void Invoke()
+        {
+            InvokePersistent(null);
+            InvokeListeners(d => ((UnityAction)d)());
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent(arg0);
+            InvokeListeners(d => ((UnityAction<T0>)d)(arg0));
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => m_Listeners.Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => m_Listeners.Remove(call);
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            InvokePersistent(arg0);
+            InvokeListeners(d => ((UnityAction<T0, T1>)d)(arg0, arg1));
+        }
+    }
+}
