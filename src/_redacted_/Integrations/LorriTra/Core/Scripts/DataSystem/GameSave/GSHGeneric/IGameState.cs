@@ -18,6 +18,8 @@ namespace Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric
     public enum NewSaveOption
     {
         NewUser,
-        UserRestart
+        UserRestart,
+        NewCleared,
+        NewUninstalled
     }
 }
