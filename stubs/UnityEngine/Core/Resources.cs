@@ -195,7 +195,10 @@ namespace UnityEngine
         {
             if (token.Type == JTokenType.Null) return null;
             if (token is JObject obj && obj["$asset"] != null)
-                return Resources.Load((string)obj["$asset"], typeof(Object).IsAssignableFrom(type) ? type : typeof(Object));
+            {
+                Type assetType = obj["$type"] != null ? TypeFinder.Find((string)obj["$type"]) : typeof(Object).IsAssignableFrom(type) ? type : typeof(Object);
+                return Resources.Load((string)obj["$asset"], assetType);
+            }
             if (typeof(Object).IsAssignableFrom(type)) return null;
             if (type.IsArray)
             {

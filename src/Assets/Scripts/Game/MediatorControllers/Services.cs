@@ -341,5 +341,31 @@ namespace Assets.Scripts.Game.MediatorControllers
             Services.Get<MiscTP>().ShareEmail("", emailBody, LocalizationCH.GetTranslation("Settings_EmailAdress_CustomerSupport"));
         }
         #endregion
+
+        public class PopupProperties
+        {
+            public readonly Func<bool> m_Predicate;
+            public readonly Action<PopupRequest> m_GoTOMethod;
+            public readonly PopupDisplayPrioritiesSubCH m_PopupSettings;
+
+            public PopupProperties(Func<bool> predicate, Action<PopupRequest> goToMethod, PopupDisplayPrioritiesSubCH popupSettings)
+            {
+                m_Predicate = predicate;
+                m_GoTOMethod = goToMethod;
+                m_PopupSettings = popupSettings;
+            }
+        }
+
+        public class PopupRequest
+        {
+            public readonly PopupEvent m_Event;
+            public readonly PopupProperties m_Popup;
+
+            public PopupRequest(PopupEvent eventPopup, PopupProperties popup)
+            {
+                m_Event = eventPopup;
+                m_Popup = popup;
+            }
+        }
     }
 }

@@ -1,0 +1,161 @@
+// The console of the start: one command a line (screen, tap, swipe, gui, wait, quit). Mistakes are reported, not thrown.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Assets.LorriTra.Core.Scripts.Router.View;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace FootballClub.Host
+{
+    public sealed class GameConsole
+    {
+        private readonly GameBoot m_Game;
+
+        public GameConsole(GameBoot game)
+        {
+            m_Game = game;
+        }
+
+        public bool QuitRequested { get; private set; }
+
+        public const string Help = "commands: screen | tap NAME | swipe NAME | gui LABEL | wait SECONDS | quit   (NAME may be Parent/Child, and NAME#2 picks the second match)";
+
+        /// <summary>Runs one command line and returns what it prints.</summary>
+        public string Execute(string line)
+        {
+            line = (line ?? "").Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return "";
+            int space = line.IndexOf(' ');
+            string command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            string argument = space < 0 ? "" : line.Substring(space + 1).Trim();
+            switch (command)
+            {
+                case "screen": return Screen();
+                case "tap": return Tap(argument);
+                case "swipe": return Swipe(argument);
+                case "gui": return Gui(argument);
+                case "wait": return Wait(argument);
+                case "quit":
+                    QuitRequested = true;
+                    m_Game.Quit();
+                    return "bye";
+                case "help": return Help;
+                default: return "unknown command '" + command + "'; " + Help;
+            }
+        }
+
+        private string Wait(string argument)
+        {
+            if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) || seconds < 0)
+                return "wait needs a number of seconds, e.g. wait 2";
+            m_Game.Wait(seconds);
+            return "";
+        }
+
+        private string Tap(string name)
+        {
+            GameObject target = FindTarget(name, out string error);
+            if (target == null) return error;
+            Pointer.Press(target);
+            Engine.RunFrame();
+            Pointer.Release(target);
+            Engine.RunFrame();
+            return "tapped " + name;
+        }
+
+        private string Swipe(string name)
+        {
+            GameObject target = FindTarget(name, out string error);
+            if (target == null) return error;
+            GameObject start = target.transform.parent != null ? target.transform.parent.gameObject : target;
+            Pointer.Press(start);
+            Engine.RunFrame();
+            Pointer.MoveTo(target);
+            Engine.RunFrame();
+            Pointer.Release(target);
+            Engine.RunFrame();
+            return "swiped onto " + name;
+        }
+
+        private string Gui(string label)
+        {
+            if (!GUI.LastFrameButtons.Contains(label))
+                return "no GUI button '" + label + "' on screen";
+            GUI.QueuePress(label);
+            Engine.RunFrame();
+            return "pressed " + label;
+        }
+
+        /// <summary>Active objects with that name on the open screens, the top screen's first.</summary>
+        private static GameObject FindTarget(string name, out string error)
+        {
+            error = null;
+            int pick = 1;
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n)) { pick = n; name = name.Substring(0, hash); }
+            if (name.Length == 0) { error = "tap/swipe needs the name of an object on the screen"; return null; }
+
+            List<GameObject> matches = OpenViews().SelectMany(v => Walk(v.transform))
+                .Select(t => t.gameObject)
+                .Where(go => go.name == name || (name.Contains("/") && Path(go.transform).EndsWith("/" + name)))
+                .ToList();
+            if (matches.Count == 0) { error = "nothing named '" + name + "' on the screen"; return null; }
+            if (pick > matches.Count) { error = "only " + matches.Count + " object(s) named '" + name + "'"; return null; }
+            GameObject target = matches[pick - 1];
+            MainView view = target.GetComponentInParent<MainView>();
+            if (view != null && !view.Interactive) { error = "'" + name + "' is behind another screen"; return null; }
+            if (!Pointer.IsReachable(target)) { error = "'" + name + "' does not take touches"; return null; }
+            return target;
+        }
+
+        /// <summary>The open views, top first (by sorting layer, then order).</summary>
+        private static IEnumerable<MainView> OpenViews() =>
+            UnityEngine.Object.FindObjectsOfType<MainView>()
+                .Where(v => v.gameObject.activeInHierarchy)
+                .OrderByDescending(v => LayerOf(v))
+                .ThenByDescending(v => v.SortingOrderStart);
+
+        private static int LayerOf(MainView view) => int.TryParse(view.SortingLayer, out int layer) ? layer : -1;
+
+        private static IEnumerable<Transform> Walk(Transform root)
+        {
+            if (!root.gameObject.activeInHierarchy) yield break;
+            yield return root;
+            for (int i = 0; i < root.childCount; i++)
+                foreach (Transform t in Walk(root.GetChild(i)))
+                    yield return t;
+        }
+
+        private static string Path(Transform t) => t.parent == null ? "/" + t.name : Path(t.parent) + "/" + t.name;
+
+        public static string Screen()
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (MainView view in OpenViews())
+            {
+                text.Append("== ").Append(view.AssetID ?? view.GetType().Name).Append(" (").Append(view.GetType().Name).Append(")")
+                    .AppendLine(view.Interactive ? "" : " [behind]");
+                foreach (Transform t in Walk(view.transform))
+                {
+                    GameObject go = t.gameObject;
+                    string label = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
+                    if (!string.IsNullOrWhiteSpace(label))
+                        text.Append("  text   ").Append(go.name).Append(": ").AppendLine(label.Replace("\n", " | "));
+                    Toggle toggle = go.GetComponent<Toggle>();
+                    if (toggle != null)
+                        text.Append("  toggle ").Append(go.name).AppendLine(toggle.isOn ? " [on]" : " [off]");
+                    else if (go.GetComponent<Button>() is Button button)
+                        text.Append("  button ").Append(go.name).AppendLine(button.IsInteractable() ? "" : " (disabled)");
+                }
+            }
+            if (GUI.LastFrameButtons.Count > 0)
+                text.Append("== debug GUI: ").AppendLine(string.Join(" | ", GUI.LastFrameButtons.Select(l => l.Replace("\n", " "))));
+            return text.Length == 0 ? "(nothing on screen)" : text.ToString().TrimEnd();
+        }
+    }
+}
