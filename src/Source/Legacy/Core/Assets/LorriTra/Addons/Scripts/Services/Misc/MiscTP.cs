@@ -6,7 +6,7 @@ using Assets.Scripts.Game.Data.GameSaves;
 using SA.Android.App;
 using SA.Android.Content;
 using SA.Android.OS;
-using SA.Android.OS.AN_Build;
+using static SA.Android.OS.AN_Build;
 using SA.Android.Social;
 using SA.CrossPlatform.App;
 using SA.CrossPlatform.Notifications;
