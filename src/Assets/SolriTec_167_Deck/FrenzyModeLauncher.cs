@@ -56,7 +56,7 @@ public class FrenzyModeLauncher : MonoBehaviour
 
         m_UserMC = userMC;
         m_AnalyticsTP = analyticsTP;
-        m_AdContext = adServiceCH.GetContext(configFrenzyMode.EventTypeID == 0 ? AdsServiceCH.AdPlacement.CollectionEventType0 : AdsServiceCH.AdPlacement.CollectionEventType1);
+        m_AdContext = adServiceCH.GetContext(configFrenzyMode.EventTypeID == 0 ? AdsServiceCH.AdPlacement.RV_DailyEvent : AdsServiceCH.AdPlacement.RV_SpecialCollectionEvent);
 
         OnFrenzyModeClicked.AddListener(CollectionEventClicked);
         m_ConfigFrenzyMode = configFrenzyMode;

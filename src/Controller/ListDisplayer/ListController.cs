@@ -76,7 +76,7 @@ namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer
         {
             TControllerType newController = m_ConstructorMethod?.Invoke(index) ?? GetNewController();
             newController.Data = associatedData;
-            LoadDataViewSubController<SubView>(newController, m_View.T, onSubViewLoaded: onControllerReady);
+            LoadDataViewSubController<SubView>(newController, m_View.T, onViewControllerReady: onControllerReady);
 
             m_ControllerList.Insert(index, newController);
         }

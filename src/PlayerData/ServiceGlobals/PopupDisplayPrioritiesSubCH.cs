@@ -29,7 +29,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals
         public long DelayPlayerLevelUp => Convert.ToInt64(Data.m_DelayPlayerLevelUp * 1000f);
         public long DelayClubLevelUp => Convert.ToInt64(Data.m_DelayClubLevelUp * 1000f);
 
-        public float GetDelayFor(PopupEvent appRatingEvent)
+        public long GetDelayFor(PopupEvent appRatingEvent)
         {
             switch (appRatingEvent)
             {
@@ -53,7 +53,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals
         public long TimeoutPlayerLevelUp => Convert.ToInt64(Data.m_TimeoutPlayerLevelUp * 1000f);
         public long TimeoutClubLevelUp => Convert.ToInt64(Data.m_TimeoutClubLevelUp * 1000f);
 
-        public float GetTimeoutFor(PopupEvent appRatingEvent)
+        public long GetTimeoutFor(PopupEvent appRatingEvent)
         {
             switch (appRatingEvent)
             {

@@ -286,6 +286,7 @@ namespace UnityEngine
             public MinMaxCurve startLifetime = new MinMaxCurve(1f);
             public MinMaxCurve startSize = new MinMaxCurve(1f);
             public MinMaxCurve startSpeed = new MinMaxCurve(1f);
+            public MinMaxCurve startRotation = new MinMaxCurve(0f);
             public MinMaxCurve rateOverTime = new MinMaxCurve(10f);
             public int maxParticles = 1000;
             public float duration = 5f;
@@ -345,6 +346,7 @@ namespace UnityEngine
             public MinMaxCurve startLifetime { get => d.startLifetime; set => d.startLifetime = value; }
             public MinMaxCurve startSize { get => d.startSize; set => d.startSize = value; }
             public MinMaxCurve startSpeed { get => d.startSpeed; set => d.startSpeed = value; }
+            public MinMaxCurve startRotation { get => d.startRotation; set => d.startRotation = value; }
             public int maxParticles { get => d.maxParticles; set => d.maxParticles = value; }
             public float duration { get => d.duration; set => d.duration = value; }
             public float simulationSpeed { get => d.simulationSpeed; set => d.simulationSpeed = value; }
@@ -411,6 +413,7 @@ namespace UnityEngine
         public void Stop(bool withChildren) => m_Playing = false;
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) => m_Playing = false;
         public void Pause() => m_Playing = false;
+        public void Pause(bool withChildren) => m_Playing = false;
         public void Clear() { }
         public void Clear(bool withChildren) { }
         public void Emit(int count) { }

@@ -238,6 +238,8 @@ namespace UnityEngine
         public static bool anyKey => s_Held;
         public static bool anyKeyDown => s_Down;
 
+        public static Touch[] touches => touchCount > 0 ? new[] { GetTouch(0) } : new Touch[0];
+
         public static Touch GetTouch(int index) => new Touch
         {
             fingerId = 0,

@@ -154,6 +154,7 @@ namespace UnityEngine
         public static void EndGroup() { }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
         public static void EndScrollView() { }
+        public static void EndScrollView(bool handleScrollWheel) { }
     }
 
     public sealed class GUILayoutOption { }

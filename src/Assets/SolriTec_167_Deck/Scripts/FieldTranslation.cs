@@ -5,7 +5,7 @@ using System;
     public string m_LocalizationKey;
     public object[] m_Parameters;
 
-    public LocalizedField(string localizationKey, object[] parameters = null)
+    public LocalizedField(string localizationKey, params object[] parameters)
     {
         m_LocalizationKey = localizationKey;
         m_Parameters = parameters;

@@ -83,7 +83,7 @@ namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer
             
             controller.Data = m_DataList[pos];
 
-            LoadDataViewSubController<SubView>(controller, containerOut: WaitingPool, onSubViewLoaded: (sub, subController) =>
+            LoadDataViewSubController<SubView>(controller, parent: WaitingPool, onViewControllerReady: (sub, subController) =>
             {
                 SendSubToView(sub, IDKey);
             });

@@ -204,7 +204,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate
             m_SaveLocalActor.SaveGameSave(new AsyncProcessReport(), GameSave.m_AvailableGameSaveHandlers);
         }
 
-        public void ClearSave(bool totalClear)
+        public void ClearSave(bool totalClear = true)
         {
             m_GameSaveStateActor.ClearGameSave(new AsyncProcessReport(), totalClear);
         }

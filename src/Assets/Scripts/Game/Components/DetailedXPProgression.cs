@@ -93,7 +93,7 @@ namespace Assets.Scripts.Game.Components
             Initialize(0, 4, true);
         }
 
-        public void SetStarLevel(int starLevel, bool immediate)
+        public void SetStarLevel(int starLevel, bool immediate = false)
         {
             for (int i = 0; i < m_StarsAvailable.Count; i++)
             {

@@ -125,7 +125,7 @@ namespace Assets.Scripts.Game.MediatorControllers
 
             SubTooltipLineAppearance passiveIncomeLine = new SubTooltipLineAppearance(
                 "Tooltip_Passive_Income",
-                new LocalizedField("Tooltip_PlayerIncome_PassiveIncomeTitle")
+                new LocalizedField("Tooltip_PlayerIncome_PassiveIncomeTitle"), null
             );
 
             SubTooltipTextAppearance passiveIncomeLevelUpBonus = new SubTooltipTextAppearance(
@@ -175,7 +175,7 @@ namespace Assets.Scripts.Game.MediatorControllers
                     new LocalizedField("Tooltip_ClubDetails_InformationUpdateCost1"),
                     null,
                     null,
-                    new LocalizedField("Tooltip_ClubDetails_UpdateCostDecrease", DorrobexDate.GetStringDateBetween(TimeSinceLastModif, TimeToWait))
+                    new LocalizedField("Tooltip_ClubDetails_UpdateCostDecrease", DorrobexDate.GetStringDateBetween(TimeSinceLastModif, TimeToWait)), null
                 );
                 appearance.m_Content.Add(header);
             }

@@ -35,7 +35,7 @@ namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer
 
         public bool ClipContent => m_ClipContent;
 
-        protected int ElementLayoutSize => (int)(m_ElementSize + m_Layout.spacing);
+        protected int ElementLayoutSize => (int)(m_ElementSize + ((HorizontalOrVerticalLayoutGroup)m_Layout).spacing);
 
         protected override void Awake()
         {

@@ -81,7 +81,7 @@ namespace Assets.LorriTra.Addons.Scripts.ViewControllers.PreLoad
             m_Report.CompleteProcess(ErrorTypes.OK);
         
             // Wait smt so that the last animation can end before closing
-            await Task.Delay(400);
+            await System.Threading.Tasks.Task.Delay(400);
             Close(this, false);
         }
 

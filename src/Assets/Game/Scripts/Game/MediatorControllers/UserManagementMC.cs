@@ -148,7 +148,7 @@ namespace Assets.Scripts.Game.MediatorControllers
             UnityEngine.Object.FindObjectOfType<RouterManager>().RestartRoutingProcess();
         }
 
-        public void Save(bool immediate)
+        public void Save(bool immediate = false)
         {
             if(immediate)
                 Services.Get<GameDataUpdateTP>().SaveAllUnsavedStates();

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game.ViewController.FrenzyMode
             m_GlobalGSH = GameSave.GetGSH<GlobalGSH>();
             m_AdsService = Services.Get<AdsTP>();
             m_AdsServiceConfig = Config.GetCH<AdsServiceCH>();
-            m_AdContext = m_AdsServiceConfig.GetContext(m_EventType == SpecialCollectionEvent.FrenzyMode ? AdsServiceCH.AdPlacement.FMIncome : AdsServiceCH.AdPlacement.FreeCurrencies);
+            m_AdContext = m_AdsServiceConfig.GetContext(m_EventType == SpecialCollectionEvent.Daily ? AdsServiceCH.AdPlacement.RV_DailyEventRecap : AdsServiceCH.AdPlacement.RV_SpecialCollectionEventRecap);
             m_IsContextAvailable = m_AdContext.ContextAvailability && Mediators.GetMC<FtueManagementMC>().IsContentAvailable(ContentAvailabilityTypes.RVAds_FrenzyRecap);
             Services.Get<AnalyticsTP>().EventShowScreen(AnalyticsTP.ScreenName.FrenzyRecap);
             return base.PreOpenProcess(preLoadReport);

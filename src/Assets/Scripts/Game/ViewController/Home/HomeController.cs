@@ -97,7 +97,7 @@ namespace Assets.Scripts.Game.ViewController.Home
                 OpenAfkPopup();
             }
 
-            m_View.SetTeamFormationState(m_FtueManagement.IsContentAvailable(ContentAvailabilityTypes.FormationSelection) ? ClubDetailsState.Normal : ClubDetailsState.Frozen);
+            m_View.SetTeamFormationState(m_FtueManagement.IsContentAvailable(ContentAvailabilityTypes.FormationSelection) ? ClubDetailsState.Normal : ClubDetailsState.Hidden);
 
             m_CurrentClub.OnReplacePlayer += ReplacePlayer;
             m_GlobalGSH.OnAfkTimeChanged += RestartGame;
@@ -151,7 +151,7 @@ namespace Assets.Scripts.Game.ViewController.Home
             }
 
             var frenzyLaucherButtonGO = AssetBank.GetAsset<GameObject>("LauncherButton");
-            var newFrenzy = Instantiate(frenzyLaucherButtonGO, m_View.m_CollectionEventSlot.transform);
+            var newFrenzy = UnityEngine.Object.Instantiate(frenzyLaucherButtonGO, m_View.m_CollectionEventSlot.transform);
         
             var frenzyModeLauncher = newFrenzy.GetComponent<FrenzyModeLauncher>();
             frenzyModeLauncher.Initialize(Config.GetCH<FrenzyModeCH>().m_FrenzyModeParamsPerDistribHandlers[indexOfElligibleDistrib], GameSave.GetGSH<LocalUserGSH>(),
@@ -279,13 +279,13 @@ namespace Assets.Scripts.Game.ViewController.Home
             m_View.ShareEnabled = Mediators.GetMC<FtueManagementMC>().IsContentAvailable(ContentAvailabilityTypes.SocialShare);
             StartCheckCollectionEventsElligibility();
             m_View.TrailActive = true;
-            m_View.IsFocus();
+            m_View.IsFocus(true);
 
             if (m_FtueManagement.IsContentAvailable(ContentAvailabilityTypes.ClubDetails))
             {
                 m_View.ClubDetailsFtueAvailable();
             }
-            m_View.SetTeamFormationState(m_FtueManagement.IsContentAvailable(ContentAvailabilityTypes.FormationSelection) ? ClubDetailsState.Normal : ClubDetailsState.Frozen);
+            m_View.SetTeamFormationState(m_FtueManagement.IsContentAvailable(ContentAvailabilityTypes.FormationSelection) ? ClubDetailsState.Normal : ClubDetailsState.Hidden);
             m_CheckHelperCoroutine = Corouter.StartCoroutine(TriggerTest());
 
             Mediators.GetMC<ServicesMC>().ShowPopup();

@@ -9,6 +9,7 @@ using Assets.Scripts.Game.Data.GameConfigurations.FTUE.sub;
 using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.Data.GameSaves.sub.User;
+using Assets.Scripts.Game.Components;
 using Assets.Scripts.Game.MediatorControllers;
 using System.Collections;
 using UnityEngine;

@@ -94,7 +94,7 @@ namespace Assets.Scripts.Game.ViewController.Home.sub
             }
         }
 
-        public void StopCurrentHelper(bool immediate)
+        public void StopCurrentHelper(bool immediate = false)
         {
             if (m_HelperCoroutine != null && immediate)
             {

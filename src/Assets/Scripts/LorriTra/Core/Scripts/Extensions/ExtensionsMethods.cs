@@ -29,7 +29,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils
             {
                 transform.GetWorldCorners(v);
                 rect.position = Camera.main.WorldToScreenPoint(v[1]);
-                rect.size = Camera.main.WorldToScreenPoint(v[3]) - rect.position;
+                rect.size = (Vector2)Camera.main.WorldToScreenPoint(v[3]) - rect.position;
                 rect.height = -1 * rect.height;
                 rect.position = new Vector2(rect.position.x, Screen.height - rect.position.y);
             }
@@ -224,7 +224,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils
             DateTime date = default;
             return DateTime.TryParse(dateString, out date);
         }
-        public static string TimeSpanToStringWithExplicitUnits(TimeSpan ts, bool displayMS = true, bool displayS = true, bool displayM = true, bool displayH = true)
+        public static string TimeSpanToStringWithExplicitUnits(this TimeSpan ts, bool displayMS = true, bool displayS = true, bool displayM = true, bool displayH = true)
         {
             string cd = "";
             if(ts.Days > 0)
@@ -249,6 +249,26 @@ namespace Assets.LorriTra.Core.Scripts.Utils
             }
 
             return cd;
+        }
+
+        public enum FormatType
+        {
+            Column
+        }
+
+        public enum FormatConfig
+        {
+            NoMajWithJustSDateInStringFormat
+        }
+
+        /// <summary>
+        /// A duration as a clock reading: minutes and seconds ("05:30"), hours first when there are some ("1:05:30").
+        /// </summary>
+        public static string FormatForPie(this TimeSpan time, FormatType type, FormatConfig config)
+        {
+            return time.TotalHours >= 1
+                ? string.Format("{0}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds)
+                : string.Format("{0:00}:{1:00}", time.Minutes, time.Seconds);
         }
 
         public static double SmoothDamp(this double current, double target, ref double currentVelocity, double smoothTime, double maxSpeed, double deltaTime)

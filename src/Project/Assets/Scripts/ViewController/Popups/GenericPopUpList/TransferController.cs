@@ -6,6 +6,7 @@ namespace Assets.Scripts.Game.ViewController.Player
   using Assets.LorriTra.Core.Scripts.Router.Controller;
   using Assets.LorriTra.Core.Scripts.Router.RouterBase;
   using Assets.LorriTra.Core.Scripts.Router;
+  using Assets.LorriTra.Core.Scripts.Utils;
   using Assets.LorriTra.Core.Scripts.Utils.Errors;
   using Assets.Scripts.Game.Data.GameConfigurations.AdsService;
   using Assets.Scripts.Game.Data.GameConfigurations.AdsService.sub;
@@ -85,7 +86,7 @@ namespace Assets.Scripts.Game.ViewController.Player
       m_AvailablePlayersGSH = m_ClubHandler.GetAvailablePlayerInTheMarket(m_CurrentDisplayedBatchRank, m_PlayerToReplace.JerseyNumber, !Mediators.GetMC<CheatMC>().TransferCheated);
 
       m_AvailablePlayersListController = new ListController<PlayerSubGSH, PlayerReplacementSubController>(m_AvailablePlayersGSH, CreateReplacementSubController);
-      LoadDataSubController(m_AvailablePlayersListController, m_View.PlayerList);
+      LoadDataSubController<ListView>(m_AvailablePlayersListController, m_View.PlayerList);
 
       m_View.ReturnButton.onClick.AddListener(CloseTransferMarket);
       m_View.BackToHomeScreenButton.onClick.AddListener(BackToHomeScreen);
@@ -102,7 +103,7 @@ namespace Assets.Scripts.Game.ViewController.Player
       Services.Get<AnalyticsTP>().EventShowScreen(AnalyticsTP.ScreenName.TransfertMarket);
 
       m_View.OnNewBatchPlayerClicked.AddListener(LaunchAd);
-      m_View.StateAdsView = m_IsContextAvailable && m_IsAdWatchingAvailable ? Assets.Scripts.Game.Components.AdsStatesButtons.AdsButtonStates.Available : Assets.Scripts.Game.Components.AdsStatesButtons.AdsButtonStates.None;
+      m_View.StateAdsView = m_IsContextAvailable && m_IsAdWatchingAvailable ? Assets.Scripts.Game.Components.AdsStatesButtons.AdsButtonStates.Ads : Assets.Scripts.Game.Components.AdsStatesButtons.AdsButtonStates.NoAds;
 
     }
 

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.User
         #endregion
 
         #region LevelUp
-        public void LevelUp(int amountOfLevel)
+        public void LevelUp(int amountOfLevel = 1)
         {
             Data.m_Level += amountOfLevel;
             Currency.SetAmount(LorriTra.Addons.Scripts.Data.Currency.CurrencyType.XP, 0);

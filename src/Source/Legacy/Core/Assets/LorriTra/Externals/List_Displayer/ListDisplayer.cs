@@ -156,7 +156,7 @@ namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer
         public string key;
         public SubView subView;
 
-        public ViewSlot(RectTransform element, string key, bool isEmpty, SubView subView = null)
+        public ViewSlot(RectTransform element, string key, bool isEmpty = false, SubView subView = null)
         {
             this.element = element;
             this.key = key;

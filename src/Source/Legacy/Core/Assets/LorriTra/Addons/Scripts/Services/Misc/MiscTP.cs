@@ -29,7 +29,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.Misc
             m_Globaldata = GameSave.GetGSH<Assets.Scripts.Game.Data.GameSaves.GlobalGSH>();
         }
 
-        public void TestShare(Action onShareComplete, string content = "")
+        public void TestShare(Action onShareComplete = null, string content = "")
         {
             UM_iNativeSharingClient sharing_client = UM_SocialService.SharingClient;
             UM_ShareDialogBuilder builder = new UM_ShareDialogBuilder();
