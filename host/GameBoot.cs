@@ -1,5 +1,6 @@
 // The start: builds what Unity's boot scene and assets hold, then lets RouterManager.Awake start the game.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Assets.LorriTra.Core.Scripts.AssetManagement;
@@ -8,6 +9,7 @@ using Assets.LorriTra.Core.Scripts.DataSystem;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig;
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.RouterBase;
+using Assets.Scripts.Game.Data.Sounds;
 using Assets.Scripts.Utils;
 using Assets.Scripts.ViewController;
 using UnityEngine;
@@ -42,8 +44,10 @@ namespace FootballClub.Host
         public static GameBoot Start(string saveFolder, bool testDevice = false)
         {
             Engine.Reset(FindDataPath(), saveFolder);
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-GB");
             Application.advertisingIdentifier = testDevice ? TestDeviceId : "stand-in-device-" + Environment.MachineName;
 
+            Resources.Load<KeySounds>("Sounds/KeySounds");
             GlobalDataManager dataManager = Resources.Load<GlobalDataManager>("Boot/GlobalDataManager");
             foreach (var config in LocalGameConfigurationUtility.GetAllConfigs())
                 dataManager.Config.SetLocalDataToConfig(Path.GetFileNameWithoutExtension(config.Key), config.Value);

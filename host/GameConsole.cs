@@ -23,7 +23,7 @@ namespace FootballClub.Host
 
         public bool QuitRequested { get; private set; }
 
-        public const string Help = "commands: screen | tap NAME | swipe NAME | gui LABEL | wait SECONDS | quit   (NAME may be Parent/Child, and NAME#2 picks the second match)";
+        public const string Help = "commands: screen | tap NAME | swipe NAME | gui LABEL | wait SECONDS | quit   (NAME is an object's name or its shown text; Parent/Child and NAME#2 pick among several)";
 
         /// <summary>Runs one command line and returns what it prints.</summary>
         public string Execute(string line)
@@ -100,10 +100,12 @@ namespace FootballClub.Host
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n)) { pick = n; name = name.Substring(0, hash); }
             if (name.Length == 0) { error = "tap/swipe needs the name of an object on the screen"; return null; }
 
-            List<GameObject> matches = OpenViews().SelectMany(v => Walk(v.transform))
-                .Select(t => t.gameObject)
+            List<GameObject> objects = OpenViews().SelectMany(v => Walk(v.transform)).Select(t => t.gameObject).ToList();
+            List<GameObject> matches = objects
                 .Where(go => go.name == name || (name.Contains("/") && Path(go.transform).EndsWith("/" + name)))
                 .ToList();
+            if (matches.Count == 0)
+                matches = objects.Where(go => TextOf(go) == name).ToList();
             if (matches.Count == 0) { error = "nothing named '" + name + "' on the screen"; return null; }
             if (pick > matches.Count) { error = "only " + matches.Count + " object(s) named '" + name + "'"; return null; }
             GameObject target = matches[pick - 1];
@@ -131,6 +133,8 @@ namespace FootballClub.Host
                     yield return t;
         }
 
+        private static string TextOf(GameObject go) => go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
+
         private static string Path(Transform t) => t.parent == null ? "/" + t.name : Path(t.parent) + "/" + t.name;
 
         public static string Screen()
@@ -143,7 +147,7 @@ namespace FootballClub.Host
                 foreach (Transform t in Walk(view.transform))
                 {
                     GameObject go = t.gameObject;
-                    string label = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
+                    string label = TextOf(go);
                     if (!string.IsNullOrWhiteSpace(label))
                         text.Append("  text   ").Append(go.name).Append(": ").AppendLine(label.Replace("\n", " | "));
                     Toggle toggle = go.GetComponent<Toggle>();

@@ -208,7 +208,8 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         private float m_StartedAt = -1f;
-        public AudioClip clip { get; set; }
+        [SerializeField] private AudioClip m_AudioClip;
+        public AudioClip clip { get => m_AudioClip; set => m_AudioClip = value; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }

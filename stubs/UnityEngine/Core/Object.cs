@@ -296,7 +296,7 @@ namespace UnityEngine
 
         internal IEnumerable<GameObject> Walk(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
+            if (!includeInactive && !m_ActiveSelf) yield break;
             yield return this;
             foreach (Transform child in m_Transform.m_Children.ToArray())
                 foreach (GameObject go in child.m_GameObject.Walk(includeInactive))

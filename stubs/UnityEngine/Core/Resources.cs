@@ -136,7 +136,7 @@ namespace UnityEngine
             if (scriptType != null && typeof(Component).IsAssignableFrom(scriptType)
                 && (type == typeof(Object) || type == typeof(GameObject) || type.IsAssignableFrom(scriptType)))
             {
-                GameObject prefab = Placeholders.Prefab(scriptName, scriptType, Wiring(scriptName));
+                GameObject prefab = Placeholders.Prefab(scriptName, scriptType, Wiring(path) ?? Wiring(scriptName));
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : prefab.GetComponent(scriptType);
             }
             if (type == typeof(Object) || type == typeof(GameObject))
@@ -178,7 +178,8 @@ namespace UnityEngine
             return so;
         }
 
-        internal static void Fill(object target, JObject json)
+        /// <param name="prefab">Where {"$child": name} references are looked up (a prefab being described).</param>
+        internal static void Fill(object target, JObject json, GameObject prefab = null)
         {
             foreach (FieldInfo field in SerializationRules.SerializedFields(target.GetType()))
             {
@@ -187,13 +188,19 @@ namespace UnityEngine
                 if (token == null && key.StartsWith("<") && key.EndsWith(">k__BackingField"))
                     token = json[key.Substring(1, key.IndexOf('>') - 1)];
                 if (token == null) continue;
-                field.SetValue(target, Read(token, field.FieldType));
+                field.SetValue(target, Read(token, field.FieldType, prefab));
             }
         }
 
-        private static object Read(JToken token, Type type)
+        private static object Read(JToken token, Type type, GameObject prefab)
         {
             if (token.Type == JTokenType.Null) return null;
+            if (token is JObject child && child["$child"] != null && prefab != null)
+            {
+                GameObject found = prefab.Walk(true).FirstOrDefault(g => g.name == (string)child["$child"]);
+                Type wanted = child["$type"] != null ? TypeFinder.Find((string)child["$type"]) : type;
+                return found == null ? null : wanted == typeof(GameObject) ? (object)found : found.GetComponent(wanted);
+            }
             if (token is JObject obj && obj["$asset"] != null)
             {
                 Type assetType = obj["$type"] != null ? TypeFinder.Find((string)obj["$type"]) : typeof(Object).IsAssignableFrom(type) ? type : typeof(Object);
@@ -205,14 +212,14 @@ namespace UnityEngine
                 Type element = type.GetElementType();
                 JArray items = (JArray)token;
                 Array array = Array.CreateInstance(element, items.Count);
-                for (int i = 0; i < items.Count; i++) array.SetValue(Read(items[i], element), i);
+                for (int i = 0; i < items.Count; i++) array.SetValue(Read(items[i], element, prefab), i);
                 return array;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 Type element = type.GetGenericArguments()[0];
                 IList list = (IList)Activator.CreateInstance(type);
-                foreach (JToken item in (JArray)token) list.Add(Read(item, element));
+                foreach (JToken item in (JArray)token) list.Add(Read(item, element, prefab));
                 return list;
             }
             if (token is JObject fields && !type.IsPrimitive && type != typeof(string) && !type.IsEnum)
@@ -220,7 +227,7 @@ namespace UnityEngine
                 string typeName = (string)fields["$type"];
                 Type concrete = typeName != null ? TypeFinder.Find(typeName) ?? type : type;
                 object instance = SerializationRules.NewInstance(concrete);
-                Fill(instance, fields);
+                Fill(instance, fields, prefab);
                 return instance;
             }
             if (type.IsEnum) return Enum.ToObject(type, token.ToObject<long>());
@@ -261,6 +268,9 @@ namespace UnityEngine
             foreach (RequireComponent require in type.GetCustomAttributes<RequireComponent>(true))
                 foreach (Type t in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                     if (t != null && !t.IsAbstract) AddBlank(go, t);
+            // As Unity's default controls: a selectable is drawn by an Image on its own object.
+            if (c is Selectable selectable && selectable.targetGraphic == null)
+                selectable.targetGraphic = (Graphic)AddBlank(go, typeof(Image));
             return c;
         }
 
@@ -282,6 +292,8 @@ namespace UnityEngine
                     if (type.IsAbstract || branch.Contains(type) || current is Object o && o) continue;
                     GameObject child = NewChild(owner, field.Name);
                     Component c = AddBlank(child, type);
+                    // A bare UI rect (a slider's fill, a container) is drawn by an Image, as in Unity's default controls.
+                    if (type == typeof(RectTransform)) AddBlank(child, typeof(Image));
                     field.SetValue(target, c);
                     HashSet<Type> inner = new HashSet<Type>(branch) { type };
                     FillFields(child, c, inner);
@@ -319,6 +331,20 @@ namespace UnityEngine
         /// <summary>Applies what only the prefab held: buttons wired to view methods and animation events.</summary>
         private static void Wire(GameObject root, Component script, JObject wiring)
         {
+            if (wiring["children"] is JArray children)
+                foreach (JObject description in children)
+                {
+                    string parentName = (string)description["parent"];
+                    GameObject parent = parentName == null ? root : root.Walk(true).FirstOrDefault(g => g.name == parentName) ?? root;
+                    GameObject child = NewChild(parent, (string)description["name"]);
+                    foreach (JToken component in (JArray)description["components"] ?? new JArray())
+                        AddBlank(child, TypeFinder.Find((string)component));
+                    if (description["position"] is JArray position)
+                        child.transform.localPosition = new Vector3((float)position[0], (float)position[1], 0f);
+                    if (description["active"] != null) child.m_ActiveSelf = (bool)description["active"];
+                }
+            if (wiring["fields"] is JObject fields)
+                AssetFiles.Fill(script, fields, root);
             if (wiring["buttons"] is JObject buttons)
                 foreach (KeyValuePair<string, JToken> pair in buttons)
                 {

@@ -313,8 +313,11 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public RectTransform fillRect { get; set; }
-        public RectTransform handleRect { get; set; }
+        [SerializeField] private RectTransform m_FillRect;
+        [SerializeField] private RectTransform m_HandleRect;
+
+        public RectTransform fillRect { get => m_FillRect; set => m_FillRect = value; }
+        public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
         public Direction direction { get; set; }
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
