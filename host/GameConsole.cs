@@ -45,6 +45,7 @@ namespace FootballClub.Host
                     m_Game.Quit();
                     return "bye";
                 case "help": return Help;
+                case "debugviews": return string.Join("\n", UnityEngine.Object.FindObjectsOfType<MainView>(true).Select(v => v.GetType().Name + " active=" + v.gameObject.activeInHierarchy + " self=" + v.gameObject.activeSelf + " parentActive=" + (v.transform.parent == null ? "none" : v.transform.parent.gameObject.activeInHierarchy.ToString()) + " interactive=" + v.Interactive));
                 default: return "unknown command '" + command + "'; " + Help;
             }
         }
@@ -147,9 +148,16 @@ namespace FootballClub.Host
                 foreach (Transform t in Walk(view.transform))
                 {
                     GameObject go = t.gameObject;
+                    if (t != view.transform && go.GetComponent<MainView>() == null
+                        && go.GetComponent<Assets.LorriTra.Core.Scripts.Router.View.SubViewBehaviour.SubView>() is Component sub)
+                        text.Append(" -- ").Append(go.name).Append(" (").Append(sub.GetType().Name).AppendLine(")");
                     string label = TextOf(go);
                     if (!string.IsNullOrWhiteSpace(label))
                         text.Append("  text   ").Append(go.name).Append(": ").AppendLine(label.Replace("\n", " | "));
+                    Animator animator = go.GetComponent<Animator>();
+                    if (animator != null && animator.parameters.Any(p => animator.GetBool(p.name)))
+                        text.Append("  state  ").Append(go.name).Append(": ")
+                            .AppendLine(string.Join(", ", animator.parameters.Where(p => animator.GetBool(p.name)).Select(p => p.name)));
                     Toggle toggle = go.GetComponent<Toggle>();
                     if (toggle != null)
                         text.Append("  toggle ").Append(go.name).AppendLine(toggle.isOn ? " [on]" : " [off]");

@@ -336,7 +336,13 @@ namespace UnityEngine
                 {
                     string parentName = (string)description["parent"];
                     GameObject parent = parentName == null ? root : root.Walk(true).FirstOrDefault(g => g.name == parentName) ?? root;
-                    GameObject child = NewChild(parent, (string)description["name"]);
+                    GameObject existing = root.Walk(true).FirstOrDefault(g => g != root && g.name == (string)description["name"]);
+                    if (existing != null)
+                    {
+                        existing.transform.m_Parent.m_Children.Remove(existing.transform);
+                        parent.transform.AttachClonedChild(existing.transform);
+                    }
+                    GameObject child = existing ?? NewChild(parent, (string)description["name"]);
                     foreach (JToken component in (JArray)description["components"] ?? new JArray())
                         AddBlank(child, TypeFinder.Find((string)component));
                     if (description["position"] is JArray position)

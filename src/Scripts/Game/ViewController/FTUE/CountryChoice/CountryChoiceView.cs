@@ -107,9 +107,10 @@ namespace Assets.Scripts.Game.ViewController.FTUE.CountryChoice
                 flag.isOn = false;
                 flag.image.sprite = AssetBank.GetAsset<Sprite>("Flag_" + tags.Key);
                 flag.isOn = tags.Key == SelectedTag;
-                flag.onValueChanged.AddListener(delegate { OnSelectFlag(flag, tags.Key); });
+                flag.onValueChanged.AddListener(isOn => { if (isOn) OnSelectFlag(flag, tags.Key); });
                 toggleList.Add(flag);
                 flag.GetComponentInChildren<TextMeshProUGUI>().text = ("Cnt_" + tags.Key).Translate();
+                if (flag.isOn) OnSelectFlag(flag, tags.Key);
                 if (CultureInfoTag == tags.Value)
                 {
                     m_DeviceCountry = flag;

@@ -8,7 +8,11 @@ namespace Assets.LorriTra.Core.Scripts.Router.Controller.Sub
     {
         public Action<SubController> OnDestroy;
 
-        protected SubView m_AssignedView;
+        protected SubView m_AssignedView
+        {
+            get => m_ViewBehaviour as SubView;
+            set => m_ViewBehaviour = value;
+        }
 
         protected RouterManipulator RouterAccess => m_NestContext.m_RouterAccessor;
 
