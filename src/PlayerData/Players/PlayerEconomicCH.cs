@@ -58,7 +58,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Players
 
         public PlayerRankAppearanceSubCH GetAppearancesByRank(int rank)
         {
-            return m_PlayerRankAppearanceHandlers[Mathf.Min(rank, m_PlayerHandlers.Count - 1)];
+            return m_PlayerRankAppearanceHandlers[Mathf.Min(rank, m_PlayerRankAppearanceHandlers.Count - 1)];
         }
 
         public int MaxLevel => m_PlayerLevelingInfos.Count;

@@ -78,7 +78,7 @@ namespace Assets.Scripts.Game.ViewController.Popups.Settings
 
         private void EnableNotifications(bool value)
         {
-            GameSave.GetGSH<LocalUserGSH>().Services.NPPopupStates = value ? Popups.NPPopup.NPPopupView.NPPopupStates.Accepted : Popups.NPPopup.NPPopupView.NPPopupStates.Refused;
+            GameSave.GetGSH<LocalUserGSH>().HasNotifications = value;
             Services.Get<AnalyticsTP>().EventSettingsNotificationStatusUpdated(value);
         }
 

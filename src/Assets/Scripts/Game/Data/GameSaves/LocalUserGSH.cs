@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Game.Data.GameSaves.sub;
+using Assets.Scripts.Game.ViewController.Popups.NPPopup;
 
 
 using Assets.LorriTra.Core.Scripts.DataSystem.GameSave.GSHGeneric;
@@ -47,7 +48,15 @@ namespace Assets.Scripts.Game.Data.GameSaves
 		public GDPRState GDPRState
 		{
 			get { return Data.m_GDPRState; }
-			set { Data.m_GDPRState = value; }
+			set
+			{
+				GDPRState previous = Data.m_GDPRState;
+				Data.m_GDPRState = value;
+				if (previous != value)
+				{
+					OnGDPRStateChanged?.Invoke(value);
+				}
+			}
 		}
 
 		public string LanguageKey
@@ -106,6 +115,20 @@ namespace Assets.Scripts.Game.Data.GameSaves
 			}
 		}
 		
+		public bool HasNotifications
+		{
+			get { return Services.NPPopupStates == NPPopupView.NPPopupStates.Accepted; }
+			set
+			{
+				bool previous = HasNotifications;
+				Services.NPPopupStates = value ? NPPopupView.NPPopupStates.Accepted : NPPopupView.NPPopupStates.Refused;
+				if (previous != value)
+				{
+					OnNotificationsStateChange?.Invoke(value);
+				}
+			}
+		}
+
 		public bool HasSFX
 		{
 			get { return Data.m_HasSFX; }

@@ -39,7 +39,7 @@ namespace Assets.LorriTra.Core.Scripts.Localization
 
         public bool HasKey(string pKey)
         {
-            return m_KeyToObj.ContainsKey(pKey);
+            return m_KeyToObj.ContainsKey(pKey.ToLowerInvariant());
         }
 
         public void MapKeys()

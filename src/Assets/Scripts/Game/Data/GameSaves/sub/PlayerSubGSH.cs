@@ -11,6 +11,7 @@ using Assets.Scripts.Game.Data.GameConfigurations.Players;
 using UnityEngine;
 using Assets.Scripts.Game.Data.GameConfigurations.Players.sub;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
+using Assets.Scripts.Game.Data.GameConfigurations.Team;
 using Assets.Scripts.Game.Data.GameConfigurations.Team.sub;
 
 namespace Assets.Scripts.Game.Data.GameSaves.sub
@@ -194,6 +195,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub
             Club = MainHandler.GetClubOfAPlayer(this);
             if (Club)
                 ConfigPosition = Club.GetPositionsSpecsByJerseyNumber(JerseyNumber);
+            ComputeRating();
         }
 
         public void LevelUp(int amountOfLevel)
@@ -230,8 +232,22 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub
             RefreshGenerationDate(DorrobexDate.Now);
         }
 
+        /// <summary>
+        /// Rank base rating plus, per skill, its position factors weighted by the rank's increase value.
+        /// </summary>
         public void ComputeRating()
         {
+            if (ConfigPosition == null) return;
+            PlayerEconomicSubCH rankConfig = ConfigEconomic.GetSpecsByRank(Rank);
+            TeamEconomicCH teamConfig = Config.GetCH<TeamEconomicCH>();
+            double rating = rankConfig.RatingBaseValue;
+            for (int i = 0; i < SkillCount; i++)
+            {
+                PositionsFactorsSubCH factors = teamConfig.GetPositionFactorsByID(ConfigPosition.FactorsIds[i]);
+                rating += rankConfig.RatingIncreaseValue * (factors.FootBallSkillRatingBaseFactor + factors.FootBallSkillRatingIncreaseFactor * (GetSkillLevel(i) - 1));
+            }
+            Data.m_Rating = (int)Math.Floor(rating);
+            OnRateChange?.Invoke(Data.m_Rating);
         }
 
         public int SkillCount => Data.m_Skills.Count;

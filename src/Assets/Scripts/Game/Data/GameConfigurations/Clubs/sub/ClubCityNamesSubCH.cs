@@ -30,11 +30,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Clubs.sub
         {
             get
             {
-                for (int i = 0; i < Data.m_ClubCities.Length; i++)
-                {
-                    Data.m_ClubCities[i] = Data.m_ClubCities[i].Translate();
-                }
-                return Data.m_ClubCities.ToArray();
+                return Data.m_ClubCities.Select(city => city.Translate()).ToArray();
             }
         }
 

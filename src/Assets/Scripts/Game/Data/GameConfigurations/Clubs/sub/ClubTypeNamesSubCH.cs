@@ -17,11 +17,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Clubs.sub
         {
             get
             {
-                for (int i = 0; i < Data.m_ClubTypes.Length; i++)
-                {
-                    Data.m_ClubTypes[i] = Data.m_ClubTypes[i].Translate();
-                }
-                return Data.m_ClubTypes.ToArray();
+                return Data.m_ClubTypes.Select(type => type.Translate()).ToArray();
             }
         }
 

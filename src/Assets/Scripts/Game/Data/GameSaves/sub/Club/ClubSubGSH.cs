@@ -173,12 +173,12 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
             // create missing variable
             var cityNamesSubCH = ClubConfig.GetClubCityNamesByCountryCode(CountryTag);
             var appearance = (ClubAppearance) data.m_Appearance;
-            appearance.m_TypeName = string.IsNullOrEmpty(TypeName)
+            appearance.m_TypeName = string.IsNullOrEmpty(appearance.m_TypeName)
                 ? cityNamesSubCH?.ClubTypeNames.ClubTypes.FirstOrDefault()
-                : TypeName;
-            appearance.m_CityName = string.IsNullOrEmpty(CityName)
+                : appearance.m_TypeName;
+            appearance.m_CityName = string.IsNullOrEmpty(appearance.m_CityName)
                 ? cityNamesSubCH?.ClubCities.FirstOrDefault()
-                : CityName;
+                : appearance.m_CityName;
             appearance.m_LogoKey = string.IsNullOrEmpty(LogoKey)
                 ? ClubConfig.m_ClubLogoAppearanceHandler.LogoKeys.FirstOrDefault()
                 : LogoKey;
@@ -257,6 +257,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
             var replacementIndex = m_AvailablePlayers.IndexOf(oldPlayer);
             m_AvailablePlayers[replacementIndex] = newPlayer;
             Data.m_AvailablePlayers[replacementIndex] = newPlayer.PlayerData;
+            newPlayer.OnRateChange += rating => { ComputeRating(); };
             newPlayer.RefreshPosition();
             OnReplacePlayer?.Invoke(oldPlayer, newPlayer);
         }
@@ -264,7 +265,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
         public void ComputeRating()
         {
             double value = m_AvailablePlayers.Sum(gsh => gsh.Rating);
-            Data.m_Rating = (int) Math.Floor(ConfigEconomicOrder.BaseRatingValue + value / m_AvailablePlayers.Count);
+            Data.m_Rating = (int) Math.Floor(ConfigEconomicOrder.BaseRatingValue + value / Math.Max(1, m_AvailablePlayers.Count));
         }
 
         public PositionsEconomicsSubCH GetPositionsSpecsByJerseyNumber(int jerseyNumber)
@@ -353,6 +354,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
                 data.m_JerseyNumber = i;
                 Data.m_AvailablePlayers.Add(data);
                 var gsh = new PlayerSubGSH(data, Context, MainHandler);
+                gsh.OnRateChange += rating => { ComputeRating(); };
                 m_AvailablePlayers.Add(gsh);
                 gsh.BuildData<PlayerSubGSH>();
             }

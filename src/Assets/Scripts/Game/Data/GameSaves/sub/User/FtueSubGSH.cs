@@ -57,7 +57,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.User
         public async void ClearCurrentFtueCheck(bool immediate = false)
         {
             if(!immediate)
-                await Task.Delay((int)ConfigFtue.DelayBetweenHelpers * 1000);
+                await Task.Delay((int)ConfigFtue.DelayBetweenHelpers);
             FtueCheckInProgress = null;
             OnStepAvailable?.Invoke();
         }
