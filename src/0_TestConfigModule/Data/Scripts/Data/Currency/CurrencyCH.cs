@@ -30,7 +30,7 @@ namespace Assets.LorriTra.Addons.Scripts.Data.Currency
 
         public CurrencyDisplaySubCH GetDisplayingSpecsByExposant(int exposant)
         {
-            return m_DisplayCurrencyHandlers[Mathf.Clamp(exposant, 0, m_DisplayCurrencyHandlers.Count - 1)];
+            return m_DisplayCurrencyHandlers[Mathf.Min(exposant, m_DisplayCurrencyHandlers.Count - 1)];
         }
     }
 }

@@ -81,7 +81,7 @@ namespace Assets.LorriTra.Addons.Scripts.Data.Currency
 
             if(value < 1)
             {
-                exposant++;
+                exposant = 0;
             }
 
             CurrencyDisplaySubCH displayingHandler = ConfigCurrency.GetDisplayingSpecsByExposant(exposant);

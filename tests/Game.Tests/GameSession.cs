@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using Assets.LorriTra.Core.Scripts.DataSystem.HandlerGeneric;
+using Assets.LorriTra.Core.Scripts.Router;
+using Assets.Scripts.Game.Data.GameSaves;
+using FootballClub.Host;
+using UnityEngine.StandIn;
+
+namespace Game.Tests
+{
+    /// <summary>The game booted as the host boots it, on a fresh save folder, driven through the host's console.</summary>
+    public sealed class GameSession : IDisposable
+    {
+        private readonly bool m_TestDevice;
+        private GameConsole m_Console;
+
+        public string SaveFolder { get; }
+
+        private GameSession(string saveFolder, bool testDevice)
+        {
+            SaveFolder = saveFolder;
+            m_TestDevice = testDevice;
+            Boot();
+        }
+
+        public static GameSession Start(bool testDevice = false) =>
+            new GameSession(Path.Combine(Path.GetTempPath(), "footballclub-test-" + Guid.NewGuid().ToString("N")), testDevice);
+
+        private void Boot() => m_Console = new GameConsole(GameBoot.Start(SaveFolder, m_TestDevice));
+
+        /// <summary>Quits and launches the game again on the same save.</summary>
+        public void Restart()
+        {
+            m_Console.Execute("quit");
+            Boot();
+        }
+
+        public string Run(string command) => m_Console.Execute(command);
+
+        public string Screen => GameConsole.Screen();
+
+        public bool WaitFor(Func<bool> condition, float timeoutSeconds = 15f) => Engine.RunUntil(condition, timeoutSeconds);
+
+        public bool WaitForScreen(string text, float timeoutSeconds = 15f) => WaitFor(() => Screen.Contains(text), timeoutSeconds);
+
+        public Router Router => UnityEngine.Object.FindObjectOfType<Router>();
+
+        public GlobalGSH Global => Router.GlobalData.GameSave.GetGSH<GlobalGSH>();
+
+        public LocalUserGSH LocalUser => Router.GlobalData.GameSave.GetGSH<LocalUserGSH>();
+
+        public T Config<T>() where T : ModelHandlerSO => Router.GlobalData.Config.GetCH<T>();
+
+        /// <summary>First launch: accepts GDPR, picks a country and validates; Home is open after.</summary>
+        public void ChooseCountry(string country)
+        {
+            if (!WaitForScreen("CountryChoiceView")) throw new TimeoutException("CountryChoice did not open:\n" + Screen);
+            if (Screen.Contains("GDPRView")) Run("tap m_AgreeButton");
+            Run("tap " + country);
+            Run("tap m_ValidateButton");
+            if (!WaitForScreen("(HomeView)")) throw new TimeoutException("Home did not open:\n" + Screen);
+        }
+
+        public void Dispose()
+        {
+            m_Console.Execute("quit");
+            try { Directory.Delete(SaveFolder, true); } catch (IOException) { }
+        }
+    }
+}
