@@ -9,6 +9,7 @@ using Assets.LorriTra.Core.Scripts.DataSystem;
 using Assets.LorriTra.Core.Scripts.DataSystem.GameConfig;
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.RouterBase;
+using Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals;
 using Assets.Scripts.Game.Data.Sounds;
 using Assets.Scripts.Utils;
 using Assets.Scripts.ViewController;
@@ -41,7 +42,8 @@ namespace FootballClub.Host
         }
 
         /// <summary>Starts a fresh engine on this thread and boots the game with the save kept in <paramref name="saveFolder"/>.</summary>
-        public static GameBoot Start(string saveFolder, bool testDevice = false)
+        /// <param name="pingUrl">Where the game pings to know it is online (the configuration's address when null).</param>
+        public static GameBoot Start(string saveFolder, bool testDevice = false, string pingUrl = null)
         {
             Engine.Reset(FindDataPath(), saveFolder);
             CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-GB");
@@ -51,6 +53,8 @@ namespace FootballClub.Host
             GlobalDataManager dataManager = Resources.Load<GlobalDataManager>("Boot/GlobalDataManager");
             foreach (var config in LocalGameConfigurationUtility.GetAllConfigs())
                 dataManager.Config.SetLocalDataToConfig(Path.GetFileNameWithoutExtension(config.Key), config.Value);
+            if (pingUrl != null)
+                dataManager.Config.GetCH<ServiceGlobalsCH>().Data.m_PingURL = pingUrl;
 
             GameObject routerManager = new GameObject("RouterManager");
             routerManager.SetActive(false);

@@ -13,15 +13,18 @@ namespace FootballClub.Host
         {
             string saveFolder = Environment.GetEnvironmentVariable("FOOTBALLCLUB_SAVE")
                                 ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FootballClub");
-            bool testDevice = false;
+            bool testDevice = false, offline = false;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--save" && i + 1 < args.Length) saveFolder = args[++i];
                 else if (args[i] == "--test-device") testDevice = true;
-                else { Console.Error.WriteLine("unknown option " + args[i] + "; options: --save DIR, --test-device"); return 2; }
+                else if (args[i] == "--offline") offline = true;
+                else { Console.Error.WriteLine("unknown option " + args[i] + "; options: --save DIR, --test-device, --offline"); return 2; }
             }
 
-            GameBoot game = GameBoot.Start(saveFolder, testDevice);
+            // The device's network: a server on this machine answers the game's online ping (none with --offline).
+            using LoopbackServer network = offline ? null : LoopbackServer.Start();
+            GameBoot game = GameBoot.Start(saveFolder, testDevice, network?.Url ?? "http://127.0.0.1:9/");
             GameConsole console = new GameConsole(game);
             Console.WriteLine("Football Club started (save: " + saveFolder + "). " + GameConsole.Help);
 

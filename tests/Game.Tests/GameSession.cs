@@ -12,21 +12,24 @@ namespace Game.Tests
     public sealed class GameSession : IDisposable
     {
         private readonly bool m_TestDevice;
+        private readonly string m_PingUrl;
         private GameConsole m_Console;
 
         public string SaveFolder { get; }
 
-        private GameSession(string saveFolder, bool testDevice)
+        private GameSession(string saveFolder, bool testDevice, string pingUrl)
         {
             SaveFolder = saveFolder;
             m_TestDevice = testDevice;
+            m_PingUrl = pingUrl;
             Boot();
         }
 
-        public static GameSession Start(bool testDevice = false) =>
-            new GameSession(Path.Combine(Path.GetTempPath(), "footballclub-test-" + Guid.NewGuid().ToString("N")), testDevice);
+        /// <param name="pingUrl">Where the online ping goes; by default a closed port on this machine (offline).</param>
+        public static GameSession Start(bool testDevice = false, string pingUrl = "http://127.0.0.1:9/") =>
+            new GameSession(Path.Combine(Path.GetTempPath(), "footballclub-test-" + Guid.NewGuid().ToString("N")), testDevice, pingUrl);
 
-        private void Boot() => m_Console = new GameConsole(GameBoot.Start(SaveFolder, m_TestDevice));
+        private void Boot() => m_Console = new GameConsole(GameBoot.Start(SaveFolder, m_TestDevice, m_PingUrl));
 
         /// <summary>Quits and launches the game again on the same save.</summary>
         public void Restart()

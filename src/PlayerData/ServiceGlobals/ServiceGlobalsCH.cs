@@ -73,6 +73,8 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals
             return m_GDPRTypeHandler[ID];
         }
 
+        public string PingURL => Data.m_PingURL;
+
         public bool IsTestDevice(string advertisingID)
         {
             return null != m_TestDeviceIDHandler.Find(s => s.AdvertisingId == advertisingID && s.IsTestDevice);
@@ -107,5 +109,10 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals
         public List<NotificationTimeRangesSubCHData> m_NotificationTimeRanges;
 
         public List<PopupDisplayPrioritiesSubCHData> m_PopupDisplayPriorities;
+
+        /// <summary>
+        /// Address pinged to know whether the device is online
+        /// </summary>
+        public string m_PingURL = "http://google.com";
     }
 }

@@ -69,6 +69,7 @@ namespace Assets.Scripts.Game.MediatorControllers
 
             m_ServiceSubData = GameSave.GetGSH<LocalUserGSH>().Services;
             m_ServiceGlobalCH = Config.GetCH<ServiceGlobalsCH>();
+            m_PingURL = m_ServiceGlobalCH.PingURL;
 
             PopupDisplayPrioritiesSubCH MainPriorityData = m_ServiceGlobalCH.m_PopupDisplayPrioritiesHandler[(int)PopupType.AppRating];
             PopupProperties AppRatingProperties = new PopupProperties(CanAppRatingPopupBeShown, ShowAppRating, MainPriorityData);
