@@ -15,6 +15,7 @@ using SA.Android.App;
 using SA.CrossPlatform.Notifications;
 using SA.CrossPlatform.Social;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -94,7 +95,7 @@ namespace Game.Tests
 
             misc.ShowAppRating();
             Assert.True(game.WaitFor(() => AN_Activity.StartedIntents.Count > intents));
-            Assert.Contains("market://details?id=" + Application.identifier, AN_Activity.StartedIntents.Last().Data.ToString());
+            Assert.Contains("market://details?id=" + Application.identifier, AN_Activity.StartedIntents.Last().Data.OriginalString);
 
             misc.RemoveNotifs();
             misc.ScheduleNotification("Come back!", 60, "Club");
@@ -116,11 +117,13 @@ namespace Game.Tests
                 GoogleDriveResult result = null;
                 string error = null;
                 GoogleDriveHelper.GetJsonContentByPath("Configs/Clubs.json", r => result = r, e => error = e);
+                Engine.RunUntil(() => result != null || error != null, 5f);
                 Assert.Null(error);
                 Assert.Equal("{\"m_ClubAtStart\":1}", result.value);
                 Assert.Contains("\"driveId\"", result.AddFileIDToJsonFields());
 
                 GoogleDriveHelper.GetJsonContentByPath("Configs/Missing.json", r => result = null, e => error = e);
+                Engine.RunUntil(() => error != null, 5f);
                 Assert.NotNull(error);
             }
             finally
