@@ -40,7 +40,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewClubIsSavedThroughPlayerPrefsAndComesBackAfterARestart()
+        public void NewClubIsSavedThroughPlayerPrefsAndTheNextLaunchOpensHomeWithIt()
         {
             using GameSession game = GameSession.Start();
             game.ChooseCountry("France");
@@ -55,6 +55,10 @@ namespace Game.Tests
             game.Restart();
 
             Assert.True(game.WaitForScreen("(HomeView)"));
+            Assert.DoesNotContain("(CountryChoiceView)", game.Screen);
+            Assert.Contains("(HeaderView)", game.Screen);
+            Assert.Contains("(FooterView)", game.Screen);
+            Assert.True(game.WaitFor(() => game.Screen.Split('\n').Count(l => l.Contains("(PlayerCardSubView)")) == 11));
             var reloaded = game.Global.m_ActiveClubsHandlers[0];
             Assert.Equal("FR", reloaded.CountryTag);
             Assert.Equal(squad, reloaded.m_AvailablePlayers.Select(p => p.ShortedName + "/" + p.Rank + "/" + p.JerseyNumber).ToArray());

@@ -1,0 +1,42 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Assets.Scripts.Game.MediatorControllers;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The start, as `dotnet run --project host` runs it.</summary>
+    public class BootTests
+    {
+        [Fact]
+        public void FirstLaunchLoadsThenAsksForConsentAndACountry()
+        {
+            using GameSession game = GameSession.Start();
+            string loading = "";
+            Assert.True(game.WaitFor(() => Regex.IsMatch(loading = game.Screen, @"m_PercentageTxt: \d+%(.|\n)*m_QuoteText: \w")));
+            Assert.StartsWith("== PreLoad (PreLoadView)", loading);
+
+            Assert.True(game.WaitForScreen("(CountryChoiceView)"));
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(PreLoadView)")));
+            string screen = game.Screen;
+            Assert.Contains("(GDPRView)", screen);
+            Assert.Contains("(SoundManagerView)", screen);
+            Assert.Contains("Label: France", screen);
+            Assert.Contains("Label: Spain", screen);
+            Assert.Contains("Label: United Kingdom", screen);
+            Assert.NotNull(game.Router.m_ControllerMediators.GetMC<ServicesMC>());
+        }
+
+        [Fact]
+        public void MistakesOnTheConsoleAreReportedAndTheGameGoesOn()
+        {
+            using GameSession game = GameSession.Start();
+            Assert.True(game.WaitForScreen("(CountryChoiceView)"));
+            Assert.Equal("nothing named 'Brazil' on the screen", game.Run("tap Brazil"));
+            Assert.StartsWith("unknown command 'jump'", game.Run("jump"));
+            Assert.StartsWith("wait needs a number", game.Run("wait soon"));
+            Assert.Equal("tapped m_AgreeButton", game.Run("tap m_AgreeButton"));
+            Assert.DoesNotContain("(GDPRView)", game.Screen);
+        }
+    }
+}
