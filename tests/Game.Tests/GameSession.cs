@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Assets.LorriTra.Core.Scripts.DataSystem.HandlerGeneric;
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.Scripts.Game.Data.GameSaves;
@@ -42,6 +43,14 @@ namespace Game.Tests
 
         public string Screen => GameConsole.Screen();
 
+        /// <summary>Taps NAME as soon as it is on the screen and takes touches, as a player waits for it.</summary>
+        public void Tap(string name, float timeoutSeconds = 15f)
+        {
+            string result = "";
+            if (!WaitFor(() => (result = Run("tap " + name)).StartsWith("tapped"), timeoutSeconds))
+                throw new TimeoutException(result + "\n" + Screen);
+        }
+
         public bool WaitFor(Func<bool> condition, float timeoutSeconds = 15f) => Engine.RunUntil(condition, timeoutSeconds);
 
         public bool WaitForScreen(string text, float timeoutSeconds = 15f) => WaitFor(() => Screen.Contains(text), timeoutSeconds);
@@ -58,10 +67,11 @@ namespace Game.Tests
         public void ChooseCountry(string country)
         {
             if (!WaitForScreen("CountryChoiceView")) throw new TimeoutException("CountryChoice did not open:\n" + Screen);
-            if (Screen.Contains("GDPRView")) Run("tap m_AgreeButton");
-            Run("tap " + country);
-            Run("tap m_ValidateButton");
-            if (!WaitForScreen("(HomeView)")) throw new TimeoutException("Home did not open:\n" + Screen);
+            if (Screen.Contains("GDPRView")) Tap("m_AgreeButton");
+            Tap(country);
+            Tap("m_ValidateButton");
+            if (!WaitFor(() => Screen.Split('\n').Count(l => l.Contains("(PlayerCardSubView)")) == 11))
+                throw new TimeoutException("Home did not open with its cards:\n" + Screen);
         }
 
         public void Dispose()

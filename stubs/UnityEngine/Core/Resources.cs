@@ -147,7 +147,7 @@ namespace UnityEngine
             return null;
         }
 
-        private static JObject Wiring(string prefabName)
+        internal static JObject Wiring(string prefabName)
         {
             if (s_Wiring == null)
             {
@@ -297,6 +297,8 @@ namespace UnityEngine
                     field.SetValue(target, c);
                     HashSet<Type> inner = new HashSet<Type>(branch) { type };
                     FillFields(child, c, inner);
+                    JObject wiring = Resources.Wiring(type.Name);
+                    if (wiring != null) Wire(child, c, wiring);
                 }
                 else if (typeof(Object).IsAssignableFrom(type))
                 {
@@ -343,8 +345,11 @@ namespace UnityEngine
                         parent.transform.AttachClonedChild(existing.transform);
                     }
                     GameObject child = existing ?? NewChild(parent, (string)description["name"]);
+                    Component last = null;
                     foreach (JToken component in (JArray)description["components"] ?? new JArray())
-                        AddBlank(child, TypeFinder.Find((string)component));
+                        last = AddBlank(child, TypeFinder.Find((string)component));
+                    if (description["fields"] is JObject componentFields && last != null)
+                        AssetFiles.Fill(last, componentFields, root);
                     if (description["position"] is JArray position)
                         child.transform.localPosition = new Vector3((float)position[0], (float)position[1], 0f);
                     if (description["active"] != null) child.m_ActiveSelf = (bool)description["active"];

@@ -145,13 +145,15 @@ namespace Assets.Scripts.Game.MediatorControllers
             double timeSinceLastGeneration = DorrobexDate.GetElapsedTime(player.LastGenerationRevenue, referenceDate);
 
             double afkFactor = m_DeltaSinceLastPresence > ConfigsEconomicGlobals.AFKStartDuration ? ConfigsEconomicGlobals.GetAFKFactor(m_DeltaSinceLastPresence) : 1;
+            bool isAfk = afkFactor < 1;
 
-            if (afkFactor < 1)
+            if (isAfk)
                 afkFactor *= player.ConfigEconomicRank.AFKIncomeRateFactor * club.ConfigEconomicOrder.AFKIncomeRateFactor;
 
             double generationDelayTimeContext = player.GenerationDelayContext * club.FrenzyGenerationDelayFactor;
 
-            player.GenerationProgression = (float)((timeSinceLastGeneration % generationDelayTimeContext) / generationDelayTimeContext); // for UI
+            if (isTrueGeneration)
+                player.GenerationProgression = (float)((timeSinceLastGeneration % generationDelayTimeContext) / generationDelayTimeContext); // for UI
 
             double amount = 0;
             if (generationDelayTimeContext <= timeSinceLastGeneration)
@@ -161,14 +163,14 @@ namespace Assets.Scripts.Game.MediatorControllers
 
                 double amountWithBoost = 0;
 
-                if (afkFactor < 1)
+                if (isAfk)
                     amountWithBoost = rawAmount * afkFactor * player.ConfigLevel.IncomeAFKBoost;
                 else
                     amountWithBoost = rawAmount * player.ConfigLevel.IncomeBoost;
 
 
                 // Global boost
-                double durationWithoutBoost = timeSinceLastGeneration - GlobalGameData.GlobalBoost.OverDuration;
+                double durationWithoutBoost = timeSinceLastGeneration - GlobalGameData.GlobalBoost.OverDuration / 1000.0;
                 double durationWithBoostRatio = Math.Max(durationWithoutBoost / timeSinceLastGeneration, 0);
 
                 double elementGlobalBoost = (1f + (GlobalGameData.GlobalBoost.BoostFactor - 1f) * durationWithBoostRatio);

@@ -56,12 +56,7 @@ namespace Assets.Scripts.Game.Data.GameSaves
 			get { return Data.m_AfkRevenueAmount; }
 			set
 			{
-				double previous = Data.m_AfkRevenueAmount;
 				Data.m_AfkRevenueAmount = value;
-				if (previous != value && value > 0)
-				{
-					OnAfkTimeChanged?.Invoke();
-				}
 			}
 		}
 

@@ -64,6 +64,7 @@ namespace Assets.Scripts.Game.ViewController.Home.sub
                 if (interestPoints.Count == 0)
                 {
                     yield return new WaitForSeconds(switchTime);
+                    interestPoints = refreshArrayMethod.Invoke();
                     continue;
                 }
 
@@ -74,7 +75,7 @@ namespace Assets.Scripts.Game.ViewController.Home.sub
 
                 m_HelperContainer.position = interestPoints[++index % interestPoints.Count].position;
 
-                if (index == 0)
+                if (index % interestPoints.Count == 0)
                 {
                     interestPoints = refreshArrayMethod.Invoke();
                 }

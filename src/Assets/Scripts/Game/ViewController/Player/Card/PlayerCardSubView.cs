@@ -307,7 +307,7 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
 
             if(amountXPToCollect > 0)
             {
-                MoneyAttractParticleLifeCycle newAttractFx2 = Object.Instantiate(this.AssetBank.GetAsset<MoneyAttractParticleLifeCycle>(m_FXAssetKeyXP, this.transform));
+                MoneyAttractParticleLifeCycle newAttractFx2 = Object.Instantiate(this.AssetBank.GetAsset<MoneyAttractParticleLifeCycle>(m_FXAssetKeyXP), this.transform);
                 var particleXPValues = ((GlobalGFCMediatorView)GlobalMediator).GetCurrencyColliderAndAttractors(CurrencyType.XP);
                 newAttractFx2.Initialize(particleXPValues?.Item1, particleXPValues?.Item2,  factorJuicy, amountXPToCollect, ((GlobalGFCMediatorView)GlobalMediator).OnCollectParticleXP);
                 newAttractFx2.transform.position = m_FXRecoltStartPosition?.position ?? transform.position;

@@ -160,8 +160,8 @@ namespace Assets.Scripts.ViewController.Home
         {
             base.Display(instant);
 
-            SetModeHome(true);
             m_LayerID = m_MainCanvas.sortingLayerID;
+            SetModeHome(true);
 
             ((GlobalGFCMediatorView)GlobalMediator).AddCurrencyColliderAndAttractors(CurrencyType.SC, new Tuple<Collider, List<ParticleSystemForceField>>(m_SCAttractCollider, m_SCAttractForceFields));
             ((GlobalGFCMediatorView)GlobalMediator).AddCurrencyColliderAndAttractors(CurrencyType.XP, new Tuple<Collider, List<ParticleSystemForceField>>(m_XPAttractCollider, m_XPAttractForceFields));

@@ -72,7 +72,7 @@ namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer
         {
             foreach (var obj in gameObject.transform)
             {
-                if (obj is SubView subView)
+                if (((Transform)obj).GetComponent<SubView>() is SubView subView)
                 {
                     subView.Dispose(true);
                 }
