@@ -74,6 +74,14 @@ namespace Game.Tests
                 throw new TimeoutException("Home did not open with its cards:\n" + Screen);
         }
 
+        /// <summary>Taps an FTUE player's card and buys the first player the market offers; back on Home after.</summary>
+        public void BuyFirstPlayer()
+        {
+            Tap("m_PlayerDetailsButton#2");
+            Tap("m_BuyButton#1");
+            if (!WaitFor(() => !Screen.Contains("(TransferView)"))) throw new TimeoutException("Transfer did not close:\n" + Screen);
+        }
+
         public void Dispose()
         {
             m_Console.Execute("quit");

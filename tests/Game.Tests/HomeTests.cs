@@ -1,31 +1,93 @@
+using System;
+using System.IO;
 using System.Linq;
 using Assets.LorriTra.Addons.Scripts.Data.Currency;
+using Assets.LorriTra.Addons.Scripts.Services.Ads;
+using Assets.Scripts.Game.Data.GameConfigurations.AdsService;
+using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
+using Assets.Scripts.Game.Data.GameConfigurations.Globals;
 using Assets.Scripts.Game.Data.GameSaves.sub;
+using Assets.Scripts.Game.MediatorControllers;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The core loop on Home: buying a first player, revenue, collecting.</summary>
+    /// <summary>First play: country choice, Home, revenue and collecting, Header, Footer, AFK return, ad boost.</summary>
     public class HomeTests
     {
+        [Fact]
+        public void CountryChoiceConfirmsTheTappedFlagAndValidatingSetsUpTheClub()
+        {
+            using GameSession game = GameSession.Start();
+            Assert.True(game.WaitForScreen("(CountryChoiceView)"));
+            game.Tap("m_AgreeButton");
+            game.Tap("Spain");
+            Assert.Contains("m_ConfirmContent: Country: Spain. Confirm?", game.Screen);
+            Assert.Contains("m_ViewAnimator: ShowConfirmationPopup", game.Screen);
+            game.Tap("m_CancelButton");
+            Assert.DoesNotContain("ShowConfirmationPopup", game.Screen);
+            game.Tap("France");
+            Assert.Contains("m_ConfirmContent: Country: France. Confirm?", game.Screen);
+            Assert.Contains("[on]\n  text   Label: France", game.Screen);
+            Assert.Contains("[off]\n  text   Label: Spain", game.Screen);
+            Assert.Contains("[off]\n  text   Label: United Kingdom", game.Screen);
+
+            game.Tap("m_ValidateButton");
+            Assert.True(game.WaitForScreen("(HomeView)"));
+            FtueCH ftue = game.Config<FtueCH>();
+            var club = game.Global.m_ActiveClubsHandlers[0];
+            Assert.Equal("FR", club.CountryTag);
+            Assert.Equal(11, club.m_AvailablePlayers.Count);
+            Assert.Equal(ftue.FormationID, club.FormationID);
+            Assert.Equal(ftue.ClubAppearance.m_LogoKey, club.Appearance.m_LogoKey);
+            Assert.Equal(ftue.InitialSC, game.Global.User.Currency.GetAmount(CurrencyType.SC));
+            Assert.True(game.Global.Ftue.GetFtueCheck(FtueCheckTypes.CountrySelection).IsCompleted);
+        }
+
+        [Fact]
+        public void SquadCardsShowTheirPlayersAndTheFormationUnlocksMovesTheCardsAndIsSaved()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            var club = game.Global.m_ActiveClubsHandlers[0];
+            foreach (PlayerSubGSH player in club.m_AvailablePlayers)
+                Assert.Contains("m_PlayerName: " + player.ShortedName + "\n", game.Screen);
+            Assert.DoesNotContain("4-3-3 Attack", game.Screen);
+            FtueManagementMC ftue = game.Router.m_ControllerMediators.GetMC<FtueManagementMC>();
+            Assert.True(game.WaitFor(() => ftue.CurrentFtueStep?.Type == FtueCheckTypes.BuyPlayer));
+
+            game.BuyFirstPlayer();
+            Assert.True(game.WaitForScreen("Label: 4-3-3 Attack"), game.Screen);
+            var card = game.Router.GetComponentsInChildren<Assets.Scripts.Game.ViewController.Player.Card.PlayerCardSubView>()
+                .First(c => c.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == club.m_AvailablePlayers[10].ShortedName));
+            UnityEngine.Vector3 before = card.transform.position;
+            game.Tap("4-3-3 Attack");
+            Assert.True(game.WaitFor(() => card.transform.position != before));
+            int formation = club.FormationID;
+            Assert.NotEqual(game.Config<FtueCH>().FormationID, formation);
+            game.Run("wait 2.5");
+            Assert.Contains("\\\"m_FormationID\\\":" + formation, File.ReadAllText(Path.Combine(game.SaveFolder, "PlayerPrefs.json")));
+        }
+
         [Fact]
         public void BoughtPlayerEarnsMoneyThatASwipeCollectsIntoTheClubsCurrency()
         {
             using GameSession game = GameSession.Start();
             game.ChooseCountry("France");
-            game.Tap("m_PlayerDetailsButton#2");
-            game.Tap("m_BuyButton#1");
-            Assert.True(game.WaitFor(() => !game.Screen.Contains("(TransferView)")));
+            game.BuyFirstPlayer();
             PlayerSubGSH bought = game.Global.m_ActiveClubsHandlers[0].m_AvailablePlayers.Single(p => !p.IsFtuePlayer);
             Assert.True(game.WaitFor(() => bought.AvailableAmount > 0, 12));
-            Assert.True(game.WaitFor(() => CardText(game, bought.ShortedName, "m_SoftCurrencyAmount") != "0"), game.Screen);
+            Assert.True(game.WaitFor(() => CardText(game, bought.ShortedName, "m_SoftCurrencyAmount") != "0"));
 
             double before = game.Global.User.Currency.GetAmount(CurrencyType.SC);
             double pending = bought.AvailableAmount;
             game.Run("swipe " + bought.ShortedName);
             Assert.Equal(0, bought.AvailableAmount);
-            Assert.InRange(game.Global.User.Currency.GetAmount(CurrencyType.SC) - before, pending, pending + 1);
-            Assert.True(game.WaitFor(() => game.Screen.Contains("m_CurrencySC: " + game.Global.User.Currency.GetDisplayForm(game.Global.User.Currency.GetAmount(CurrencyType.SC)))), game.Screen);
+            double after = game.Global.User.Currency.GetAmount(CurrencyType.SC);
+            Assert.InRange(after - before, pending, pending + 1);
+            Assert.True(game.WaitForScreen("m_CurrencySC: " + game.Global.User.Currency.GetDisplayForm(after)));
+            game.Run("wait 2.5");
+            Assert.Contains("m_Amount\\\":" + after, File.ReadAllText(Path.Combine(game.SaveFolder, "PlayerPrefs.json")));
         }
 
         /// <summary>A text of the card that shows this player's name.</summary>

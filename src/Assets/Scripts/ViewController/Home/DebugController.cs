@@ -1,6 +1,7 @@
 using Assets.LorriTra.Core.Scripts.Router;
 using Assets.LorriTra.Core.Scripts.Router.Controller;
 using Assets.LorriTra.Core.Scripts.Router.View;
+using Assets.Scripts.Game.MediatorControllers;
 using UnityEngine;
 
 namespace Assets.Scripts.ViewController.Home
@@ -11,6 +12,12 @@ namespace Assets.Scripts.ViewController.Home
         {
             RouteLayerType = Route.Main;
             ViewID = "Debug";
+        }
+
+        public override void OnViewReady()
+        {
+            base.OnViewReady();
+            m_View.OnClearPrefsGetClicked = () => Mediators.GetMC<UserManagementMC>().ClearSave();
         }
     }
 }
