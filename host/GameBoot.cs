@@ -71,6 +71,7 @@ namespace FootballClub.Host
         {
             GameObject prefab = new GameObject("Router");
             prefab.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(prefab);
             Router router = prefab.AddComponent<Router>();
             AssetManager assets = prefab.AddComponent<AssetManager>();
             SetField(assets, "m_GlobalAssetLinker", Resources.Load<GlobalAssetLinker>("Catalogue/GlobalAssetLinker"));

@@ -35,8 +35,8 @@ namespace Game.Tests
             Assert.Equal("nothing named 'Brazil' on the screen", game.Run("tap Brazil"));
             Assert.StartsWith("unknown command 'jump'", game.Run("jump"));
             Assert.StartsWith("wait needs a number", game.Run("wait soon"));
-            Assert.Equal("tapped m_AgreeButton", game.Run("tap m_AgreeButton"));
-            Assert.DoesNotContain("(GDPRView)", game.Screen);
+            game.Tap("m_AgreeButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(GDPRView)")));
         }
     }
 }

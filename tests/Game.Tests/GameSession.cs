@@ -14,6 +14,7 @@ namespace Game.Tests
     {
         private readonly bool m_TestDevice;
         private readonly string m_PingUrl;
+        private readonly LoopbackServer m_Network;
         private GameConsole m_Console;
 
         public string SaveFolder { get; }
@@ -22,12 +23,13 @@ namespace Game.Tests
         {
             SaveFolder = saveFolder;
             m_TestDevice = testDevice;
-            m_PingUrl = pingUrl;
+            if (pingUrl == null) m_Network = LoopbackServer.Start();
+            m_PingUrl = pingUrl ?? m_Network.Url;
             Boot();
         }
 
-        /// <param name="pingUrl">Where the online ping goes; by default a closed port on this machine (offline).</param>
-        public static GameSession Start(bool testDevice = false, string pingUrl = "http://127.0.0.1:9/") =>
+        /// <param name="pingUrl">Where the online ping goes; by default a server of this session on loopback (online).</param>
+        public static GameSession Start(bool testDevice = false, string pingUrl = null) =>
             new GameSession(Path.Combine(Path.GetTempPath(), "footballclub-test-" + Guid.NewGuid().ToString("N")), testDevice, pingUrl);
 
         private void Boot() => m_Console = new GameConsole(GameBoot.Start(SaveFolder, m_TestDevice, m_PingUrl));
@@ -85,6 +87,7 @@ namespace Game.Tests
         public void Dispose()
         {
             m_Console.Execute("quit");
+            m_Network?.Dispose();
             try { Directory.Delete(SaveFolder, true); } catch (IOException) { }
         }
     }

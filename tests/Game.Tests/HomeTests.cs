@@ -90,6 +90,94 @@ namespace Game.Tests
             Assert.Contains("m_Amount\\\":" + after, File.ReadAllText(Path.Combine(game.SaveFolder, "PlayerPrefs.json")));
         }
 
+        [Fact]
+        public void HeaderShowsTheClubOpensItsDetailsAndOffersTheLevelUpOnceXpIsLocked()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            game.BuyFirstPlayer();
+            Assert.Contains("m_ClubName: FC Hometown", game.Screen);
+            Assert.Contains("m_LevelTxt: 1", game.Screen);
+            Assert.DoesNotContain("ConfirmLevelUp", game.Screen);
+
+            UserManagementMC user = game.Router.m_ControllerMediators.GetMC<UserManagementMC>();
+            user.AddXp((float)game.Config<EconomicGlobalCH>().m_UserLevellingHandlers[2].XpNeededToLevelUp);
+            Assert.True(game.Global.User.LockedXPGain);
+            Assert.True(game.WaitForScreen("ConfirmLevelUp"));
+
+            game.Tap("m_ClubDetailsButton");
+            Assert.True(game.WaitForScreen("(ClubDetailsView)"));
+        }
+
+        [Fact]
+        public void FooterDebugButtonOpensAndClosesTheDebugScreen()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            game.Tap("DebugButton");
+            Assert.True(game.WaitForScreen("(DebugView)"));
+            game.Tap("DebugButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(DebugView)")));
+            game.Tap("DebugButton");
+            Assert.True(game.WaitForScreen("(DebugView)"));
+            game.Tap("HomeButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(DebugView)")));
+            Assert.Contains("(HomeView)", game.Screen);
+        }
+
+        [Fact]
+        public void AfterTimeAwayTheAfkPopupShowsTheIncomeAndCollectingPaysItDoubledByAnAd()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            game.BuyFirstPlayer();
+            PlayerSubGSH bought = game.Global.m_ActiveClubsHandlers[0].m_AvailablePlayers.Single(p => !p.IsFtuePlayer);
+            game.LocalUser.DeltaCheatTime += (long)TimeSpan.FromMinutes(10).TotalMilliseconds;
+
+            Assert.True(game.WaitForScreen("(AFKReturnView)"));
+            Assert.Contains("m_TimeOfflineText: 10m", game.Screen);
+            double income = game.Global.AfkRevenueAmount;
+            Assert.True(income > 0);
+            Assert.Contains("m_IncomeGeneratedString: " + game.Global.User.Currency.GetDisplayForm(income), game.Screen);
+
+            bought = game.Global.m_ActiveClubsHandlers[0].m_AvailablePlayers.Single(p => !p.IsFtuePlayer);
+            double pending = bought.AvailableAmount;
+            game.Tap("m_MultiplyAvailableButton");
+            Assert.True(game.WaitForScreen("m_IncomeGeneratedString: " + game.Global.User.Currency.GetDisplayForm(income * 2)));
+            game.Tap("m_LetsCollectButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(AFKReturnView)")));
+            Assert.Equal(pending * 2, bought.AvailableAmount, 3);
+            Assert.Equal(0, game.Global.AfkTime);
+        }
+
+        [Fact]
+        public void GlobalBoostAdStartsTheBoostWatchingMoreExtendsItAndAFailedAdOpensAdError()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            var boost = game.Global.GlobalBoost;
+            game.Tap("m_AdsWatchButton");
+            Assert.True(game.WaitFor(() => !boost.IsOver));
+            Assert.Equal(1, game.Global.GlobalBoostIndex);
+            Assert.True(game.WaitForScreen("m_TimerTxt: 4m"));
+            Assert.Contains("m_FactorTxt: x" + boost.BoostFactor, game.Screen);
+
+            long duration = boost.Duration;
+            game.Tap("m_AdsWatchMoreButton");
+            Assert.True(game.WaitFor(() => boost.Duration > duration));
+
+            IronSourceStandIn.ShowFails = true;
+            try
+            {
+                game.Tap("m_AdsWatchMoreButton");
+                Assert.True(game.WaitForScreen("(AdErrorView)"));
+            }
+            finally
+            {
+                IronSourceStandIn.ShowFails = false;
+            }
+        }
+
         /// <summary>A text of the card that shows this player's name.</summary>
         private static string CardText(GameSession game, string player, string textName)
         {

@@ -254,6 +254,8 @@ namespace UnityEngine
         {
             GameObject root = new GameObject(name, true) { m_IsAsset = true };
             Component script = AddBlank(root, scriptType);
+            foreach (JToken component in (JArray)wiring?["components"] ?? new JArray())
+                AddBlank(root, TypeFinder.Find((string)component));
             FillFields(root, script, new HashSet<Type> { scriptType });
             if (wiring != null) Wire(root, script, wiring);
             return root;
