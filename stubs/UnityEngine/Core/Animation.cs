@@ -45,8 +45,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour, IClonedByEngine
     {
-        private static readonly List<(Animator animator, int frame, Component target, string method)> s_Pending =
-            new List<(Animator, int, Component, string)>();
+        private static readonly List<(Animator animator, int frame, float time, Component target, string method)> s_Pending =
+            new List<(Animator, int, float, Component, string)>();
 
         private readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         private readonly Dictionary<string, List<(Component target, string method)>> m_Events =
@@ -99,7 +99,8 @@ namespace UnityEngine
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => m_Behaviours.OfType<T>().ToArray();
 
-        /// <summary>Animation events of the clip started by <paramref name="key"/> ("trigger", "state" or "param=value").</summary>
+        /// <summary>Animation events of the clip started by <paramref name="key"/> ("trigger", "state" or "param=value");
+        /// "Method@1.5" is an event 1.5 s into the clip, a plain name one at its start.</summary>
         internal void AddEvents(string key, Component target, string[] methods)
         {
             if (!m_Events.TryGetValue(key, out List<(Component, string)> list))
@@ -111,14 +112,18 @@ namespace UnityEngine
         {
             if (!m_Events.TryGetValue(key, out List<(Component target, string method)> list)) return;
             foreach ((Component target, string method) in list)
-                s_Pending.Add((this, Time.frameCount, target, method));
+            {
+                string[] timed = method.Split('@');
+                float delay = timed.Length > 1 ? float.Parse(timed[1], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+                s_Pending.Add((this, Time.frameCount, Time.time + delay, target, timed[0]));
+            }
         }
 
         internal static void UpdateAll()
         {
-            foreach ((Animator animator, int frame, Component target, string method) pending in s_Pending.ToArray())
+            foreach ((Animator animator, int frame, float time, Component target, string method) pending in s_Pending.ToArray())
             {
-                if (pending.frame >= Time.frameCount) continue;
+                if (pending.frame >= Time.frameCount || pending.time > Time.time) continue;
                 s_Pending.Remove(pending);
                 if (!pending.animator || !pending.target || !pending.animator.gameObject.activeInHierarchy) continue;
                 pending.target.gameObject.SendMessage(pending.method, null, SendMessageOptions.DontRequireReceiver);

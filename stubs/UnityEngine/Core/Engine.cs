@@ -35,6 +35,7 @@ namespace UnityEngine.StandIn
         private static readonly List<(Object obj, float time)> s_PendingDestroy = new List<(Object, float)>();
         private static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
         private static readonly List<Action> s_EndOfFrameActions = new List<Action>();
+        private static readonly List<Action> s_InputEvents = new List<Action>();
         private static MainThreadContext s_Context;
         private static Thread s_MainThread;
         private static DateTime s_StartTime;
@@ -63,6 +64,7 @@ namespace UnityEngine.StandIn
             s_PendingDestroy.Clear();
             s_Invokes.Clear();
             s_EndOfFrameActions.Clear();
+            s_InputEvents.Clear();
             Coroutines.Clear();
             BeforeFrame = null;
             AfterFrame = null;
@@ -98,6 +100,9 @@ namespace UnityEngine.StandIn
                 Resources.UpdateRequests();
                 SceneManager.UpdateLoads();
                 RunStarts();
+                // The event system's turn: what a touch creates is started next frame, as in Unity.
+                foreach (Action input in s_InputEvents.ToArray()) Safe(input);
+                s_InputEvents.Clear();
                 RunInvokes();
                 ForEachActive("Update");
                 Coroutines.Step(CoroutinePhase.Update);
@@ -156,6 +161,9 @@ namespace UnityEngine.StandIn
         }
 
         internal static void RunAtEndOfFrame(Action action) => s_EndOfFrameActions.Add(action);
+
+        /// <summary>Pointer events, dispatched in the next frame before the scripts' Update.</summary>
+        internal static void QueueInput(Action action) => s_InputEvents.Add(action);
 
         internal static void Safe(Action action)
         {

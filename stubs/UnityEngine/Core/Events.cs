@@ -15,7 +15,7 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase : IClonedByEngine
     {
-        private readonly List<(Object target, string method)> m_PersistentCalls = new List<(Object, string)>();
+        private readonly List<(Object target, string method, object argument)> m_PersistentCalls = new List<(Object, string, object)>();
         protected readonly List<Delegate> m_Listeners = new List<Delegate>();
 
         public int GetPersistentEventCount() => m_PersistentCalls.Count;
@@ -26,13 +26,13 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => m_Listeners.Clear();
 
-        /// <summary>A call the prefab held (the stand-in's data wiring adds these).</summary>
-        internal void AddPersistentListener(Object target, string method) => m_PersistentCalls.Add((target, method));
+        /// <summary>A call the prefab held (the stand-in's data wiring adds these), with the event's argument or a fixed one.</summary>
+        internal void AddPersistentListener(Object target, string method, object argument = null) => m_PersistentCalls.Add((target, method, argument));
 
         protected void InvokePersistent(object argument)
         {
-            foreach ((Object target, string method) in m_PersistentCalls.ToArray())
-                if (target) Messages.Invoke(target, method, argument);
+            foreach ((Object target, string method, object fixedArgument) in m_PersistentCalls.ToArray())
+                if (target) Messages.Invoke(target, method, fixedArgument ?? argument);
         }
 
         protected void InvokeListeners(Action<Delegate> call)
@@ -45,8 +45,8 @@ namespace UnityEngine.Events
         {
             UnityEventBase other = (UnityEventBase)target;
             other.m_PersistentCalls.Clear();
-            foreach ((Object t, string m) in m_PersistentCalls)
-                other.m_PersistentCalls.Add(((Object)remap(t), m));
+            foreach ((Object t, string m, object a) in m_PersistentCalls)
+                other.m_PersistentCalls.Add(((Object)remap(t), m, a));
         }
     }
 

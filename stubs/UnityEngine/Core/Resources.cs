@@ -285,13 +285,16 @@ namespace UnityEngine
                 object current = field.GetValue(target);
                 if (type == typeof(GameObject))
                 {
-                    if (branch.Contains(type)) continue;
+                    // Hidden from the inspector, it can't be linked in the editor: the prefab leaves it empty.
+                    if (branch.Contains(type) || field.IsDefined(typeof(HideInInspector), true)) continue;
                     GameObject child = NewChild(owner, field.Name);
                     field.SetValue(target, child);
                 }
                 else if (typeof(Component).IsAssignableFrom(type))
                 {
                     if (type.IsAbstract || branch.Contains(type) || current is Object o && o) continue;
+                    // A default engine control holds only its rects (content, fill); its other references stay empty.
+                    if (field.DeclaringType.Assembly == typeof(Object).Assembly && type != typeof(RectTransform)) continue;
                     GameObject child = NewChild(owner, field.Name);
                     Component c = AddBlank(child, type);
                     // A bare UI rect (a slider's fill, a container) is drawn by an Image, as in Unity's default controls.
@@ -366,6 +369,15 @@ namespace UnityEngine
                     Button button = go.GetComponent<Button>() ?? (Button)AddBlank(go, typeof(Button));
                     if (button.onClick == null) button.onClick = new Button.ButtonClickedEvent();
                     button.onClick.AddPersistentListener(script, (string)pair.Value);
+                }
+            if (wiring["toggles"] is JObject toggles)
+                foreach (KeyValuePair<string, JToken> pair in toggles)
+                {
+                    GameObject parent = root.Walk(true).FirstOrDefault(g => g.name == (string)pair.Value["group"]) ?? root;
+                    GameObject go = NewChild(parent, pair.Key);
+                    Toggle toggle = (Toggle)AddBlank(go, typeof(Toggle));
+                    toggle.group = parent.GetComponent<ToggleGroup>();
+                    toggle.onValueChanged.AddPersistentListener(script, (string)pair.Value["method"], pair.Value["argument"]?.ToObject<object>());
                 }
             if (wiring["animations"] is JObject animations)
                 foreach (KeyValuePair<string, JToken> pair in animations)

@@ -189,50 +189,59 @@ namespace UnityEngine.StandIn
 
         public static void Press(GameObject go)
         {
-            Vector2 position = PositionOf(go);
-            Input.SimulatePress(position);
-            s_Data = new PointerEventData(EventSystem.current) { position = position, pressPosition = position };
-            Enter(go);
-            s_Data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, s_Data, ExecuteEvents.pointerDownHandler)
-                                  ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            s_Data.rawPointerPress = go;
-            s_Data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+            Engine.QueueInput(() =>
+            {
+                Vector2 position = PositionOf(go);
+                Input.SimulatePress(position);
+                s_Data = new PointerEventData(EventSystem.current) { position = position, pressPosition = position };
+                Enter(go);
+                s_Data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, s_Data, ExecuteEvents.pointerDownHandler)
+                                      ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+                s_Data.rawPointerPress = go;
+                s_Data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+            });
         }
 
         public static void Release(GameObject go)
         {
-            if (s_Data == null) return;
-            Input.SimulateRelease();
-            GameObject pressed = s_Data.pointerPress;
-            ExecuteEvents.Execute(pressed, s_Data, ExecuteEvents.pointerUpHandler);
-            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            if (pressed != null && pressed == clickHandler && !s_Data.dragging)
-                ExecuteEvents.Execute(clickHandler, s_Data, ExecuteEvents.pointerClickHandler);
-            if (s_Data.dragging)
-                ExecuteEvents.Execute(s_Data.pointerDrag, s_Data, ExecuteEvents.endDragHandler);
-            Exit();
-            s_Data = null;
+            Engine.QueueInput(() =>
+            {
+                if (s_Data == null) return;
+                Input.SimulateRelease();
+                GameObject pressed = s_Data.pointerPress;
+                ExecuteEvents.Execute(pressed, s_Data, ExecuteEvents.pointerUpHandler);
+                GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+                if (pressed != null && pressed == clickHandler && !s_Data.dragging)
+                    ExecuteEvents.Execute(clickHandler, s_Data, ExecuteEvents.pointerClickHandler);
+                if (s_Data.dragging)
+                    ExecuteEvents.Execute(s_Data.pointerDrag, s_Data, ExecuteEvents.endDragHandler);
+                Exit();
+                s_Data = null;
+            });
         }
 
         /// <summary>Moves the held pointer onto an object: exit from the last one, enter into this one, drag events.</summary>
         public static void MoveTo(GameObject go)
         {
-            if (s_Data == null) return;
-            Vector2 position = PositionOf(go);
-            s_Data.delta = position - s_Data.position;
-            s_Data.position = position;
-            Input.SimulateMove(position);
-            if (s_Data.pointerDrag != null)
+            Engine.QueueInput(() =>
             {
-                if (!s_Data.dragging)
+                if (s_Data == null) return;
+                Vector2 position = PositionOf(go);
+                s_Data.delta = position - s_Data.position;
+                s_Data.position = position;
+                Input.SimulateMove(position);
+                if (s_Data.pointerDrag != null)
                 {
-                    s_Data.dragging = true;
-                    ExecuteEvents.Execute(s_Data.pointerDrag, s_Data, ExecuteEvents.beginDragHandler);
+                    if (!s_Data.dragging)
+                    {
+                        s_Data.dragging = true;
+                        ExecuteEvents.Execute(s_Data.pointerDrag, s_Data, ExecuteEvents.beginDragHandler);
+                    }
+                    ExecuteEvents.Execute(s_Data.pointerDrag, s_Data, ExecuteEvents.dragHandler);
                 }
-                ExecuteEvents.Execute(s_Data.pointerDrag, s_Data, ExecuteEvents.dragHandler);
-            }
-            Exit();
-            Enter(go);
+                Exit();
+                Enter(go);
+            });
         }
 
         private static void Enter(GameObject go)

@@ -194,7 +194,7 @@ namespace UnityEngine.UI
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        private ToggleGroup m_Group;
+        [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
 
         public ToggleEvent onValueChanged = new ToggleEvent();

@@ -160,8 +160,7 @@ namespace Assets.Scripts.ViewController.Player
                     if (i < m_UpgradeCountValues.Count)
                     {
                         bool isOn = m_UpgradeCountValues[i] == m_UpgradeCount;
-                        if (onlyInit)
-                            toggles[i].isOn = isOn;
+                        toggles[i].SetIsOnWithoutNotify(isOn);
 
                         var animator = toggles[i].GetComponent<Animator>();
                         animator?.SetBool(m_Trigger_ToggleIsOn, isOn);

@@ -110,9 +110,12 @@ namespace Assets.Scripts.Game.MediatorControllers
             RevenueGenerationMC revenueHandler = Mediators.GetMC<RevenueGenerationMC>();
 
             double totalCost = 0;
+            int configLimit = Convert.ToInt32(Math.Round(Config.GetCH<ClubEconomicCH>().GetSpecsByClubNumber(clubHandler.OrderNumber).MaxSkillLvl
+                * Config.GetCH<PlayerEconomicCH>().GetSpecsByRank(playerHandler.Rank).MaxSkillLvlFactor));
 
             for (int i = 0; i < maxLevelAmount; i++)
             {
+                if (levelFinderIterator >= configLimit) break;
                 double currentCost = revenueHandler.GetCostToLevelUpSkill(clubHandler.OrderNumber, playerHandler.Rank, positionId, skillId, levelFinderIterator);
                 if (currentCost > userCurrency)
                 {

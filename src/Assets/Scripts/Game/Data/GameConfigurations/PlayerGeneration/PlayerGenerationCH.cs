@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration {
 
             PlayerAppearance playerAppearance = GetEthnicGroupByID(randomEthnicGroupOnCountryTagGiven.m_EthnicId).GenerateAppearance();
 
-            ClubCountrySubCHData clubCountryData = GetClubCountryDataByTag(randomCountryTag);
+            ClubCountrySubCHData clubCountryData = GetClubCountryDataByTag(clubCountry);
 
             Tuple<string, string> fullName = GetRandomNameByID(randomEthnicGroupOnCountryTagGiven.m_NameGenerationId);
 

@@ -237,11 +237,10 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub
         /// </summary>
         public void ComputeRating()
         {
-            if (ConfigPosition == null) return;
             PlayerEconomicSubCH rankConfig = ConfigEconomic.GetSpecsByRank(Rank);
             TeamEconomicCH teamConfig = Config.GetCH<TeamEconomicCH>();
             double rating = rankConfig.RatingBaseValue;
-            for (int i = 0; i < SkillCount; i++)
+            for (int i = 0; ConfigPosition != null && i < SkillCount; i++)
             {
                 PositionsFactorsSubCH factors = teamConfig.GetPositionFactorsByID(ConfigPosition.FactorsIds[i]);
                 rating += rankConfig.RatingIncreaseValue * (factors.FootBallSkillRatingBaseFactor + factors.FootBallSkillRatingIncreaseFactor * (GetSkillLevel(i) - 1));

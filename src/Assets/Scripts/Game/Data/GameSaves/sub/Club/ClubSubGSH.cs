@@ -248,6 +248,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
 
             // add at the index a new created Player, based on the same rank
             var newPlayerData = Config.GetCH<PlayerGenerationCH>().GeneratePlayer(CountryTag, marketPlayer.Rank, 0);
+            newPlayerData.m_JerseyNumber = marketPlayer.JerseyNumber;
             Data.m_Market.Insert(index, newPlayerData);
             m_MarketPlayerHandlers.Insert(index, new PlayerSubGSH(newPlayerData, Context, MainHandler).BuildData<PlayerSubGSH>());
         }
@@ -289,6 +290,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
             for (var i = marketPlayerHandlers.Count; i < GlobalConfig.PlayersPerMarketRank + 2; i++)
             {
                 var playerData = handler.GeneratePlayer(CountryTag, rank, 0);
+                playerData.m_JerseyNumber = jerseyNumber;
                 var gsh = new PlayerSubGSH(playerData, Context, MainHandler)
                     .BuildData<PlayerSubGSH>();
                 marketPlayerHandlers.Add(gsh);
