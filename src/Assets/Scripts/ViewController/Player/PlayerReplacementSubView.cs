@@ -84,7 +84,7 @@ namespace Assets.Scripts.ViewController.Player
 
         public bool m_IsGK
         {
-            get { return m_IsGK; }
+            get { return m_AppearanceView.IsGK; }
             set { if (value) m_AppearanceView.IsGK = value; }
         }
 
