@@ -197,7 +197,10 @@ namespace UnityEngine
             if (token.Type == JTokenType.Null) return null;
             if (token is JObject child && child["$child"] != null && prefab != null)
             {
-                GameObject found = prefab.Walk(true).FirstOrDefault(g => g.name == (string)child["$child"]);
+                // "Parent/Child" names a child under another one.
+                string[] path = ((string)child["$child"]).Split('/');
+                GameObject found = prefab.Walk(true).FirstOrDefault(g => g.name == path[path.Length - 1]
+                    && (path.Length == 1 || g.transform.parent != null && g.transform.parent.name == path[0]));
                 Type wanted = child["$type"] != null ? TypeFinder.Find((string)child["$type"]) : type;
                 return found == null ? null : wanted == typeof(GameObject) ? (object)found : found.GetComponent(wanted);
             }
@@ -355,6 +358,10 @@ namespace UnityEngine
                         last = AddBlank(child, TypeFinder.Find((string)component));
                     if (description["fields"] is JObject componentFields && last != null)
                         AssetFiles.Fill(last, componentFields, root);
+                    // A project script added here gets blank links for what the description leaves empty.
+                    foreach (MonoBehaviour added in child.GetComponents<MonoBehaviour>())
+                        if (added.GetType().Assembly != typeof(Object).Assembly)
+                            FillFields(child, added, new HashSet<Type> { added.GetType() });
                     if (description["position"] is JArray position)
                         child.transform.localPosition = new Vector3((float)position[0], (float)position[1], 0f);
                     if (description["active"] != null) child.m_ActiveSelf = (bool)description["active"];

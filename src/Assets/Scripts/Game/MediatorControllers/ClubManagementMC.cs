@@ -238,9 +238,11 @@ namespace Assets.Scripts.Game.MediatorControllers {
         /// <param name="newAppearance">New club appearance info.</param>
         public bool UpdateClubDetails(ClubAppearance newAppearance, bool isFTUE) {
             // Check enough balance
-            double costUpgrade = ConfigClub
-                    .GetCostByUpdateNumber(GlobalData.m_ActiveClubsHandlers[m_SelectedClubIndex]
-                        .ClubDetailsModificationDone).NumberOfSeconds *
+            ClubSubGSH club = GlobalData.m_ActiveClubsHandlers[m_SelectedClubIndex];
+            var updateCost = ConfigClub.GetCostByUpdateNumber(club.ClubDetailsModificationDone);
+            if (club.ClubDetailsModificationDone >= 1 && updateCost.NbSecondsToDecreaseCost * 1000L < DorrobexDate.NowLong - club.LastTimeUpdateClubDetails)
+                updateCost = ConfigClub.GetCostByUpdateNumber(club.ClubDetailsModificationDone - 1);
+            double costUpgrade = updateCost.NumberOfSeconds *
                 Mediators.GetMC<RevenueGenerationMC>().IncomeRate;
             if (GlobalData.User.Currency.TrySpend(CurrencyType.SC, costUpgrade)) {
                 GlobalData.m_ActiveClubsHandlers[m_SelectedClubIndex].ChangeClubDetails(newAppearance, !isFTUE);

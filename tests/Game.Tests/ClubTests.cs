@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using Assets.LorriTra.Addons.Scripts.Data.Currency;
+using Assets.Scripts.Game.Data.GameSaves.sub.Club;
+using SA.CrossPlatform.Social;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Club details (names, logo, cost of a change), its colours, and the share screen.</summary>
+    public class ClubTests
+    {
+        [Fact]
+        public void ClubDetailsSaveTheChosenNamesAndLogoAtThePriceShownAndRefuseAChangeTooLittleMoneyCantPay()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            game.BuyFirstPlayer();
+            ClubSubGSH club = game.Global.m_ActiveClubsHandlers[0];
+            OpenClubDetails(game);
+            Assert.Contains("m_UpdateCostText: Free\n  text   m_UpdatedTimesText: No cash required", game.Screen);
+            game.Tap("Lyon");
+            game.Tap("Stade");
+            game.Tap("m_Prefab(Clone)#3");
+            game.Tap("m_SwitchClubNamesButton");
+            game.Tap("m_SaveBtn");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
+            Assert.Contains("m_ClubName: Stade Lyon", game.Screen);
+            Assert.Equal("Club_Logo_03", club.Appearance.m_LogoKey);
+            Assert.Equal(1, club.ClubDetailsModificationDone);
+
+            OpenClubDetails(game);
+            Assert.Contains("m_UpdateCostNotEnoughMoneyText: $225", game.Screen);
+            game.Tap("m_LauncherButton");
+            Assert.True(game.WaitForScreen("m_HeaderTitleText: You changed your club's look recently."));
+            Assert.Contains("The cost goes down in 4m", game.Screen);
+            game.Tap("Nice");
+            Assert.StartsWith("nothing named", game.Run("tap m_SaveBtn"));
+            game.Tap("m_CancelBtn");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
+            Assert.Contains("m_ClubName: Stade Lyon", game.Screen);
+
+            // Past the tier's delay the price drops back a tier, and that is what Save charges.
+            game.LocalUser.DeltaCheatTime += (long)TimeSpan.FromMinutes(6).TotalMilliseconds;
+            Assert.True(game.WaitForScreen("m_IncomeGeneratedString: "));
+            game.Tap("m_LetsCollectButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(AFKReturnView)")));
+            double money = game.Global.User.Currency.GetAmount(CurrencyType.SC);
+            OpenClubDetails(game);
+            game.Tap("Nice");
+            Assert.Contains("m_UpdateCostText: Free", game.Screen);
+            game.Tap("m_SaveBtn");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
+            Assert.Contains("m_ClubName: Stade Nice", game.Screen);
+            Assert.Equal(money, game.Global.User.Currency.GetAmount(CurrencyType.SC));
+        }
+
+        [Fact]
+        public void ClubColorsPickSwapAndHandTheColorsBackToClubDetailsWhichSavesThem()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            ClubSubGSH club = game.Global.m_ActiveClubsHandlers[0];
+            string[] before = club.Appearance.m_ClubColors.ToArray();
+            OpenClubDetails(game);
+            game.Tap("Color_2/m_Button");
+            Assert.True(game.WaitForScreen("(ClubColorsView)"));
+            game.Tap("Color_1/m_Button");
+            game.Tap("Red");
+            game.Tap("m_Switch12Button");
+            game.Tap("m_Switch23Button");
+            game.Tap("m_CloseButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubColorsView)")));
+            Assert.Equal(before, club.Appearance.m_ClubColors);
+
+            game.Tap("m_SaveBtn");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
+            Assert.Equal(new[] { before[1], before[2], "#FF0000FF" }, club.Appearance.m_ClubColors);
+        }
+
+        [Fact]
+        public void ShareScreenShowsTheClubAndSharesAScreenshotWithTheMessage()
+        {
+            using GameSession game = GameSession.Start();
+            game.ChooseCountry("France");
+            Assert.StartsWith("nothing named", game.Run("tap m_ShareBtn"));
+            game.BuyFirstPlayer();
+            game.Run("wait 2.5");
+            game.Restart();
+            Assert.True(game.WaitForScreen("(HomeView)"));
+            ClubSubGSH club = game.Global.m_ActiveClubsHandlers[0];
+
+            game.Tap("m_ShareBtn");
+            Assert.True(game.WaitForScreen("(ShareView)"));
+            Assert.Contains("m_ClubName: FC Hometown\n  text   m_FormationName: 4-4-2\n  text   m_TeamRating: " + club.Rating + "\n  text   m_ClubLvl: 1", game.Screen);
+            Assert.Equal(11, game.Screen.Split("m_GlobalAnimator: ShareMode").Length - 1);
+            game.Tap("m_Back");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ShareView)")));
+            game.Run("wait 1");
+
+            int shares = UM_SocialService.ShownShareDialogs.Count;
+            game.Tap("m_ShareBtn");
+            game.Tap("m_Share");
+            Assert.True(game.WaitFor(() => UM_SocialService.ShownShareDialogs.Count > shares));
+            Assert.Contains("FC Hometown", UM_SocialService.ShownShareDialogs.Last().Text);
+            Assert.Single(UM_SocialService.ShownShareDialogs.Last().Images);
+            Assert.True(game.WaitForScreen("(HomeView)"));
+        }
+
+        private static void OpenClubDetails(GameSession game)
+        {
+            game.Tap("m_ClubDetailsButton");
+            if (!game.WaitForScreen("m_CancelBtn")) throw new TimeoutException(game.Screen);
+        }
+    }
+}
