@@ -276,9 +276,17 @@ namespace UnityEngine
         public int sortingFudge { get; set; }
     }
 
+    /// <summary>
+    /// Particles without drawing: playing emits the bursts' particles, which age with the frames; with a trigger
+    /// collider set they are drawn to it and enter it half-way through their life (OnParticleTrigger, Enter).
+    /// </summary>
     public sealed class ParticleSystem : Component
     {
+        private static readonly List<ParticleSystem> s_Playing = new List<ParticleSystem>();
         private readonly ModuleData m_Data = new ModuleData();
+        private readonly List<Particle> m_Particles = new List<Particle>();
+        private readonly List<int> m_Entering = new List<int>();
+        private readonly HashSet<int> m_Entered = new HashSet<int>();
         private bool m_Playing;
 
         internal sealed class ModuleData
@@ -406,23 +414,81 @@ namespace UnityEngine
         public bool isPlaying => m_Playing;
         public bool isStopped => !m_Playing;
         public bool isEmitting => m_Playing;
-        public int particleCount => 0;
+        public int particleCount => m_Particles.Count;
 
-        public void Play() => m_Playing = true;
-        public void Play(bool withChildren) => m_Playing = true;
+        public void Play()
+        {
+            m_Playing = true;
+            if (!m_Data.emissionEnabled) return;
+            foreach (Burst burst in m_Data.bursts)
+                Emit((int)burst.count.constant * Math.Max(1, burst.cycleCount));
+            if (!s_Playing.Contains(this)) s_Playing.Add(this);
+        }
+        public void Play(bool withChildren) => Play();
         public void Stop() => m_Playing = false;
         public void Stop(bool withChildren) => m_Playing = false;
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) => m_Playing = false;
         public void Pause() => m_Playing = false;
         public void Pause(bool withChildren) => m_Playing = false;
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
-        public void Simulate(float t) { }
-        public int GetParticles(Particle[] particles) => 0;
-        public void SetParticles(Particle[] particles, int size) { }
-        public int GetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles) { particles.Clear(); return 0; }
-        public void SetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles) { }
+        public void Clear() { m_Particles.Clear(); m_Entered.Clear(); }
+        public void Clear(bool withChildren) => Clear();
+        public void Emit(int count)
+        {
+            for (int i = 0; i < count && m_Particles.Count < m_Data.maxParticles; i++)
+                m_Particles.Add(new Particle { startLifetime = m_Data.startLifetime.constant, remainingLifetime = m_Data.startLifetime.constant, position = transform.position });
+        }
+        public void Simulate(float t) => Step(t);
+        public int GetParticles(Particle[] particles)
+        {
+            int n = Math.Min(particles.Length, m_Particles.Count);
+            m_Particles.CopyTo(0, particles, 0, n);
+            return n;
+        }
+        public void SetParticles(Particle[] particles, int size) { m_Particles.Clear(); m_Particles.AddRange(particles.Take(size)); }
+
+        public int GetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles)
+        {
+            particles.Clear();
+            if (type == ParticleSystemTriggerEventType.Enter) particles.AddRange(m_Entering.Select(i => m_Particles[i]));
+            return particles.Count;
+        }
+
+        public void SetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles)
+        {
+            if (type != ParticleSystemTriggerEventType.Enter) return;
+            for (int i = 0; i < particles.Count && i < m_Entering.Count; i++) m_Particles[m_Entering[i]] = particles[i];
+        }
+
+        /// <summary>Ages the particles; those drawn to a trigger collider enter it at half their life.</summary>
+        private void Step(float deltaTime)
+        {
+            bool hasTrigger = m_Data.colliders.Any(c => c != null);
+            m_Entering.Clear();
+            for (int i = 0; i < m_Particles.Count; i++)
+            {
+                Particle p = m_Particles[i];
+                p.remainingLifetime -= deltaTime * m_Data.simulationSpeed;
+                m_Particles[i] = p;
+                if (hasTrigger && !m_Entered.Contains(i) && p.remainingLifetime <= p.startLifetime / 2f)
+                {
+                    m_Entered.Add(i);
+                    m_Entering.Add(i);
+                }
+            }
+            if (m_Entering.Count > 0) gameObject.SendMessage("OnParticleTrigger", SendMessageOptions.DontRequireReceiver);
+            m_Entering.Clear();
+            if (m_Particles.All(p => p.remainingLifetime <= 0f)) { m_Particles.Clear(); m_Entered.Clear(); m_Playing = false; }
+        }
+
+        internal static void UpdateAll(float deltaTime)
+        {
+            foreach (ParticleSystem ps in s_Playing.ToArray())
+            {
+                if (!ps || !ps.gameObject.activeInHierarchy) { if (!ps) s_Playing.Remove(ps); continue; }
+                if (ps.m_Particles.Count > 0) ps.Step(deltaTime);
+                if (ps.m_Particles.Count == 0) s_Playing.Remove(ps);
+            }
+        }
     }
 
     public static class RectTransformUtility

@@ -107,6 +107,7 @@ namespace UnityEngine.StandIn
                 ForEachActive("Update");
                 Coroutines.Step(CoroutinePhase.Update);
                 Animator.UpdateAll();
+                ParticleSystem.UpdateAll(Time.deltaTime);
                 ForEachActive("LateUpdate");
                 GUI.BeginFrame();
                 ForEachActive("OnGUI");

@@ -117,7 +117,7 @@ namespace Assets.Scripts.Game.ViewController.FrenzyMode
                     EndingFirstStepAction();
                     break;
                 case FrenzyModeState.EndingSecondStep:
-                    DoAction = null;
+                    DoAction = EndingSecondStepAction;
                     EndingSecondStepAction();
                     break;
             }
@@ -329,12 +329,14 @@ namespace Assets.Scripts.Game.ViewController.FrenzyMode
             {
                 if (Input.touchCount > 0 || Input.GetMouseButton(0))
                 {
+                    DoAction = null;
                     SetAnimationState(FrenzyModeState.EndingSecondStep);
                     m_ChestSubView.SetState(FrenzyChestAnimationState.SecondStepEnd);
                 }
             }
             else
             {
+                DoAction = null;
                 SetAnimationState(FrenzyModeState.EndingSecondStep);
                 m_ChestSubView.SetState(FrenzyChestAnimationState.SecondStepEnd);
             }

@@ -131,11 +131,11 @@ namespace Assets.Scripts.Game.ViewController.FrenzyMode.sub
                 m_HasBeenCollected = true;
 
                 var rand = new System.Random();
-                var isTextShown = rand.Next(0, 100) <= m_Appearance.m_ChanceToPrintText &&
+                var isTextShown = rand.Next(0, 100) <= m_Appearance.m_ChanceToPrintText * 100 &&
                                   m_Appearance.m_PlayerCardAssociated.CanFrenzyIconTextAppears(
                                       m_Appearance.m_TimeBetweenTwoTextPrinting);
 
-                var isIncomeTextShown = rand.Next(0, 100) <= m_Appearance.m_ChanceToPrintCollectedAmountText &&
+                var isIncomeTextShown = rand.Next(0, 100) <= m_Appearance.m_ChanceToPrintCollectedAmountText * 100 &&
                                         m_Appearance.m_PlayerCardAssociated.CanFrenzyIconIncomeTextAppears(
                                             m_Appearance.m_TimeBetweenTwoCollectedAmountTextPrinting);
 

@@ -72,7 +72,7 @@ namespace Assets.Scripts.Game.ViewController.FrenzyMode
 
             m_View.m_PlayerCardsControllers = m_PlayerCardsControllers;
             m_View.m_IsFTUECompleted = m_GlobalGSH.Ftue.GetFtueCheck(FtueCheckTypes.FrenzyMode).IsCompleted;
-            m_View.m_IsBusinessEvent = m_ConfigFrenzyModeParams.EventTypeID == 0;
+            m_View.m_IsBusinessEvent = (SpecialCollectionEvent)m_ConfigFrenzyModeParams.EventTypeID == SpecialCollectionEvent.Business;
 
             m_View.m_IsDontShowAgainToogleAvailable = m_GlobalGSH.UserInfos.NbFrenzyTutorialShown >= m_FtueConfig.NbTimesToShowCheckbox;
 
