@@ -71,7 +71,9 @@ public sealed class IronSource
         Post(() =>
         {
             IronSourceEvents.RaiseOpened();
-            Post(() =>
+            // The video plays for a second before its reward.
+            SynchronizationContext context = SynchronizationContext.Current ?? m_MainThread;
+            System.Threading.Tasks.Task.Delay(1000).ContinueWith(_ => context.Post(__ =>
             {
                 IronSourceEvents.RaiseRewarded(placement);
                 Post(() =>
@@ -79,7 +81,7 @@ public sealed class IronSource
                     m_Showing = false;
                     IronSourceEvents.RaiseClosed();
                 });
-            });
+            }, null));
         });
     }
 

@@ -26,7 +26,7 @@ namespace Assets.Scripts.ViewController.Popups
 		public override void OnViewReady()
 		{
 			base.OnViewReady();
-
+			m_View.m_ErrorString = m_ErrorInformation?.Message;
 
 			m_View.OnCloseClicked.AddListener(ClosePopup);
 			m_View.OnRetryAgainClicked.AddListener(ClosePopup);

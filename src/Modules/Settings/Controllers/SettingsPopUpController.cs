@@ -39,13 +39,13 @@ namespace Assets.Scripts.Game.ViewController.Popups.Settings
             m_View.OnHelpButtonClicked.AddListener(OpenCustomerSupport);
             m_SelectedClub = GameSave.GetGSH<GlobalGSH>().m_ActiveClubsHandlers[0];
 
-            m_View.OnMusicToggle += EnableMusic;
-            m_View.OnSFXToggle += EnableSFX;
-
             m_View.IsMusicOn = m_LocalUser.HasMusic;
             m_View.IsSFXOn = m_LocalUser.HasSFX;
-            m_View.OnNotificationsToggle += EnableNotifications;
             m_View.IsNotificationsOn = GameSave.GetGSH<LocalUserGSH>().Services.NPPopupStates == Popups.NPPopup.NPPopupView.NPPopupStates.Accepted;
+
+            m_View.OnMusicToggle += EnableMusic;
+            m_View.OnSFXToggle += EnableSFX;
+            m_View.OnNotificationsToggle += EnableNotifications;
 
             m_View.OnLanguageSelectionButtonClicked += OpenLanguageSelection;
             m_View.AppVersion = Services.Get<MiscTP>().BuildVersion;

@@ -49,7 +49,7 @@ namespace Assets.Scripts.Game.Components
         {
             m_Animator.SetBool("IsOn", IsOn);
         }
-        private void Destroy()
+        private void OnDestroy()
         {
             m_Button.onClick.RemoveListener(OnButtonClick);
         }

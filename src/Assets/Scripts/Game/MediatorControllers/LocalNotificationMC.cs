@@ -169,6 +169,7 @@ namespace Assets.Scripts.Game.MediatorControllers
 
                             m_BasicReminders.Add(new Notifications(msg, title, maVariable,
                                 NotificationsType.Basic));
+                            break;
                         }
                         else 
                         {
@@ -179,6 +180,7 @@ namespace Assets.Scripts.Game.MediatorControllers
                             
                                 m_BasicReminders.Add(new Notifications(msg, title, maVariable,
                                     NotificationsType.Basic));
+                                break;
                             }
                         }
                     }

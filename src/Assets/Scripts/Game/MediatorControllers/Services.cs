@@ -129,6 +129,7 @@ namespace Assets.Scripts.Game.MediatorControllers
 
         public void ShowPopup()
         {
+            if (m_RequestedPopup == null) return;
             RoutineApparingPopup(m_RequestedPopup);
             AddCooldown();
         }

@@ -51,7 +51,6 @@ namespace Assets.Scripts.Game.ViewController.Popups.NPPopup
 
         private void ClosePopup()
         {
-            m_ServiceSubData.NbNPPopupShown++;
             Mediators.GetMC<UserManagementMC>().Save(false);
             Close(this, false);
         }

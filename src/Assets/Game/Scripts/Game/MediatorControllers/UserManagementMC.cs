@@ -91,10 +91,13 @@ namespace Assets.Scripts.Game.MediatorControllers
         {
             if(SCReward == -1)
                 SCReward = Mediators.GetMC<ClubManagementMC>().CalculateUserXpLevelUpReward(UserData.Level);
+            if(HCReward == -1)
+                HCReward = ConfigUser.GetLevellingSpecsByLevel(UserData.Level + 1).LevelUpHCReward;
             if(UserData.LockedXPGain)
             {
                 UserData.LevelUp();
                 GameSave.GetGSH<GlobalGSH>().User.Currency.Add(CurrencyType.SC, SCReward);
+                GameSave.GetGSH<GlobalGSH>().User.Currency.Add(CurrencyType.HC, HCReward);
                 UserData.UnlockXPGain();
             }
         }

@@ -69,8 +69,6 @@ namespace Assets.Scripts.Game.ViewController.Popups.NPPopup
             m_SfxTypeOpenID = KeySounds.Tap_Open;
             PlayOpenSfx();
 
-            ShowNeverAskAgain = m_StateNPPopup == NPPopupStates.NeverAskAgain;
-
             OnButtonOkClicked.AddListener(AcceptNotification);
             OnButtonNeverAskAgainClicked.AddListener(NeverAskAgain);
             OnButtonNoClicked.AddListener(RefuseNotification);

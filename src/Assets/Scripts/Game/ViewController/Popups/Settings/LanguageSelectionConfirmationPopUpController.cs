@@ -11,12 +11,14 @@ namespace Assets.Scripts.Game.ViewController.Popups.Settings
     {
         private event Action OnConfirm;
         private LanguageMetaDataSubCH NewLanguage { get; }
+        private string TextKey { get; }
 
         public LanguageSelectionConfirmationPopUpController(string textKey, LanguageMetaDataSubCH newLanguage, Action onConfirm)
         {
             ViewID = "LanguageSelectionConfirmationPopUp";
             RouteLayerType = Route.OverHidden;
             NewLanguage = newLanguage;
+            TextKey = textKey;
             OnConfirm = onConfirm;
         }
 
@@ -40,6 +42,7 @@ namespace Assets.Scripts.Game.ViewController.Popups.Settings
 
             m_View.NewFlagID = NewLanguage.FlagID;
             m_View.NewLanguageName = NewLanguage.Name;
+            m_View.TextKey = TextKey;
         }
 
         private void Cancel()
