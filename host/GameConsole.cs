@@ -23,7 +23,7 @@ namespace FootballClub.Host
 
         public bool QuitRequested { get; private set; }
 
-        public const string Help = "commands: screen | tap NAME | swipe NAME | gui LABEL | wait SECONDS | quit   (NAME is an object's name or its shown text; Parent/Child and NAME#2 pick among several)";
+        public const string Help = "commands: screen | tap NAME | swipe NAME | gui LABEL | type FIELD TEXT | wait SECONDS | quit   (NAME is an object's name or its shown text; Parent/Child and NAME#2 pick among several)";
 
         /// <summary>Runs one command line and returns what it prints.</summary>
         public string Execute(string line)
@@ -39,13 +39,13 @@ namespace FootballClub.Host
                 case "tap": return Tap(argument);
                 case "swipe": return Swipe(argument);
                 case "gui": return Gui(argument);
+                case "type": return Type(argument);
                 case "wait": return Wait(argument);
                 case "quit":
                     QuitRequested = true;
                     m_Game.Quit();
                     return "bye";
                 case "help": return Help;
-                case "debugviews": return string.Join("\n", UnityEngine.Object.FindObjectsOfType<MainView>(true).Select(v => v.GetType().Name + " active=" + v.gameObject.activeInHierarchy + " self=" + v.gameObject.activeSelf + " parentActive=" + (v.transform.parent == null ? "none" : v.transform.parent.gameObject.activeInHierarchy.ToString()) + " interactive=" + v.Interactive));
                 default: return "unknown command '" + command + "'; " + Help;
             }
         }
@@ -85,11 +85,21 @@ namespace FootballClub.Host
 
         private string Gui(string label)
         {
-            if (!GUI.LastFrameButtons.Contains(label))
+            if (!GUI.LastFrameButtons.Any(l => l == label || l.Replace("\n", " ") == label))
                 return "no GUI button '" + label + "' on screen";
             GUI.QueuePress(label);
             Engine.RunFrame();
             return "pressed " + label;
+        }
+
+        private static string Type(string argument)
+        {
+            int space = argument.IndexOf(' ');
+            if (space < 0 || !int.TryParse(argument.Substring(0, space), out int field) || field < 1 || field > GUI.LastFrameTextFields.Count)
+                return "type needs a debug GUI text field's number (1 to " + GUI.LastFrameTextFields.Count + ") and a text, e.g. type 1 1000";
+            GUI.QueueText(field, argument.Substring(space + 1));
+            Engine.RunFrame();
+            return "typed into field " + field;
         }
 
         /// <summary>Active objects with that name on the open screens, the top screen's first.</summary>
@@ -167,6 +177,8 @@ namespace FootballClub.Host
             }
             if (GUI.LastFrameButtons.Count > 0)
                 text.Append("== debug GUI: ").AppendLine(string.Join(" | ", GUI.LastFrameButtons.Select(l => l.Replace("\n", " "))));
+            if (GUI.LastFrameTextFields.Count > 0)
+                text.Append("== debug GUI fields: ").AppendLine(string.Join(" | ", GUI.LastFrameTextFields.Select((t, i) => (i + 1) + ": " + t)));
             return text.Length == 0 ? "(nothing on screen)" : text.ToString().TrimEnd();
         }
     }

@@ -90,6 +90,9 @@ namespace UnityEngine
         private static readonly List<string> s_Pending = new List<string>();
         private static List<string> s_Drawing = new List<string>();
         private static List<string> s_LastFrame = new List<string>();
+        private static readonly Dictionary<int, string> s_Typed = new Dictionary<int, string>();
+        private static List<string> s_DrawingFields = new List<string>();
+        private static List<string> s_LastFrameFields = new List<string>();
         private static GUISkin s_Skin;
 
         public static Color color { get; set; } = Color.white;
@@ -107,19 +110,41 @@ namespace UnityEngine
         /// <summary>Asks for the IMGUI button with this label to report a click the next time it is drawn.</summary>
         public static void QueuePress(string label) => s_Pending.Add(label);
 
+        /// <summary>The texts of the IMGUI text fields drawn in the last frame, in drawing order.</summary>
+        public static IReadOnlyList<string> LastFrameTextFields => s_LastFrameFields;
+
+        /// <summary>Types a text into the text field drawn at this place (1 = first) the next time it is drawn.</summary>
+        public static void QueueText(int field, string text) => s_Typed[field] = text;
+
+        internal static string TextFieldDrawn(string text)
+        {
+            int field = s_DrawingFields.Count + 1;
+            if (enabled && s_Typed.TryGetValue(field, out string typed)) { s_Typed.Remove(field); text = typed; changed = true; }
+            s_DrawingFields.Add(text ?? "");
+            return text;
+        }
+
         internal static void ResetState()
         {
             s_Pending.Clear();
             s_Drawing = new List<string>();
             s_LastFrame = new List<string>();
+            s_Typed.Clear();
+            s_DrawingFields = new List<string>();
+            s_LastFrameFields = new List<string>();
             s_Skin = null;
         }
 
-        internal static void BeginFrame() => s_Drawing = new List<string>();
+        internal static void BeginFrame()
+        {
+            s_Drawing = new List<string>();
+            s_DrawingFields = new List<string>();
+        }
 
         internal static void EndFrame()
         {
             s_LastFrame = s_Drawing;
+            s_LastFrameFields = s_DrawingFields;
         }
 
         internal static bool ButtonPressed(string label)
@@ -147,8 +172,8 @@ namespace UnityEngine
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static void Box(Rect position, GUIContent content) { }
         public static void DrawTexture(Rect position, Texture image) { }
-        public static string TextField(Rect position, string text) => text;
-        public static string TextField(Rect position, string text, GUIStyle style) => text;
+        public static string TextField(Rect position, string text) => TextFieldDrawn(text);
+        public static string TextField(Rect position, string text, GUIStyle style) => TextFieldDrawn(text);
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
         public static void BeginGroup(Rect position) { }
         public static void EndGroup() { }
@@ -167,7 +192,7 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, params GUILayoutOption[] options) => GUI.TextFieldDrawn(text);
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }

@@ -86,7 +86,7 @@ namespace Assets.Scripts.Game.MediatorControllers
                     if (m_SelectedCurrency == CurrencyType.XP)
                         Mediators.GetMC<UserManagementMC>().AddXp((int)double.Parse(amountToAdd));
 
-                    GlobalData.User.Currency.Add(m_SelectedCurrency, double.Parse(amountToAdd));
+                    else GlobalData.User.Currency.Add(m_SelectedCurrency, double.Parse(amountToAdd));
                 }
             }
 

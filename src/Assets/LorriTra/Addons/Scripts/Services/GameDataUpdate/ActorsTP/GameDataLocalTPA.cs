@@ -29,7 +29,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
         #region GameSave
         public override void ClearGameSave(AsyncProcessReport report, bool newUser)
         {
-            GameSave.GetGSH<LocalUserGSH>().State = (newUser) ? GameSaveStateType.Ok : GameSaveStateType.NewUser;
+            GameSave.GetGSH<LocalUserGSH>().State = (newUser) ? GameSaveStateType.Restart : GameSaveStateType.NewUser;
             PlayerPrefs.DeleteAll();
             if (!newUser)
                 SaveGameSave(report, new List<ModelHandlerSO> { GameSave.GetGSH<LocalUserGSH>() });
