@@ -65,6 +65,7 @@ namespace Game.Tests
             Assert.Equal(90.0, DorrobexDate.GetElapsedTime(date, date.AddSeconds(90)));
             Assert.Equal(1500L, DorrobexDate.GetElapsedTime(1000L, 2500L));
 
+            DorrobexDate.DeltaTime = TimeSpan.Zero;
             long before = DorrobexDate.NowLong;
             DorrobexDate.DeltaTime = TimeSpan.FromHours(1);
             try

@@ -155,9 +155,15 @@ namespace Game.Tests
         {
             using GameSession game = GameSession.Start();
             game.ChooseCountry("France");
+            game.BuyFirstPlayer();
             var boost = game.Global.GlobalBoost;
+            var club = game.Global.m_ActiveClubsHandlers[0];
+            PlayerSubGSH bought = club.m_AvailablePlayers.Single(p => !p.IsFtuePlayer);
+            RevenueGenerationMC revenue = game.Router.m_ControllerMediators.GetMC<RevenueGenerationMC>();
+            double income = revenue.GetPlayerIncomeRateWithBoosts(club, bought);
             game.Tap("m_AdsWatchButton");
             Assert.True(game.WaitFor(() => !boost.IsOver));
+            Assert.Equal(income * boost.BoostFactor, revenue.GetPlayerIncomeRateWithBoosts(club, bought), 6);
             Assert.Equal(1, game.Global.GlobalBoostIndex);
             Assert.True(game.WaitForScreen("m_TimerTxt: 4m"));
             Assert.Contains("m_FactorTxt: x" + boost.BoostFactor, game.Screen);
