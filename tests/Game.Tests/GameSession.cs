@@ -25,6 +25,8 @@ namespace Game.Tests
             m_TestDevice = testDevice;
             if (pingUrl == null) m_Network = LoopbackServer.Start();
             m_PingUrl = pingUrl ?? m_Network.Url;
+            // A new process on a new device: no time skip left over from an earlier session in this test run.
+            Assets.LorriTra.Core.Scripts.Utils.Time.DorrobexDate.DeltaTime = TimeSpan.Zero;
             Boot();
         }
 

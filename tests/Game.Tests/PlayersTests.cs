@@ -114,7 +114,7 @@ namespace Game.Tests
             double money = game.Global.User.Currency.GetAmount(CurrencyType.SC);
             game.Tap("m_PlayerDetailsButton#2");
             Assert.True(game.WaitForScreen("(TransferView)"));
-            Assert.Contains("m_TimerText: New players in 2m", game.Screen);
+            Assert.True(game.WaitForScreen("m_TimerText: New players in 2m"));
             Assert.Contains("m_RankText: 1\n  state  m_Animator: IsSelected", game.Screen);
 
             game.Tap("2");
