@@ -43,11 +43,13 @@ namespace FootballClub.Host
 
         /// <summary>Starts a fresh engine on this thread and boots the game with the save kept in <paramref name="saveFolder"/>.</summary>
         /// <param name="pingUrl">Where the game pings to know it is online (the configuration's address when null).</param>
-        public static GameBoot Start(string saveFolder, bool testDevice = false, string pingUrl = null)
+        /// <param name="offline">The device has no network (no ad can load).</param>
+        public static GameBoot Start(string saveFolder, bool testDevice = false, string pingUrl = null, bool offline = false)
         {
             Engine.Reset(FindDataPath(), saveFolder);
             CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-GB");
             Application.advertisingIdentifier = testDevice ? TestDeviceId : "stand-in-device-" + Environment.MachineName;
+            Application.internetReachability = offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 
             Resources.Load<KeySounds>("Sounds/KeySounds");
             GlobalDataManager dataManager = Resources.Load<GlobalDataManager>("Boot/GlobalDataManager");
@@ -106,8 +108,11 @@ namespace FootballClub.Host
 
         public bool WaitUntil(Func<bool> condition, float timeoutSeconds) => Engine.RunUntil(condition, timeoutSeconds);
 
+        /// <summary>The player leaves the game, as on a phone: it is paused, then quit.</summary>
         public void Quit()
         {
+            Engine.SendApplicationPause(true);
+            Engine.RunFrame();
             Engine.SendApplicationQuit();
             Engine.RunFrame();
         }

@@ -7,6 +7,7 @@ using System.Text;
 using Assets.LorriTra.Core.Scripts.Router.View;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -23,7 +24,7 @@ namespace FootballClub.Host
 
         public bool QuitRequested { get; private set; }
 
-        public const string Help = "commands: screen | tap NAME | swipe NAME | gui LABEL | type FIELD TEXT | wait SECONDS | quit   (NAME is an object's name or its shown text; Parent/Child and NAME#2 pick among several)";
+        public const string Help = "commands: screen | tap NAME | swipe NAME | gui LABEL | type FIELD TEXT | wait SECONDS | quit   (NAME is an object's name or its shown text; Parent/Child and NAME#2 pick among several, as LABEL#2 does)";
 
         /// <summary>Runs one command line and returns what it prints.</summary>
         public string Execute(string line)
@@ -66,6 +67,10 @@ namespace FootballClub.Host
             Engine.RunFrame();
             Pointer.Release(target);
             Engine.RunFrame();
+            // A touch reaches a pointer handler through the EventSystem, or a 2D collider under the finger that the game tests.
+            bool underCollider = UnityEngine.Object.FindObjectsOfType<Collider2D>().Any(c => c.isActiveAndEnabled && c.OverlapPoint(target.transform.position));
+            if (!Pointer.LastPressTaken && !underCollider)
+                return "nothing takes a tap on '" + name + "'" + (EventSystem.current == null ? " (the EventSystem is disabled)" : "");
             return "tapped " + name;
         }
 
@@ -83,13 +88,31 @@ namespace FootballClub.Host
             return "swiped onto " + name;
         }
 
-        private string Gui(string label)
+        private string Gui(string argument)
         {
-            if (!GUI.LastFrameButtons.Any(l => l == label || l.Replace("\n", " ") == label))
-                return "no GUI button '" + label + "' on screen";
-            GUI.QueuePress(label);
+            string label = SplitPick(argument, out int pick);
+            List<int> matches = Enumerable.Range(0, GUI.LastFrameButtons.Count).Where(i => Shown(GUI.LastFrameButtons[i]) == label).ToList();
+            if (matches.Count == 0) return "no GUI button '" + label + "' on screen";
+            if (pick > matches.Count) return "only " + matches.Count + " GUI button(s) '" + label + "'";
+            int button = matches[pick - 1];
+            if (!GUI.LastFrameButtonsEnabled[button]) return "GUI button '" + argument + "' is disabled";
+            GUI.QueuePress(button);
             Engine.RunFrame();
-            return "pressed " + label;
+            // The next frame draws what the press changed.
+            Engine.RunFrame();
+            return GUI.LastPressDone ? "pressed " + argument : "GUI button '" + argument + "' was not pressed: the GUI changed";
+        }
+
+        /// <summary>A debug GUI label as the screen shows it: on one line, without surrounding whitespace.</summary>
+        private static string Shown(string label) => label.Replace("\n", " ").Trim();
+
+        /// <summary>Splits NAME#N into NAME and N (1 when there is no #N).</summary>
+        private static string SplitPick(string name, out int pick)
+        {
+            pick = 1;
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n)) { pick = n; name = name.Substring(0, hash); }
+            return name;
         }
 
         private static string Type(string argument)
@@ -106,9 +129,7 @@ namespace FootballClub.Host
         private static GameObject FindTarget(string name, out string error)
         {
             error = null;
-            int pick = 1;
-            int hash = name.LastIndexOf('#');
-            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n)) { pick = n; name = name.Substring(0, hash); }
+            name = SplitPick(name, out int pick);
             if (name.Length == 0) { error = "tap/swipe needs the name of an object on the screen"; return null; }
 
             List<GameObject> objects = OpenViews().SelectMany(v => Walk(v.transform)).Select(t => t.gameObject).ToList();
@@ -126,12 +147,13 @@ namespace FootballClub.Host
             return target;
         }
 
-        /// <summary>The open views, top first (by sorting layer, then order).</summary>
+        /// <summary>The open views, top first (by sorting layer, then order, then the later in the hierarchy).</summary>
         private static IEnumerable<MainView> OpenViews() =>
             UnityEngine.Object.FindObjectsOfType<MainView>()
                 .Where(v => v.gameObject.activeInHierarchy)
                 .OrderByDescending(v => LayerOf(v))
-                .ThenByDescending(v => v.SortingOrderStart);
+                .ThenByDescending(v => v.SortingOrderStart)
+                .ThenByDescending(v => v.transform.GetSiblingIndex());
 
         private static int LayerOf(MainView view) => int.TryParse(view.SortingLayer, out int layer) ? layer : -1;
 
@@ -176,7 +198,7 @@ namespace FootballClub.Host
                 }
             }
             if (GUI.LastFrameButtons.Count > 0)
-                text.Append("== debug GUI: ").AppendLine(string.Join(" | ", GUI.LastFrameButtons.Select(l => l.Replace("\n", " "))));
+                text.Append("== debug GUI: ").AppendLine(string.Join(" | ", GUI.LastFrameButtons.Select((l, i) => Shown(l) + (GUI.LastFrameButtonsEnabled[i] ? "" : " (disabled)"))));
             if (GUI.LastFrameTextFields.Count > 0)
                 text.Append("== debug GUI fields: ").AppendLine(string.Join(" | ", GUI.LastFrameTextFields.Select((t, i) => (i + 1) + ": " + t)));
             return text.Length == 0 ? "(nothing on screen)" : text.ToString().TrimEnd();

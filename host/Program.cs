@@ -24,7 +24,7 @@ namespace FootballClub.Host
 
             // The device's network: a server on this machine answers the game's online ping (none with --offline).
             using LoopbackServer network = offline ? null : LoopbackServer.Start();
-            GameBoot game = GameBoot.Start(saveFolder, testDevice, network?.Url ?? "http://127.0.0.1:9/");
+            GameBoot game = GameBoot.Start(saveFolder, testDevice, network?.Url ?? "http://127.0.0.1:9/", offline);
             GameConsole console = new GameConsole(game);
             Console.WriteLine("Football Club started (save: " + saveFolder + "). " + GameConsole.Help);
 

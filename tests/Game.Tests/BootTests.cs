@@ -35,7 +35,9 @@ namespace Game.Tests
             Assert.Equal("nothing named 'Brazil' on the screen", game.Run("tap Brazil"));
             Assert.StartsWith("unknown command 'jump'", game.Run("jump"));
             Assert.StartsWith("wait needs a number", game.Run("wait soon"));
-            game.Tap("m_AgreeButton");
+            Assert.True(game.WaitFor(() => game.Run("tap Your privacy") == "nothing takes a tap on 'Your privacy'"));
+            // A button's label presses the button.
+            game.Tap("Accept");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(GDPRView)")));
         }
     }

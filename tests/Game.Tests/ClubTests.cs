@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Assets.LorriTra.Addons.Scripts.Data.Currency;
+using Assets.Scripts.Game.Data.GameConfigurations.Clubs;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using SA.CrossPlatform.Social;
 using Xunit;
@@ -25,7 +26,7 @@ namespace Game.Tests
             game.Tap("m_SwitchClubNamesButton");
             game.Tap("m_SaveBtn");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
-            Assert.Contains("m_ClubName: Stade Lyon", game.Screen);
+            Assert.Contains("m_ClubName: Lyon Stade", game.Screen);
             Assert.Equal("Club_Logo_03", club.Appearance.m_LogoKey);
             Assert.Equal(1, club.ClubDetailsModificationDone);
 
@@ -38,7 +39,7 @@ namespace Game.Tests
             Assert.StartsWith("nothing named", game.Run("tap m_SaveBtn"));
             game.Tap("m_CancelBtn");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
-            Assert.Contains("m_ClubName: Stade Lyon", game.Screen);
+            Assert.Contains("m_ClubName: Lyon Stade", game.Screen);
 
             // Past the tier's delay the price drops back a tier, and that is what Save charges.
             game.LocalUser.DeltaCheatTime += (long)TimeSpan.FromMinutes(6).TotalMilliseconds;
@@ -51,7 +52,7 @@ namespace Game.Tests
             Assert.Contains("m_UpdateCostText: Free", game.Screen);
             game.Tap("m_SaveBtn");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
-            Assert.Contains("m_ClubName: Stade Nice", game.Screen);
+            Assert.Contains("m_ClubName: Nice Stade", game.Screen);
             Assert.Equal(money, game.Global.User.Currency.GetAmount(CurrencyType.SC));
         }
 
@@ -76,6 +77,17 @@ namespace Game.Tests
             game.Tap("m_SaveBtn");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubDetailsView)")));
             Assert.Equal(new[] { before[1], before[2], "#FF0000FF" }, club.Appearance.m_ClubColors);
+            Assert.Equal("FC Hometown", club.ClubName);
+
+            // Selecting colour slots without a pick is no change: no Save is offered, so nothing is charged.
+            game.Global.User.Currency.Add(CurrencyType.SC, 100000);
+            OpenClubDetails(game);
+            game.Tap("Color_2/m_Button");
+            Assert.True(game.WaitForScreen("(ClubColorsView)"));
+            game.Tap("Color_3/m_Button");
+            game.Tap("m_CloseButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ClubColorsView)")));
+            Assert.StartsWith("nothing named", game.Run("tap m_SaveBtn"));
         }
 
         [Fact]
@@ -92,7 +104,8 @@ namespace Game.Tests
 
             game.Tap("m_ShareBtn");
             Assert.True(game.WaitForScreen("(ShareView)"));
-            Assert.Contains("m_ClubName: FC Hometown\n  text   m_FormationName: 4-4-2\n  text   m_TeamRating: " + club.Rating + "\n  text   m_ClubLvl: 1", game.Screen);
+            Assert.Contains("m_ClubName: FC Hometown\n  text   m_FormationName: 4-4-2\n  text   m_TeamRating: "
+                            + (int)Math.Floor(game.Config<ClubEconomicCH>().GetSpecsByClubNumber(club.OrderNumber).BaseRatingValue + club.m_AvailablePlayers.Average(p => p.Rating)) + "\n  text   m_ClubLvl: 1", game.Screen);
             Assert.Equal(11, game.Screen.Split("m_GlobalAnimator: ShareMode").Length - 1);
             game.Tap("m_Back");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(ShareView)")));

@@ -25,6 +25,13 @@ namespace Game.Tests
             game.ChooseCountry("France");
             CurrencyContainerSubGSH currency = game.Global.User.Currency;
             Gui(game, "+", "Cheat");
+            Assert.Equal("nothing takes a tap on 'm_SettingsButton' (the EventSystem is disabled)", game.Run("tap m_SettingsButton"));
+            // SC is the selected currency: its button is disabled, and the refused press doesn't fire later.
+            Assert.EndsWith("disabled", game.Run("gui SC"));
+            Gui(game, "HC");
+            game.Run("type 1 50");
+            Gui(game, "Get", "SC");
+            Assert.Equal(50, currency.GetAmount(CurrencyType.HC));
             game.Run("type 1 1000");
             Gui(game, "Get");
             Assert.Equal(1100, currency.GetAmount(CurrencyType.SC));
@@ -45,7 +52,8 @@ namespace Game.Tests
             Assert.Equal(2, game.Router.m_ControllerMediators.GetMC<ClubManagementMC>().CheckCollectionEventElligibility());
 
             Gui(game, "+1H", "Add 01:00:00");
-            Assert.Equal((long)TimeSpan.FromHours(1).TotalMilliseconds, game.LocalUser.DeltaCheatTime);
+            // The time skip restarts the routing, which loads the saved delta again.
+            Assert.True(game.WaitFor(() => game.LocalUser.DeltaCheatTime == (long)TimeSpan.FromHours(1).TotalMilliseconds));
             Assert.True(game.WaitForScreen("(AFKReturnView)"));
 
             if (!GUI.LastFrameButtons.Contains("Hide cheat button")) Gui(game, "+", "Cheat");
@@ -67,12 +75,12 @@ namespace Game.Tests
             using GameSession game = GameSession.Start(testDevice: true);
             game.ChooseCountry("France");
             Gui(game, "+", "Log");
-            string log = GUI.LastFrameButtons.First(l => l.Contains("countrySelectionScreenValidated"));
+            // An entry is labelled as it was logged, ending in a line break; the share button below repeats it.
+            string log = GUI.LastFrameButtons.First(l => l.Contains("countrySelectionScreenValidated")).Replace("\n", " ").Trim();
             int shares = UM_SocialService.ShownShareDialogs.Count;
-            GUI.QueuePress(log);
-            GUI.QueuePress(log);
-            game.Run("wait 0.1");
+            Gui(game, log, log + "#2");
             Assert.True(game.WaitFor(() => UM_SocialService.ShownShareDialogs.Count == shares + 1));
+            Assert.Contains("countrySelectionScreenValidated", UM_SocialService.ShownShareDialogs.Last().Text);
 
             Gui(game, "User", "Clear notifs", "Schedule notif 1");
             Assert.NotEmpty(UM_NotificationCenter.Client.PendingNotifications);

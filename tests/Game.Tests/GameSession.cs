@@ -13,28 +13,32 @@ namespace Game.Tests
     public sealed class GameSession : IDisposable
     {
         private readonly bool m_TestDevice;
+        private readonly bool m_Offline;
         private readonly string m_PingUrl;
         private readonly LoopbackServer m_Network;
         private GameConsole m_Console;
 
         public string SaveFolder { get; }
 
-        private GameSession(string saveFolder, bool testDevice, string pingUrl)
+        private GameSession(string saveFolder, bool testDevice, string pingUrl, bool offline)
         {
             SaveFolder = saveFolder;
             m_TestDevice = testDevice;
-            if (pingUrl == null) m_Network = LoopbackServer.Start();
-            m_PingUrl = pingUrl ?? m_Network.Url;
-            // A new process on a new device: no time skip left over from an earlier session in this test run.
+            m_Offline = offline;
+            if (pingUrl == null && !offline) m_Network = LoopbackServer.Start();
+            m_PingUrl = pingUrl ?? m_Network?.Url ?? "http://127.0.0.1:9/";
+            // A new process on a new device: no time skip or online state left over from an earlier session in this test run.
             Assets.LorriTra.Core.Scripts.Utils.Time.DorrobexDate.DeltaTime = TimeSpan.Zero;
+            Assets.Scripts.Game.MediatorControllers.ServicesMC.m_IsOnline = false;
             Boot();
         }
 
         /// <param name="pingUrl">Where the online ping goes; by default a server of this session on loopback (online).</param>
-        public static GameSession Start(bool testDevice = false, string pingUrl = null) =>
-            new GameSession(Path.Combine(Path.GetTempPath(), "footballclub-test-" + Guid.NewGuid().ToString("N")), testDevice, pingUrl);
+        /// <param name="offline">The device has no network, as the host's --offline.</param>
+        public static GameSession Start(bool testDevice = false, string pingUrl = null, bool offline = false) =>
+            new GameSession(Path.Combine(Path.GetTempPath(), "footballclub-test-" + Guid.NewGuid().ToString("N")), testDevice, pingUrl, offline);
 
-        private void Boot() => m_Console = new GameConsole(GameBoot.Start(SaveFolder, m_TestDevice, m_PingUrl));
+        private void Boot() => m_Console = new GameConsole(GameBoot.Start(SaveFolder, m_TestDevice, m_PingUrl, m_Offline));
 
         /// <summary>Quits and launches the game again on the same save.</summary>
         public void Restart()

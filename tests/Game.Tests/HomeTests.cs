@@ -6,6 +6,7 @@ using Assets.LorriTra.Addons.Scripts.Services.Ads;
 using Assets.Scripts.Game.Data.GameConfigurations.AdsService;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
 using Assets.Scripts.Game.Data.GameConfigurations.Globals;
+using Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration;
 using Assets.Scripts.Game.Data.GameSaves.sub;
 using Assets.Scripts.Game.MediatorControllers;
 using Xunit;
@@ -51,7 +52,11 @@ namespace Game.Tests
             game.ChooseCountry("France");
             var club = game.Global.m_ActiveClubsHandlers[0];
             foreach (PlayerSubGSH player in club.m_AvailablePlayers)
+            {
                 Assert.Contains("m_PlayerName: " + player.ShortedName + "\n", game.Screen);
+                // A starting player's name comes from the country of his flag.
+                Assert.Contains(player.Name, game.Config<PlayerGenerationCH>().Data.m_CountryClub.Find(c => c.m_ClubCountryTag == player.Country).m_FtuePlayerNames);
+            }
             Assert.DoesNotContain("4-3-3 Attack", game.Screen);
             FtueManagementMC ftue = game.Router.m_ControllerMediators.GetMC<FtueManagementMC>();
             Assert.True(game.WaitFor(() => ftue.CurrentFtueStep?.Type == FtueCheckTypes.BuyPlayer));
@@ -83,6 +88,7 @@ namespace Game.Tests
             double pending = bought.AvailableAmount;
             game.Run("swipe " + bought.ShortedName);
             Assert.Equal(0, bought.AvailableAmount);
+            Assert.DoesNotContain("(PlayerDetailsView)", game.Screen);
             double after = game.Global.User.Currency.GetAmount(CurrencyType.SC);
             Assert.InRange(after - before, pending, pending + 1);
             Assert.True(game.WaitForScreen("m_CurrencySC: " + game.Global.User.Currency.GetDisplayForm(after)));

@@ -4,7 +4,10 @@ using Assets.LorriTra.Addons.Scripts.Data.Currency;
 using Assets.LorriTra.Core.Scripts.Router.Controller.Mediator;
 using Assets.LorriTra.Core.Scripts.Utils;
 using Assets.Scripts.Game.Data.GameConfigurations.Clubs;
+using Assets.Scripts.Game.Data.GameConfigurations.Players;
+using Assets.Scripts.Game.Data.GameConfigurations.Players.sub;
 using Assets.Scripts.Game.Data.GameConfigurations.Team;
+using Assets.Scripts.Game.Data.GameConfigurations.Team.sub;
 using Assets.Scripts.Game.Data.GameSaves.sub;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.MediatorControllers;
@@ -23,7 +26,7 @@ namespace Game.Tests
             RevenueGenerationMC revenue = game.Router.m_ControllerMediators.GetMC<RevenueGenerationMC>();
             string income = revenue.GetDisplayForm(revenue.GetPlayerIncomeRateWithBoosts(player.Club, player));
             Assert.Contains("m_PlayerName: " + player.Name + "\n", game.Screen);
-            Assert.Contains("m_OverallRating: " + player.Rating + "\n", game.Screen);
+            Assert.Contains("m_OverallRating: " + ExpectedRating(game, player) + "\n", game.Screen);
             Assert.Contains("m_IncomeRate: " + income + " /s", game.Screen);
             Assert.Equal(6, game.Screen.Split(" -- SkillSubView").Length - 1);
             Assert.True(game.Screen.Contains("m_AttributeText: " + FirstSkillName(game, player) + "\n  text   m_SoftCurrencyText: $23\n  text   m_TrainCountText: Train (x1)\n  text   m_IncomeRateText: +$1/s"), game.Screen);
@@ -41,6 +44,7 @@ namespace Game.Tests
         {
             using GameSession game = GameSession.Start();
             PlayerSubGSH player = OpenBoughtPlayer(game);
+            int rating = player.Rating;
             CurrencyContainerSubGSH currency = game.Global.User.Currency;
             Assert.Equal(0, currency.GetAmount(CurrencyType.SC));
             game.Run("tap SkillSubView(Clone)");
@@ -66,6 +70,9 @@ namespace Game.Tests
             Assert.True(game.WaitForScreen("button SkillSubView(Clone) (disabled)\n  text   m_AttributeText: " + FirstSkillName(game, player)));
 
             game.Tap("m_CloseDetailsButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(PlayerDetailsView)")));
+            Assert.True(player.Rating > rating);
+            Assert.Contains("m_OverallRating: " + ExpectedRating(game, player) + "\n", game.Screen);
             game.Tap(player.ShortedName);
             Assert.True(game.WaitForScreen("toggle Count_Max [on]"));
             Assert.Contains("toggle Count_x1 [off]", game.Screen);
@@ -133,12 +140,14 @@ namespace Game.Tests
 
             game.Tap("1");
             Assert.True(game.WaitForScreen("m_CostText: $100"));
+            string offered = game.Screen.Split(" -- PlayerReplacementSubView")[1].Split('\n').First(l => l.Contains("m_OverallRating: "));
             PlayerSubGSH[] squad = club.m_AvailablePlayers.ToArray();
             game.Tap("m_BuyButton#1");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(TransferView)")));
             PlayerSubGSH replaced = squad.Single(p => !club.m_AvailablePlayers.Contains(p));
             PlayerSubGSH bought = club.m_AvailablePlayers.Single(p => !p.IsFtuePlayer);
             Assert.Equal(replaced.JerseyNumber, bought.JerseyNumber);
+            Assert.EndsWith("m_OverallRating: " + ExpectedRating(game, bought), offered);
             Assert.Equal(money - 100, game.Global.User.Currency.GetAmount(CurrencyType.SC));
             Assert.True(game.WaitForScreen("m_PlayerName: " + bought.ShortedName + "\n"));
 
@@ -171,6 +180,17 @@ namespace Game.Tests
         /// <summary>The shown name of the player's first skill, which depends on his position.</summary>
         private static string FirstSkillName(GameSession game, PlayerSubGSH player) =>
             game.Config<TeamEconomicCH>().GetAppearanceBySkillID(0, player.ConfigPosition.AppearanceSkillCategory).SkillName.Translate();
+
+        /// <summary>The rating the configuration gives: the rank's base plus, per skill, its position factors weighted by the rank's increase.</summary>
+        private static int ExpectedRating(GameSession game, PlayerSubGSH player)
+        {
+            PlayerEconomicSubCH rank = game.Config<PlayerEconomicCH>().GetSpecsByRank(player.Rank);
+            return (int)Math.Floor(rank.RatingBaseValue + Enumerable.Range(0, player.SkillCount).Sum(skill =>
+            {
+                PositionsFactorsSubCH factors = game.Config<TeamEconomicCH>().GetPositionFactorsByID(player.ConfigPosition.FactorsIds[skill]);
+                return rank.RatingIncreaseValue * (factors.FootBallSkillRatingBaseFactor + factors.FootBallSkillRatingIncreaseFactor * (player.GetSkillLevel(skill) - 1));
+            }));
+        }
 
         /// <summary>The names of the players on offer in the market.</summary>
         private static string[] MarketNames(GameSession game) =>

@@ -74,6 +74,7 @@ namespace Game.Tests
             game.ChooseCountry("France");
             OpenSettings(game);
             game.Tap("m_Button");
+            Assert.True(game.WaitFor(() => game.Screen.StartsWith("== LanguageSelection (LanguageSelectionView)")));
             game.Tap("Français");
             Assert.True(game.WaitForScreen("m_Text: Change the game's language?"));
             Assert.Contains("m_OldLanguageName: English\n  text   m_NewLanguageName: Français", game.Screen);
@@ -114,6 +115,9 @@ namespace Game.Tests
             using GameSession game = GameSession.Start();
             game.ChooseCountry("France");
             game.LocalUser.Services.NPPopupStates = NPPopupView.NPPopupStates.Refused;
+            // A new session asks for the popup at launch, where it shows nothing: the recruit's popup still comes.
+            game.Run("wait 2.5");
+            game.Restart();
             game.BuyFirstPlayer();
             Assert.True(game.WaitForScreen("(NPPopupView)"));
             Assert.Equal(1, game.LocalUser.Services.NbNPPopupShown);
@@ -129,7 +133,8 @@ namespace Game.Tests
             using GameSession game = GameSession.Start();
             game.ChooseCountry("France");
             game.BuyFirstPlayer();
-            Engine.SendApplicationPause(true);
+            // Leaving the game pauses it, then quits.
+            game.Run("quit");
             var pending = UM_NotificationCenter.Client.PendingNotifications;
             ServiceGlobalsCH config = game.Config<ServiceGlobalsCH>();
             long reminders = config.m_NotifHandler[0].TimerReminders.Length;
@@ -205,21 +210,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFailedAdShowsItsErrorAndContactOpensTheSupportMail()
+        public void WithoutANetworkTheAdsAreOffAndAnAdAskedForShowsItsErrorWhereContactOpensTheSupportMail()
         {
-            using GameSession game = GameSession.Start();
+            using GameSession game = GameSession.Start(offline: true);
             game.ChooseCountry("France");
-            IronSourceStandIn.ShowFails = true;
-            try
-            {
-                game.Tap("m_AdsWatchButton");
-                Assert.True(game.WaitForScreen("(AdErrorView)"));
-            }
-            finally
-            {
-                IronSourceStandIn.ShowFails = false;
-            }
-            Assert.Contains("m_ErrorText: ", game.Screen);
+            Assert.Contains("m_TransitionAnimator: NoWatch", game.Screen);
+            game.Router.m_ControllerMediators.GetMC<UserManagementMC>().AddXp(game.Config<EconomicGlobalCH>().GetXpNeededToLevelUp(1));
+            game.Tap("m_LevelUpButton");
+            Assert.True(game.WaitForScreen("m_Animator: AdsButDisabled"));
+            game.Tap("m_LetsCollectButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(UserLevellingPopUpView)")));
+
+            game.Tap("m_AdsWatchButton");
+            Assert.True(game.WaitForScreen("(AdErrorView)"));
+            Assert.Contains("m_ErrorText: An error occured while playing Rewarded Video: (509)(509) No ads to show", game.Screen);
             int mails = UM_SocialService.ShownMailDialogs.Count;
             game.Tap("m_ContactUsButton");
             Assert.Equal(mails + 1, UM_SocialService.ShownMailDialogs.Count);

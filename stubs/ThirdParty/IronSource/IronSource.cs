@@ -1,5 +1,6 @@
 // Stand-in for the IronSource Unity SDK (the rewarded video part the game calls). Not IronSource's code.
-// The "ad" is shown and rewarded at once. Every event is posted to the main thread (the SynchronizationContext
+// The "ad" is shown, then rewarded a second later; none is available while the device has no network
+// (Application.internetReachability). Every event is posted to the main thread (the SynchronizationContext
 // captured at the call, pumped each frame by the engine stand-in), one event after the other, through the
 // static events of IronSourceEvents. IronSourceStandIn holds the switches a test may set.
 using System;
@@ -100,6 +101,8 @@ public sealed class IronSource
 
     private void ReportAvailability(bool available)
     {
+        // Without a network no ad can be loaded.
+        available &= Application.internetReachability != NetworkReachability.NotReachable;
         m_ReportedAvailable = available;
         IronSourceEvents.RaiseAvailabilityChanged(available);
     }

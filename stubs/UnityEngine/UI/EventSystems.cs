@@ -88,7 +88,17 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        private static readonly List<EventSystem> s_Enabled = new List<EventSystem>();
+
+        /// <summary>The first enabled event system, as in Unity: null while none is enabled.</summary>
+        public static EventSystem current
+        {
+            get
+            {
+                s_Enabled.RemoveAll(system => system == null);
+                return s_Enabled.Count > 0 ? s_Enabled[0] : null;
+            }
+        }
 
         public GameObject currentSelectedGameObject { get; private set; }
         public GameObject firstSelectedGameObject { get; set; }
@@ -96,15 +106,9 @@ namespace UnityEngine.EventSystems
         public int pixelDragThreshold { get; set; } = 10;
         public bool alreadySelecting => false;
 
-        protected override void OnEnable()
-        {
-            if (current == null) current = this;
-        }
+        protected override void OnEnable() => s_Enabled.Add(this);
 
-        protected override void OnDisable()
-        {
-            if (current == this) current = null;
-        }
+        protected override void OnDisable() => s_Enabled.Remove(this);
 
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 
@@ -187,18 +191,25 @@ namespace UnityEngine.StandIn
 
         private static Vector2 PositionOf(GameObject go) => go.transform.position;
 
+        /// <summary>Whether the last press reached a handler (none while the EventSystem is disabled).</summary>
+        public static bool LastPressTaken { get; private set; }
+
         public static void Press(GameObject go)
         {
+            LastPressTaken = false;
             Engine.QueueInput(() =>
             {
                 Vector2 position = PositionOf(go);
                 Input.SimulatePress(position);
+                // A disabled EventSystem sends no pointer events.
+                if (EventSystem.current == null) return;
                 s_Data = new PointerEventData(EventSystem.current) { position = position, pressPosition = position };
                 Enter(go);
                 s_Data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, s_Data, ExecuteEvents.pointerDownHandler)
                                       ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
                 s_Data.rawPointerPress = go;
                 s_Data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+                LastPressTaken = s_Data.pointerPress != null || s_Data.pointerDrag != null;
             });
         }
 
@@ -206,12 +217,12 @@ namespace UnityEngine.StandIn
         {
             Engine.QueueInput(() =>
             {
-                if (s_Data == null) return;
                 Input.SimulateRelease();
+                if (s_Data == null) return;
                 GameObject pressed = s_Data.pointerPress;
                 ExecuteEvents.Execute(pressed, s_Data, ExecuteEvents.pointerUpHandler);
                 GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-                if (pressed != null && pressed == clickHandler && !s_Data.dragging)
+                if (pressed != null && pressed == clickHandler && s_Data.eligibleForClick)
                     ExecuteEvents.Execute(clickHandler, s_Data, ExecuteEvents.pointerClickHandler);
                 if (s_Data.dragging)
                     ExecuteEvents.Execute(s_Data.pointerDrag, s_Data, ExecuteEvents.endDragHandler);
@@ -230,6 +241,8 @@ namespace UnityEngine.StandIn
                 s_Data.delta = position - s_Data.position;
                 s_Data.position = position;
                 Input.SimulateMove(position);
+                // A swipe moves past the drag threshold: its release is no click.
+                s_Data.eligibleForClick = false;
                 if (s_Data.pointerDrag != null)
                 {
                     if (!s_Data.dragging)

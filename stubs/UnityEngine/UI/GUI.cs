@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (IMGUI): nothing is drawn; the labels of the buttons drawn in the
-// last frame are kept, and a button returns true once when its label matches a pending `gui` command.
+// last frame are kept, and the button drawn at a pending press's place with its label returns true, in the next
+// frame only, if GUI.enabled was true when it was drawn.
 // Written for this project; not Unity's code.
 using System;
 using System.Collections.Generic;
@@ -87,9 +88,12 @@ namespace UnityEngine
 
     public static class GUI
     {
-        private static readonly List<string> s_Pending = new List<string>();
+        private static int s_PendingPress = -1;
+        private static string s_PendingLabel;
         private static List<string> s_Drawing = new List<string>();
         private static List<string> s_LastFrame = new List<string>();
+        private static List<bool> s_DrawingEnabled = new List<bool>();
+        private static List<bool> s_LastFrameEnabled = new List<bool>();
         private static readonly Dictionary<int, string> s_Typed = new Dictionary<int, string>();
         private static List<string> s_DrawingFields = new List<string>();
         private static List<string> s_LastFrameFields = new List<string>();
@@ -107,8 +111,19 @@ namespace UnityEngine
         /// <summary>The labels of the IMGUI buttons drawn in the last frame.</summary>
         public static IReadOnlyList<string> LastFrameButtons => s_LastFrame;
 
-        /// <summary>Asks for the IMGUI button with this label to report a click the next time it is drawn.</summary>
-        public static void QueuePress(string label) => s_Pending.Add(label);
+        /// <summary>Whether each button of the last frame took clicks (GUI.enabled when it was drawn).</summary>
+        public static IReadOnlyList<bool> LastFrameButtonsEnabled => s_LastFrameEnabled;
+
+        /// <summary>Whether the last queued press reached its button.</summary>
+        public static bool LastPressDone { get; private set; }
+
+        /// <summary>Presses the last frame's button number <paramref name="button"/> (0 = first) in the next frame, if it is drawn there again.</summary>
+        public static void QueuePress(int button)
+        {
+            s_PendingPress = button;
+            s_PendingLabel = s_LastFrame[button];
+            LastPressDone = false;
+        }
 
         /// <summary>The texts of the IMGUI text fields drawn in the last frame, in drawing order.</summary>
         public static IReadOnlyList<string> LastFrameTextFields => s_LastFrameFields;
@@ -126,9 +141,11 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            s_Pending.Clear();
+            s_PendingPress = -1;
             s_Drawing = new List<string>();
             s_LastFrame = new List<string>();
+            s_DrawingEnabled = new List<bool>();
+            s_LastFrameEnabled = new List<bool>();
             s_Typed.Clear();
             s_DrawingFields = new List<string>();
             s_LastFrameFields = new List<string>();
@@ -138,23 +155,27 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             s_Drawing = new List<string>();
+            s_DrawingEnabled = new List<bool>();
             s_DrawingFields = new List<string>();
         }
 
         internal static void EndFrame()
         {
             s_LastFrame = s_Drawing;
+            s_LastFrameEnabled = s_DrawingEnabled;
             s_LastFrameFields = s_DrawingFields;
+            // A press lasts one frame: if its button was not drawn there, it is lost, not kept for another button.
+            s_PendingPress = -1;
         }
 
         internal static bool ButtonPressed(string label)
         {
             string text = label ?? "";
             s_Drawing.Add(text);
-            int index = s_Pending.FindIndex(p => p == text || p == text.Replace("\n", " "));
-            if (index < 0 || !enabled) return false;
-            s_Pending.RemoveAt(index);
-            changed = true;
+            s_DrawingEnabled.Add(enabled);
+            if (s_Drawing.Count - 1 != s_PendingPress || text != s_PendingLabel || !enabled) return false;
+            s_PendingPress = -1;
+            LastPressDone = changed = true;
             return true;
         }
 

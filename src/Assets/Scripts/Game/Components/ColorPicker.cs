@@ -6,6 +6,7 @@ namespace Assets.Scripts.Game.Components
 {
     /// <summary>
     /// A colour area: touching it picks the hue (horizontal) and brightness (vertical) under the finger.
+    /// Only a pick raises OnColorChanged; the code setting SelectedColor doesn't.
     /// </summary>
     public class ColorPicker : MonoBehaviour, IPointerDownHandler, IDragHandler
     {
@@ -18,12 +19,7 @@ namespace Assets.Scripts.Game.Components
         public Color SelectedColor
         {
             get => m_SelectedColor;
-            set
-            {
-                if (m_SelectedColor == value) return;
-                m_SelectedColor = value;
-                OnColorChanged?.Invoke();
-            }
+            set => m_SelectedColor = value;
         }
 
         public void OnPointerDown(PointerEventData eventData) => PickAt(eventData.position);
@@ -37,7 +33,10 @@ namespace Assets.Scripts.Game.Components
             Rect rect = area.rect;
             float hue = Mathf.Clamp01((local.x - rect.xMin) / rect.width);
             float brightness = Mathf.Clamp01((local.y - rect.yMin) / rect.height);
-            SelectedColor = Color.HSVToRGB(hue, 1f, brightness);
+            Color picked = Color.HSVToRGB(hue, 1f, brightness);
+            if (m_SelectedColor == picked) return;
+            m_SelectedColor = picked;
+            OnColorChanged?.Invoke();
         }
     }
 }

@@ -129,9 +129,7 @@ namespace Assets.Scripts.Game.MediatorControllers
 
         public void ShowPopup()
         {
-            if (m_RequestedPopup == null) return;
             RoutineApparingPopup(m_RequestedPopup);
-            AddCooldown();
         }
 
         private bool CheckCooldownPopup(PopupProperties popup)
@@ -198,6 +196,7 @@ namespace Assets.Scripts.Game.MediatorControllers
             NPPopupBehav ShowNPPopUp = ShowNPPopup(popupRequest.m_Event);
             if (ShowNPPopUp != NPPopupBehav.None)
             {
+                AddCooldown();
                 m_ServiceSubData.NbNPPopupShown++;
                 m_NbNPPopupInSameSession++;
             }
@@ -243,6 +242,7 @@ namespace Assets.Scripts.Game.MediatorControllers
         #region AppRating
         public void ShowAppRating(PopupRequest popupRequest)
         {
+            AddCooldown();
             m_ServiceSubData.NumberOfAppRatingDisplayed++;
             m_ServiceSubData.LastAppRatingPopupDisplayedTime = GameSave.GetGSH<LocalUserGSH>().TotalTimePlayed;
             GoTo(new AppRatingController());

@@ -109,9 +109,9 @@ namespace Assets.Scripts.ViewController.Popups.ClubDetails
             m_View.m_ClubDetailsUpdatesDone = m_SelectedClub.ClubDetailsModificationDone;
 
             m_View.m_ClubTypeModifier.NameOptions =
-                m_SelectedClub.Appearance.m_IsNameReverse ? m_CityNamesInCountry?.ClubTypeNames.ClubTypes.ToList() : m_CityNamesInCountry.ClubCities.ToList();
-            m_View.m_ClubCityModifier.NameOptions =
                 m_SelectedClub.Appearance.m_IsNameReverse ? m_CityNamesInCountry?.ClubCities.ToList() : m_CityNamesInCountry.ClubTypeNames.ClubTypes.ToList();
+            m_View.m_ClubCityModifier.NameOptions =
+                m_SelectedClub.Appearance.m_IsNameReverse ? m_CityNamesInCountry?.ClubTypeNames.ClubTypes.ToList() : m_CityNamesInCountry.ClubCities.ToList();
             m_View.m_IsNameInverted = m_SelectedClub.Appearance.m_IsNameReverse;
 
             Services.Get<AnalyticsTP>().EventShowScreen(AnalyticsTP.ScreenName.ClubDetails);

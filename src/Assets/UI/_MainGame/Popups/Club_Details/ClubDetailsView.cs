@@ -144,11 +144,11 @@ namespace Assets.Scripts.ViewController.Popups.ClubDetails
             StartCoroutine(Delay(() =>
             {
                 m_ClubTypeModifier.SelectedIndex = m_IsNameInverted
-                    ? m_ClubTypeModifier.NameOptions.IndexOf(m_Appearance.m_CityName)
-                    : m_ClubTypeModifier.NameOptions.IndexOf(m_Appearance.m_TypeName);
+                    ? m_ClubTypeModifier.NameOptions.IndexOf(m_Appearance.m_CityName.Translate())
+                    : m_ClubTypeModifier.NameOptions.IndexOf(m_Appearance.m_TypeName.Translate());
                 m_ClubCityModifier.SelectedIndex = m_IsNameInverted
-                    ? m_ClubCityModifier.NameOptions.IndexOf(m_Appearance.m_TypeName)
-                    : m_ClubCityModifier.NameOptions.IndexOf(m_Appearance.m_CityName);
+                    ? m_ClubCityModifier.NameOptions.IndexOf(m_Appearance.m_TypeName.Translate())
+                    : m_ClubCityModifier.NameOptions.IndexOf(m_Appearance.m_CityName.Translate());
                 m_ClubLogoScrollView.SelectedIndex = m_ClubLogoScrollView.AssetsIds.IndexOf(m_Appearance.m_LogoKey);
                 m_ClubJerseyScrollView.SelectedIndex = m_ClubJerseyScrollView.AssetsIds.IndexOf(m_Appearance.m_JerseyKey);
                 SetValuesAtOpening();

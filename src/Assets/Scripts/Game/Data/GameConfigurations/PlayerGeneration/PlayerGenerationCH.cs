@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration {
 
             PlayerAppearance playerAppearance = GetEthnicGroupByID(randomEthnicGroupOnCountryTagGiven.m_EthnicId).GenerateAppearance();
 
-            ClubCountrySubCHData clubCountryData = GetClubCountryDataByTag(clubCountry);
+            ClubCountrySubCHData clubCountryData = GetClubCountryDataByTag(randomCountryTag);
 
             Tuple<string, string> fullName = GetRandomNameByID(randomEthnicGroupOnCountryTagGiven.m_NameGenerationId);
 

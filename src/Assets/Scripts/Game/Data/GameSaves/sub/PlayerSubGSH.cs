@@ -193,8 +193,9 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub
         public void RefreshPosition()
         {
             Club = MainHandler.GetClubOfAPlayer(this);
-            if (Club)
-                ConfigPosition = Club.GetPositionsSpecsByJerseyNumber(JerseyNumber);
+            ClubSubGSH club = Club ?? MainHandler.m_ActiveClubsHandlers.Find(c => c.m_MarketPlayerHandlers.Contains(this));
+            if (club)
+                ConfigPosition = club.GetPositionsSpecsByJerseyNumber(JerseyNumber);
             ComputeRating();
         }
 

@@ -298,6 +298,7 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
             Data.OnRankLevelUp += OnRankChange;
             Data.OnAvailableAmountChange += OnAvailableAmountChange;
             Data.OnFormationChanged += RefreshFormation;
+            Data.OnSkillLevelUp += RefreshPlayer;
 
             ChangeStarPrefab( ConfigPlayers.GetCurrentStarPrefab( Data.Level ));
             Data.OnStarStepChange += ChangeStarPrefab;
@@ -324,6 +325,7 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
         private void RemoveListeners()
         {
             Data.OnFormationChanged   -= RefreshFormation;
+            Data.OnSkillLevelUp -= RefreshPlayer;
             m_ClubHandler.OnClubDetailsChange -= RefreshJersey;
             Data.OnRankLevelUp -= OnRankChange;
             Data.OnAvailableAmountChange -= OnAvailableAmountChange;

@@ -35,7 +35,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.Misc
             UM_ShareDialogBuilder builder = new UM_ShareDialogBuilder();
 
             Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals.ShareMessageSubCH cH = Config.GetCH<Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals.ServiceGlobalsCH>().GetRandomShareMessage();
-            builder.SetText(cH.MessageContent.Translate(m_Globaldata.m_ActiveClubsHandlers[0].ClubName, m_Globaldata.m_ActiveClubsHandlers[0].CountryFlagEmoji)); 
+            builder.SetText(string.IsNullOrEmpty(content) ? cH.MessageContent.Translate(m_Globaldata.m_ActiveClubsHandlers[0].ClubName, m_Globaldata.m_ActiveClubsHandlers[0].CountryFlagEmoji) : content); 
 			
             SA_ScreenUtil.TakeScreenshot((screenshot) => {
                 Texture2D tex = screenshot;
