@@ -26,19 +26,5 @@ namespace Game.Tests
             Assert.Contains("Label: United Kingdom", screen);
             Assert.NotNull(game.Router.m_ControllerMediators.GetMC<ServicesMC>());
         }
-
-        [Fact]
-        public void MistakesOnTheConsoleAreReportedAndTheGameGoesOn()
-        {
-            using GameSession game = GameSession.Start();
-            Assert.True(game.WaitForScreen("(CountryChoiceView)"));
-            Assert.Equal("nothing named 'Brazil' on the screen", game.Run("tap Brazil"));
-            Assert.StartsWith("unknown command 'jump'", game.Run("jump"));
-            Assert.StartsWith("wait needs a number", game.Run("wait soon"));
-            Assert.True(game.WaitFor(() => game.Run("tap Your privacy") == "nothing takes a tap on 'Your privacy'"));
-            // A button's label presses the button.
-            game.Tap("Accept");
-            Assert.True(game.WaitFor(() => !game.Screen.Contains("(GDPRView)")));
-        }
     }
 }

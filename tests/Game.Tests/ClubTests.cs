@@ -18,8 +18,7 @@ namespace Game.Tests
             game.ChooseCountry("France");
             game.BuyFirstPlayer();
             ClubSubGSH club = game.Global.m_ActiveClubsHandlers[0];
-            OpenClubDetails(game);
-            Assert.Contains("m_UpdateCostText: Free\n  text   m_UpdatedTimesText: No cash required", game.Screen);
+            OpenClubDetails(game, "m_UpdateCostText: Free\n  text   m_UpdatedTimesText: No cash required");
             game.Tap("Lyon");
             game.Tap("Stade");
             game.Tap("m_Prefab(Clone)#3");
@@ -30,8 +29,7 @@ namespace Game.Tests
             Assert.Equal("Club_Logo_03", club.Appearance.m_LogoKey);
             Assert.Equal(1, club.ClubDetailsModificationDone);
 
-            OpenClubDetails(game);
-            Assert.Contains("m_UpdateCostNotEnoughMoneyText: $225", game.Screen);
+            OpenClubDetails(game, "m_UpdateCostNotEnoughMoneyText: $225");
             game.Tap("m_LauncherButton");
             Assert.True(game.WaitForScreen("m_HeaderTitleText: You changed your club's look recently."));
             Assert.Contains("The cost goes down in 4m", game.Screen);
@@ -47,7 +45,7 @@ namespace Game.Tests
             game.Tap("m_LetsCollectButton");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(AFKReturnView)")));
             double money = game.Global.User.Currency.GetAmount(CurrencyType.SC);
-            OpenClubDetails(game);
+            OpenClubDetails(game, "m_UpdateCostNotEnoughMoneyText: Free");
             game.Tap("Nice");
             Assert.Contains("m_UpdateCostText: Free", game.Screen);
             game.Tap("m_SaveBtn");
@@ -63,7 +61,7 @@ namespace Game.Tests
             game.ChooseCountry("France");
             ClubSubGSH club = game.Global.m_ActiveClubsHandlers[0];
             string[] before = club.Appearance.m_ClubColors.ToArray();
-            OpenClubDetails(game);
+            OpenClubDetails(game, "m_UpdatedTimesText: No cash required");
             game.Tap("Color_2/m_Button");
             Assert.True(game.WaitForScreen("(ClubColorsView)"));
             game.Tap("Color_1/m_Button");
@@ -81,7 +79,7 @@ namespace Game.Tests
 
             // Selecting colour slots without a pick is no change: no Save is offered, so nothing is charged.
             game.Global.User.Currency.Add(CurrencyType.SC, 100000);
-            OpenClubDetails(game);
+            OpenClubDetails(game, "m_UpdateCostNotEnoughMoneyText: Free");
             game.Tap("Color_2/m_Button");
             Assert.True(game.WaitForScreen("(ClubColorsView)"));
             game.Tap("Color_3/m_Button");
@@ -97,7 +95,8 @@ namespace Game.Tests
             game.ChooseCountry("France");
             Assert.StartsWith("nothing named", game.Run("tap m_ShareBtn"));
             game.BuyFirstPlayer();
-            game.Run("wait 2.5");
+            // Saved with the bought player in place of a starting one: ten players left without a first name.
+            Assert.True(game.WaitForSave(s => s.Split("m_FirstName\\\":\\\"\\\"").Length == 11));
             game.Restart();
             Assert.True(game.WaitForScreen("(HomeView)"));
             ClubSubGSH club = game.Global.m_ActiveClubsHandlers[0];
@@ -108,8 +107,8 @@ namespace Game.Tests
                             + (int)Math.Floor(game.Config<ClubEconomicCH>().GetSpecsByClubNumber(club.OrderNumber).BaseRatingValue + club.m_AvailablePlayers.Average(p => p.Rating)) + "\n  text   m_ClubLvl: 1", game.Screen);
             Assert.Equal(11, game.Screen.Split("m_GlobalAnimator: ShareMode").Length - 1);
             game.Tap("m_Back");
-            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ShareView)")));
-            game.Run("wait 1");
+            // Home takes taps again once the scene transition is over.
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(ShareView)") && !game.Screen.Contains("(SimpleGfxTransitionView)")));
 
             int shares = UM_SocialService.ShownShareDialogs.Count;
             game.Tap("m_ShareBtn");
@@ -120,10 +119,11 @@ namespace Game.Tests
             Assert.True(game.WaitForScreen("(HomeView)"));
         }
 
-        private static void OpenClubDetails(GameSession game)
+        /// <summary>Opens ClubDetails and waits for SHOWN, which its display sets a frame after it opens (and resets the carousels then).</summary>
+        private static void OpenClubDetails(GameSession game, string shown)
         {
             game.Tap("m_ClubDetailsButton");
-            if (!game.WaitForScreen("m_CancelBtn")) throw new TimeoutException(game.Screen);
+            if (!game.WaitForScreen(shown)) throw new TimeoutException(game.Screen);
         }
     }
 }

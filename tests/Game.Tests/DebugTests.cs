@@ -58,8 +58,7 @@ namespace Game.Tests
 
             if (!GUI.LastFrameButtons.Contains("Hide cheat button")) Gui(game, "+", "Cheat");
             Gui(game, "Hide cheat button");
-            game.Run("wait 0.1");
-            Assert.DoesNotContain("debug GUI", game.Screen);
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("debug GUI")));
         }
 
         [Fact]
@@ -89,10 +88,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDebugScreensClearPrefsButtonClearsTheSaveAndRestartsTheGame()
+        public void TheFooterOpensAndClosesTheDebugScreenWhoseClearPrefsButtonClearsTheSaveAndRestartsTheGame()
         {
             using GameSession game = GameSession.Start();
             game.ChooseCountry("France");
+            game.Tap("DebugButton");
+            game.Tap("HomeButton");
+            Assert.True(game.WaitFor(() => !game.Screen.Contains("(DebugView)")));
             game.Tap("DebugButton");
             game.Tap("ClearPrefsButton");
             Assert.True(game.WaitForScreen("(CountryChoiceView)"));

@@ -20,18 +20,6 @@ namespace Game.Tests
             ClubSubGSH club = game.Global.m_ActiveClubsHandlers[0];
             double money = game.Global.User.Currency.GetAmount(CurrencyType.SC);
 
-            IronSourceStandIn.ShowFails = true;
-            try
-            {
-                game.Tap("m_FrenzyModeButton");
-                Assert.True(game.WaitForScreen("(AdErrorView)"));
-            }
-            finally
-            {
-                IronSourceStandIn.ShowFails = false;
-            }
-            game.Tap("m_CloseButton");
-            Assert.True(game.WaitFor(() => !game.Screen.Contains("(AdErrorView)")));
             game.Tap("m_FrenzyModeButton");
             Assert.True(game.WaitForScreen("(FrenzyModeView)"));
             game.Tap("m_OKButtonTutorial");

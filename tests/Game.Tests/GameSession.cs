@@ -63,6 +63,10 @@ namespace Game.Tests
 
         public bool WaitForScreen(string text, float timeoutSeconds = 15f) => WaitFor(() => Screen.Contains(text), timeoutSeconds);
 
+        /// <summary>Waits until the game's save holds what is asked, as it does about 2 s after a change.</summary>
+        public bool WaitForSave(Func<string, bool> saved) =>
+            WaitFor(() => File.Exists(Path.Combine(SaveFolder, "PlayerPrefs.json")) && saved(File.ReadAllText(Path.Combine(SaveFolder, "PlayerPrefs.json"))));
+
         public Router Router => UnityEngine.Object.FindObjectOfType<Router>();
 
         public GlobalGSH Global => Router.GlobalData.GameSave.GetGSH<GlobalGSH>();

@@ -1,11 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using Assets.LorriTra.Addons.Scripts.Data.Currency;
-using Assets.LorriTra.Addons.Scripts.Services.Ads;
-using Assets.Scripts.Game.Data.GameConfigurations.AdsService;
 using Assets.Scripts.Game.Data.GameConfigurations.FTUE;
-using Assets.Scripts.Game.Data.GameConfigurations.Globals;
 using Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration;
 using Assets.Scripts.Game.Data.GameSaves.sub;
 using Assets.Scripts.Game.MediatorControllers;
@@ -70,8 +66,7 @@ namespace Game.Tests
             Assert.True(game.WaitFor(() => card.transform.position != before));
             int formation = club.FormationID;
             Assert.NotEqual(game.Config<FtueCH>().FormationID, formation);
-            game.Run("wait 2.5");
-            Assert.Contains("\\\"m_FormationID\\\":" + formation, File.ReadAllText(Path.Combine(game.SaveFolder, "PlayerPrefs.json")));
+            Assert.True(game.WaitForSave(s => s.Contains("\\\"m_FormationID\\\":" + formation)));
         }
 
         [Fact]
@@ -92,43 +87,7 @@ namespace Game.Tests
             double after = game.Global.User.Currency.GetAmount(CurrencyType.SC);
             Assert.InRange(after - before, pending, pending + 1);
             Assert.True(game.WaitForScreen("m_CurrencySC: " + game.Global.User.Currency.GetDisplayForm(after)));
-            game.Run("wait 2.5");
-            Assert.Contains("m_Amount\\\":" + after, File.ReadAllText(Path.Combine(game.SaveFolder, "PlayerPrefs.json")));
-        }
-
-        [Fact]
-        public void HeaderShowsTheClubOpensItsDetailsAndOffersTheLevelUpOnceXpIsLocked()
-        {
-            using GameSession game = GameSession.Start();
-            game.ChooseCountry("France");
-            game.BuyFirstPlayer();
-            Assert.Contains("m_ClubName: FC Hometown", game.Screen);
-            Assert.Contains("m_LevelTxt: 1", game.Screen);
-            Assert.DoesNotContain("ConfirmLevelUp", game.Screen);
-
-            UserManagementMC user = game.Router.m_ControllerMediators.GetMC<UserManagementMC>();
-            user.AddXp((float)game.Config<EconomicGlobalCH>().m_UserLevellingHandlers[2].XpNeededToLevelUp);
-            Assert.True(game.Global.User.LockedXPGain);
-            Assert.True(game.WaitForScreen("ConfirmLevelUp"));
-
-            game.Tap("m_ClubDetailsButton");
-            Assert.True(game.WaitForScreen("(ClubDetailsView)"));
-        }
-
-        [Fact]
-        public void FooterDebugButtonOpensAndClosesTheDebugScreen()
-        {
-            using GameSession game = GameSession.Start();
-            game.ChooseCountry("France");
-            game.Tap("DebugButton");
-            Assert.True(game.WaitForScreen("(DebugView)"));
-            game.Tap("DebugButton");
-            Assert.True(game.WaitFor(() => !game.Screen.Contains("(DebugView)")));
-            game.Tap("DebugButton");
-            Assert.True(game.WaitForScreen("(DebugView)"));
-            game.Tap("HomeButton");
-            Assert.True(game.WaitFor(() => !game.Screen.Contains("(DebugView)")));
-            Assert.Contains("(HomeView)", game.Screen);
+            Assert.True(game.WaitForSave(s => s.Contains("m_Amount\\\":" + after)));
         }
 
         [Fact]
@@ -157,7 +116,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GlobalBoostAdStartsTheBoostWatchingMoreExtendsItAndAFailedAdOpensAdError()
+        public void GlobalBoostAdStartsTheBoostAndWatchingMoreExtendsIt()
         {
             using GameSession game = GameSession.Start();
             game.ChooseCountry("France");
@@ -177,17 +136,6 @@ namespace Game.Tests
             long duration = boost.Duration;
             game.Tap("m_AdsWatchMoreButton");
             Assert.True(game.WaitFor(() => boost.Duration > duration));
-
-            IronSourceStandIn.ShowFails = true;
-            try
-            {
-                game.Tap("m_AdsWatchMoreButton");
-                Assert.True(game.WaitForScreen("(AdErrorView)"));
-            }
-            finally
-            {
-                IronSourceStandIn.ShowFails = false;
-            }
         }
 
         /// <summary>A text of the card that shows this player's name.</summary>

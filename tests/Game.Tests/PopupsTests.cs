@@ -36,7 +36,9 @@ namespace Game.Tests
             Assert.False(game.LocalUser.HasSFX);
             Assert.False(game.LocalUser.HasMusic);
             Assert.All(sound.m_ConfigSfx.m_ConfigSimpleSfx.Concat(sound.m_ConfigSfx.m_ConfigLoopSfx), sfx => Assert.Equal(0, sfx.m_Volume));
+            int mails = UM_SocialService.ShownMailDialogs.Count;
             game.Tap("m_ToHelpButton");
+            Assert.True(game.WaitFor(() => UM_SocialService.ShownMailDialogs.Count == mails + 1));
 
             game.Tap("m_NotificationsToggle");
             Assert.Equal(NPPopupView.NPPopupStates.NeverAskAgain, game.LocalUser.Services.NPPopupStates);
@@ -116,7 +118,7 @@ namespace Game.Tests
             game.ChooseCountry("France");
             game.LocalUser.Services.NPPopupStates = NPPopupView.NPPopupStates.Refused;
             // A new session asks for the popup at launch, where it shows nothing: the recruit's popup still comes.
-            game.Run("wait 2.5");
+            Assert.True(game.WaitForSave(s => s.Contains("m_NPPopupStates\\\":" + (int)NPPopupView.NPPopupStates.Refused)));
             game.Restart();
             game.BuyFirstPlayer();
             Assert.True(game.WaitForScreen("(NPPopupView)"));
@@ -171,8 +173,10 @@ namespace Game.Tests
             game.Global.UserInfos.SessionStartingTime -= 1000000;
             BuyForFtuePlayer(game);
             Assert.True(game.WaitForScreen("(AppRatingView)"));
+            int intents = AN_Activity.StartedIntents.Count;
             game.Tap("m_InitialStateYesButton");
             game.Tap("m_WantToRateStateSureButton");
+            Assert.True(game.WaitFor(() => AN_Activity.StartedIntents.Count > intents));
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(AppRatingView)")));
             Assert.Contains("market://details?id=" + Application.identifier, AN_Activity.StartedIntents.Last().Data.OriginalString);
         }
@@ -204,6 +208,7 @@ namespace Game.Tests
             game.Tap("m_LetsCollectButton");
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(UserLevellingPopUpView)")));
             Assert.Equal(2, game.Global.User.Level);
+            Assert.True(game.WaitForScreen("m_LevelTxt: 2"));
             Assert.False(game.Global.User.LockedXPGain);
             Assert.Equal(money + reward * multiplier, game.Global.User.Currency.GetAmount(CurrencyType.SC), 3);
             Assert.Equal(gems + levels.GetLevellingSpecsByLevel(2).LevelUpHCReward, game.Global.User.Currency.GetAmount(CurrencyType.HC));
