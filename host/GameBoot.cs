@@ -23,12 +23,7 @@ namespace FootballClub.Host
     {
         public const string TestDeviceId = "stand-in-test-device";
 
-        public string SaveFolder { get; }
-
-        private GameBoot(string saveFolder)
-        {
-            SaveFolder = saveFolder;
-        }
+        private GameBoot() { }
 
         /// <summary>The checkout's src/Assets folder (Application.dataPath), found upward from this program.</summary>
         public static string FindDataPath()
@@ -65,7 +60,7 @@ namespace FootballClub.Host
             manager.m_SpecificSystemProcess = ScriptableObject.CreateInstance<GFC02SystemProcess>();
             manager.m_RouterPrefab = BuildRouterPrefab();
             routerManager.SetActive(true);
-            return new GameBoot(saveFolder);
+            return new GameBoot();
         }
 
         /// <summary>The Router prefab: Router, AssetManager and its asset catalogue, the game's mediator view, an EventSystem.</summary>
@@ -105,8 +100,6 @@ namespace FootballClub.Host
 
         /// <summary>Lets the game run on the wall clock, about 60 frames a second.</summary>
         public void Wait(float seconds) => Engine.RunFor(seconds);
-
-        public bool WaitUntil(Func<bool> condition, float timeoutSeconds) => Engine.RunUntil(condition, timeoutSeconds);
 
         /// <summary>The player leaves the game, as on a phone: it is paused, then quit.</summary>
         public void Quit()

@@ -1,4 +1,4 @@
-// Entry point: `dotnet run --project host [-- --save DIR] [--test-device]`, then commands on standard input.
+// Entry point: `dotnet run --project host [-- [--save DIR] [--test-device] [--offline]]`, then commands on standard input.
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -1,5 +1,5 @@
 // Stand-in for the IronSource Unity SDK (the rewarded video part the game calls). Not IronSource's code.
-// The "ad" is shown, then rewarded a second later; none is available while the device has no network
+// The "ad" opens, plays for about a second, then is rewarded and closes; none is available while the device has no network
 // (Application.internetReachability). Every event is posted to the main thread (the SynchronizationContext
 // captured at the call, pumped each frame by the engine stand-in), one event after the other, through the
 // static events of IronSourceEvents. IronSourceStandIn holds the switches a test may set.

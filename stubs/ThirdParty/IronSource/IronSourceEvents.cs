@@ -78,7 +78,5 @@ public sealed class IronSourcePlacement
         m_PlacementName = placementName;
     }
 
-    public string getPlacementName() => m_PlacementName;
-
     public override string ToString() => "placement " + m_PlacementName;
 }

@@ -32,9 +32,6 @@ namespace SA.CrossPlatform.Notifications
         /// <summary>Scheduled requests whose time has not come yet.</summary>
         public List<UM_NotificationRequest> PendingNotifications => m_Scheduled.Where(r => r.FireTime > DateTime.UtcNow).ToList();
 
-        /// <summary>Scheduled requests whose time has come.</summary>
-        public List<UM_NotificationRequest> DeliveredNotifications => m_Scheduled.Where(r => r.FireTime <= DateTime.UtcNow).ToList();
-
         /// <summary>Schedules the request (a request with the same id is replaced) and answers success on the main thread.</summary>
         public void AddNotificationRequest(UM_NotificationRequest request, Action<SA_Result> callback)
         {

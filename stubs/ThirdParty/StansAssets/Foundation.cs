@@ -12,12 +12,6 @@ namespace SA.Foundation.Templates
         /// <summary>A successful result.</summary>
         public SA_Result() { }
 
-        /// <summary>A failed result.</summary>
-        public SA_Result(SA_Error error)
-        {
-            Error = error;
-        }
-
         public SA_Error Error { get; }
 
         public bool IsSucceeded => Error == null;
@@ -27,12 +21,6 @@ namespace SA.Foundation.Templates
     {
         private readonly int m_Code;
         private readonly string m_Message;
-
-        public SA_Error(int code, string message)
-        {
-            m_Code = code;
-            m_Message = message ?? "";
-        }
 
         public string FullMessage => m_Code + "::" + m_Message;
     }
@@ -48,13 +36,6 @@ namespace SA.Foundation.Events
         public void AddListener(Action<T> listener)
         {
             if (listener != null) m_Listeners.Add(listener);
-        }
-
-        /// <summary>Calls every listener with the value.</summary>
-        public void Invoke(T value)
-        {
-            foreach (Action<T> listener in m_Listeners.ToArray())
-                listener(value);
         }
     }
 }

@@ -10,10 +10,6 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-
     public struct AnimatorStateInfo
     {
         internal int m_Hash;
@@ -21,13 +17,6 @@ namespace UnityEngine
         internal float m_NormalizedTime;
 
         public float length => m_Length;
-        public float normalizedTime => m_NormalizedTime;
-        public int shortNameHash => m_Hash;
-        public int fullPathHash => m_Hash;
-        public float speed => 1f;
-        public bool loop => false;
-        public bool IsName(string name) => Animator.StringToHash(name) == m_Hash;
-        public bool IsTag(string tag) => false;
     }
 
     public class AnimatorControllerParameter
@@ -38,9 +27,7 @@ namespace UnityEngine
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public class Animator : Behaviour, IClonedByEngine
@@ -54,17 +41,6 @@ namespace UnityEngine
         private readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         private string m_State = "";
 
-        public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public bool isInitialized => true;
-        public int layerCount => 1;
-
-        /// <summary>The state last played (for the host's screen and the tests).</summary>
-        public string CurrentState => m_State;
-
         public AnimatorControllerParameter[] parameters => m_Parameters.Select(p => new AnimatorControllerParameter
         {
             name = p.Key,
@@ -74,28 +50,15 @@ namespace UnityEngine
         public static int StringToHash(string name) => name == null ? 0 : name.GetHashCode();
 
         public void SetTrigger(string name) { m_Parameters[name] = true; Fire(name); }
-        public void SetTrigger(int id) { }
-        public void ResetTrigger(string name) => m_Parameters.Remove(name);
         public void SetBool(string name, bool value) { m_Parameters[name] = value; Fire(name + "=" + value.ToString().ToLowerInvariant()); }
         public bool GetBool(string name) => m_Parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetInteger(string name, int value) { m_Parameters[name] = value; Fire(name + "=" + value); }
-        public int GetInteger(string name) => m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => m_Parameters[name] = value;
-        public float GetFloat(string name) => m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime) { m_State = stateName; Fire(stateName); }
-        public void Play(int stateNameHash) { }
-        public void Play(int stateNameHash, int layer, float normalizedTime) { }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
-        public void Rebind() => m_Parameters.Clear();
-        public void Update(float deltaTime) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { m_Hash = StringToHash(m_State), m_Length = 1f, m_NormalizedTime = 1f };
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour => m_Behaviours.OfType<T>().FirstOrDefault();
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => m_Behaviours.OfType<T>().ToArray();
 
@@ -136,13 +99,5 @@ namespace UnityEngine
             foreach (KeyValuePair<string, List<(Component target, string method)>> pair in m_Events)
                 other.m_Events[pair.Key] = pair.Value.Select(e => ((Component)remap(e.target), e.method)).ToList();
         }
-    }
-
-    public sealed class Animation : Behaviour
-    {
-        public bool isPlaying { get; private set; }
-        public bool Play() => isPlaying = true;
-        public bool Play(string animation) => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 }

@@ -7,26 +7,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public sealed class Camera : Behaviour
     {
         public static Camera main => Object.FindObjectOfType<Camera>();
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public RenderTexture targetTexture { get; set; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
-        public Vector3 ViewportToWorldPoint(Vector3 position) => new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
-        public Vector3 WorldToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-        public void Render() { }
     }
 
     public sealed class Canvas : Behaviour
@@ -37,16 +25,11 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
-        public RenderMode renderMode { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public bool pixelPerfect { get; set; }
-        public Canvas rootCanvas => GetComponentsInParent<Canvas>(true).LastOrDefault() ?? this;
         public static void ForceUpdateCanvases() { }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
@@ -54,43 +37,20 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material material { get; set; } = new Material((Shader)null);
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get; set; } = new Material[0];
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool isVisible => enabled;
-        public Bounds bounds => new Bounds(transform.position, Vector3.one);
     }
 
-    public sealed class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-    }
+    public sealed class SpriteRenderer : Renderer { }
 
     public sealed class TrailRenderer : Renderer
     {
         public bool emitting { get; set; } = true;
-        public float time { get; set; } = 1f;
         public void Clear() { }
     }
 
-    public sealed class LineRenderer : Renderer
-    {
-        public int positionCount { get; set; }
-        public void SetPosition(int index, Vector3 position) { }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -99,20 +59,9 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source?.shader; }
         public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public void SetColor(string name, Color value) => m_Values[name] = value;
-        public Color GetColor(string name) => m_Values.TryGetValue(name, out object v) ? (Color)v : Color.white;
-        public void SetFloat(string name, float value) => m_Values[name] = value;
-        public void SetFloat(int id, float value) => m_Values[id.ToString()] = value;
-        public float GetFloat(string name) => m_Values.TryGetValue(name, out object v) ? (float)v : 0f;
-        public void SetInt(string name, int value) => m_Values[name] = value;
         public void SetTexture(string name, Texture value) => m_Values[name] = value;
-        public Texture GetTexture(string name) => m_Values.TryGetValue(name, out object v) ? (Texture)v : null;
-        public void SetVector(string name, Vector4 value) => m_Values[name] = value;
-        public bool HasProperty(string name) => true;
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -139,8 +88,6 @@ namespace UnityEngine
         private Texture2D() : this(1, 1) { }
 
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
-        public Color[] GetPixels() => (Color[])m_Pixels.Clone();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             Color[] block = new Color[blockWidth * blockHeight];
@@ -150,33 +97,14 @@ namespace UnityEngine
             return block;
         }
         public void SetPixels(Color[] colors) { if (colors.Length == m_Pixels.Length) m_Pixels = (Color[])colors.Clone(); }
-        public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
-        public byte[] EncodeToPNG() => new byte[0];
-        public bool LoadImage(byte[] data) => data != null;
     }
-
-    public sealed class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public static RenderTexture active { get; set; }
-    }
-
-    public enum SpriteMeshType { FullRect, Tight }
 
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; } = new Texture2D(1, 1);
         public Rect rect { get; private set; } = new Rect(0, 0, 1, 1);
         public Rect textureRect => rect;
-        public Vector2 pivot { get; private set; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width, rect.height, 0));
-        public float pixelsPerUnit => 100f;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
     }
 
     public sealed class Font : Object { }
@@ -184,9 +112,6 @@ namespace UnityEngine
     public sealed class TextAsset : Object
     {
         public TextAsset() { }
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; private set; } = "";
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -194,16 +119,9 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; set; } = 1f;
-        public int samples => 44100;
-        public int frequency => 44100;
-        public int channels => 2;
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public sealed class AudioListener : Behaviour { }
 
     public sealed class AudioSource : Behaviour
     {
@@ -213,46 +131,17 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float time { get; set; }
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-
-        public bool isPlaying => m_StartedAt >= 0 && (loop || clip == null || Time.time - m_StartedAt < clip.length);
 
         public void Play() => m_StartedAt = Time.time;
-        public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => Play();
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
         public void Stop() => m_StartedAt = -1f;
-        public void Pause() => m_StartedAt = -1f;
-        public void UnPause() => Play();
     }
 
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.one);
-    }
+    public class Collider : Component { }
 
-    public sealed class SphereCollider : Collider
-    {
-        public float radius { get; set; } = 0.5f;
-        public Vector3 center { get; set; }
-    }
-
-    public sealed class BoxCollider : Collider
-    {
-        public Vector3 size { get; set; } = Vector3.one;
-        public Vector3 center { get; set; }
-    }
+    public sealed class SphereCollider : Collider { }
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
         public bool OverlapPoint(Vector2 point)
         {
             Vector3 p = transform.position;
@@ -260,21 +149,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class ParticleSystemForceField : Behaviour
-    {
-        public float startRange { get; set; }
-        public float endRange { get; set; } = 1f;
-    }
+    public sealed class ParticleSystemForceField : Behaviour { }
 
     public enum ParticleSystemTriggerEventType { Inside, Outside, Enter, Exit }
 
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-
-    public sealed class ParticleSystemRenderer : Renderer
-    {
-        public Material trailMaterial { get; set; }
-        public int sortingFudge { get; set; }
-    }
+    public sealed class ParticleSystemRenderer : Renderer { }
 
     /// <summary>
     /// Particles without drawing: playing emits the bursts' particles, which age with the frames; with a trigger
@@ -293,14 +172,10 @@ namespace UnityEngine
         {
             public MinMaxGradient startColor = new MinMaxGradient(Color.white);
             public MinMaxCurve startLifetime = new MinMaxCurve(1f);
-            public MinMaxCurve startSize = new MinMaxCurve(1f);
-            public MinMaxCurve startSpeed = new MinMaxCurve(1f);
             public MinMaxCurve startRotation = new MinMaxCurve(0f);
-            public MinMaxCurve rateOverTime = new MinMaxCurve(10f);
             public int maxParticles = 1000;
             public float duration = 5f;
             public float simulationSpeed = 1f;
-            public bool loop = true;
             public readonly List<Burst> bursts = new List<Burst> { new Burst(0f, 1) };
             public readonly List<Component> colliders = new List<Component>();
             public readonly List<ParticleSystemForceField> influences = new List<ParticleSystemForceField>();
@@ -312,8 +187,6 @@ namespace UnityEngine
             public float remainingLifetime { get; set; }
             public float startLifetime { get; set; }
             public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
-            public Color32 startColor { get; set; }
         }
 
         public struct MinMaxCurve
@@ -322,9 +195,7 @@ namespace UnityEngine
             public float constantMin { get; set; }
             public float constantMax { get; set; }
             public MinMaxCurve(float constant) { this.constant = constantMin = constantMax = constant; }
-            public MinMaxCurve(float min, float max) { constant = max; constantMin = min; constantMax = max; }
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
-            public float Evaluate(float time) => constant;
         }
 
         public struct MinMaxGradient
@@ -333,8 +204,6 @@ namespace UnityEngine
             public Color colorMin { get; set; }
             public Color colorMax { get; set; }
             public MinMaxGradient(Color color) { this.color = colorMin = colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { color = max; colorMin = min; colorMax = max; }
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
 
         public struct Burst
@@ -344,7 +213,6 @@ namespace UnityEngine
             public int cycleCount { get; set; }
             public float repeatInterval { get; set; }
             public Burst(float time, short count) { this.time = time; this.count = count; cycleCount = 1; repeatInterval = 0.01f; }
-            public Burst(float time, MinMaxCurve count) { this.time = time; this.count = count; cycleCount = 1; repeatInterval = 0.01f; }
         }
 
         public struct MainModule
@@ -353,25 +221,17 @@ namespace UnityEngine
             internal MainModule(ModuleData data) { d = data; }
             public MinMaxGradient startColor { get => d.startColor; set => d.startColor = value; }
             public MinMaxCurve startLifetime { get => d.startLifetime; set => d.startLifetime = value; }
-            public MinMaxCurve startSize { get => d.startSize; set => d.startSize = value; }
-            public MinMaxCurve startSpeed { get => d.startSpeed; set => d.startSpeed = value; }
             public MinMaxCurve startRotation { get => d.startRotation; set => d.startRotation = value; }
             public int maxParticles { get => d.maxParticles; set => d.maxParticles = value; }
             public float duration { get => d.duration; set => d.duration = value; }
-            public float simulationSpeed { get => d.simulationSpeed; set => d.simulationSpeed = value; }
-            public bool loop { get => d.loop; set => d.loop = value; }
         }
 
         public struct EmissionModule
         {
             private readonly ModuleData d;
             internal EmissionModule(ModuleData data) { d = data; }
-            public bool enabled { get => d.emissionEnabled; set => d.emissionEnabled = value; }
-            public MinMaxCurve rateOverTime { get => d.rateOverTime; set => d.rateOverTime = value; }
-            public int burstCount => d.bursts.Count;
             public Burst GetBurst(int index) => d.bursts[index];
             public void SetBurst(int index, Burst burst) => d.bursts[index] = burst;
-            public void SetBursts(Burst[] bursts) { d.bursts.Clear(); d.bursts.AddRange(bursts); }
         }
 
         public struct TriggerModule
@@ -384,7 +244,6 @@ namespace UnityEngine
                 while (d.colliders.Count <= index) d.colliders.Add(null);
                 d.colliders[index] = collider;
             }
-            public Component GetCollider(int index) => index < d.colliders.Count ? d.colliders[index] : null;
         }
 
         public struct ExternalForcesModule
@@ -393,13 +252,12 @@ namespace UnityEngine
             internal ExternalForcesModule(ModuleData data) { d = data; enabled = true; }
             public bool enabled { get; set; }
             public void AddInfluence(ParticleSystemForceField field) => d.influences.Add(field);
-            public void RemoveAllInfluences() => d.influences.Clear();
         }
 
-        public struct SizeOverLifetimeModule { public bool enabled { get; set; } public MinMaxCurve size { get; set; } }
-        public struct ColorOverLifetimeModule { public bool enabled { get; set; } public MinMaxGradient color { get; set; } }
-        public struct RotationOverLifetimeModule { public bool enabled { get; set; } public MinMaxCurve z { get; set; } }
-        public struct VelocityOverLifetimeModule { public bool enabled { get; set; } public MinMaxCurve x { get; set; } public MinMaxCurve y { get; set; } public MinMaxCurve speedModifier { get; set; } }
+        public struct SizeOverLifetimeModule { public bool enabled { get; set; } }
+        public struct ColorOverLifetimeModule { public bool enabled { get; set; } }
+        public struct RotationOverLifetimeModule { public bool enabled { get; set; } }
+        public struct VelocityOverLifetimeModule { public bool enabled { get; set; } }
 
         public MainModule main => new MainModule(m_Data);
         public EmissionModule emission => new EmissionModule(m_Data);
@@ -411,10 +269,7 @@ namespace UnityEngine
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule();
 
         public float time { get; set; }
-        public bool isPlaying => m_Playing;
-        public bool isStopped => !m_Playing;
         public bool isEmitting => m_Playing;
-        public int particleCount => m_Particles.Count;
 
         public void Play()
         {
@@ -426,9 +281,6 @@ namespace UnityEngine
         }
         public void Play(bool withChildren) => Play();
         public void Stop() => m_Playing = false;
-        public void Stop(bool withChildren) => m_Playing = false;
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) => m_Playing = false;
-        public void Pause() => m_Playing = false;
         public void Pause(bool withChildren) => m_Playing = false;
         public void Clear() { m_Particles.Clear(); m_Entered.Clear(); }
         public void Clear(bool withChildren) => Clear();
@@ -437,14 +289,12 @@ namespace UnityEngine
             for (int i = 0; i < count && m_Particles.Count < m_Data.maxParticles; i++)
                 m_Particles.Add(new Particle { startLifetime = m_Data.startLifetime.constant, remainingLifetime = m_Data.startLifetime.constant, position = transform.position });
         }
-        public void Simulate(float t) => Step(t);
         public int GetParticles(Particle[] particles)
         {
             int n = Math.Min(particles.Length, m_Particles.Count);
             m_Particles.CopyTo(0, particles, 0, n);
             return n;
         }
-        public void SetParticles(Particle[] particles, int size) { m_Particles.Clear(); m_Particles.AddRange(particles.Take(size)); }
 
         public int GetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles)
         {
@@ -500,20 +350,6 @@ namespace UnityEngine
             localPoint = rect == null ? screenPoint : (Vector2)rect.InverseTransformPoint(screenPoint);
             return true;
         }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = screenPoint;
-            return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            Vector2 local = rect.InverseTransformPoint(screenPoint);
-            return rect.rect.Contains(local);
-        }
     }
 
     public struct SortingLayer
@@ -526,15 +362,11 @@ namespace UnityEngine
         public int value { get; private set; }
 
         public static SortingLayer[] layers => s_Layers;
-        public static int NameToID(string name) => s_Layers.FirstOrDefault(l => l.name == name).id;
-        public static string IDToName(int id) => s_Layers.FirstOrDefault(l => l.id == id).name;
-        public static int GetLayerValueFromName(string name) => NameToID(name);
     }
 
     public static class ScreenCapture
     {
         public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width / 10, Screen.height / 10) { name = "Screenshot" };
-        public static void CaptureScreenshot(string filename) { }
     }
 }
 
@@ -544,6 +376,5 @@ namespace UnityEngine.Rendering
     {
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal IEnumerator m_Root;
         internal object m_Waiting;
         internal float m_WaitUntil;
-        internal bool m_Realtime;
         internal bool m_Done;
         internal bool m_EndOfFrame;
     }
@@ -29,8 +28,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -39,26 +36,11 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float m_End;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; m_End = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_End;
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 }
 
@@ -85,18 +67,6 @@ namespace UnityEngine.StandIn
         {
             if (co == null) return;
             Finish(co);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_Running.Where(c => c.m_Owner == (object)owner && c.m_Root == routine).ToArray())
-                Finish(co);
-        }
-
-        internal static void StopByName(MonoBehaviour owner, string name)
-        {
-            foreach (Coroutine co in s_Running.Where(c => c.m_Owner == (object)owner && c.m_Root.GetType().Name.Contains("<" + name + ">")).ToArray())
-                Finish(co);
         }
 
         internal static void StopAll(MonoBehaviour owner)

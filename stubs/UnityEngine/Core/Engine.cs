@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: script life cycle (Awake, OnEnable, Start, Update, LateUpdate, OnGUI,
-// OnDisable, OnDestroy, application messages), deferred Destroy, Invoke, and a main-thread
+// OnDisable, OnDestroy, application messages), deferred Destroy and a main-thread
 // SynchronizationContext pumped every frame. The host and the tests drive it through StandIn.Engine.
 // Written for this project; not Unity's code.
 using System;
@@ -47,8 +47,6 @@ namespace UnityEngine.StandIn
 
         /// <summary>Raised at the end of every frame, after destruction.</summary>
         public static event Action AfterFrame;
-
-        public static bool IsMainThread => Thread.CurrentThread == s_MainThread;
 
         /// <summary>Starts a fresh engine on the calling thread: every object is gone, time starts at 0.</summary>
         public static void Reset(string dataPath, string persistentDataPath)
@@ -152,8 +150,6 @@ namespace UnityEngine.StandIn
         }
 
         public static void SendApplicationPause(bool paused) => SendToAll("OnApplicationPause", paused);
-
-        public static void SendApplicationFocus(bool focus) => SendToAll("OnApplicationFocus", focus);
 
         public static void SendApplicationQuit()
         {
@@ -406,14 +402,8 @@ namespace UnityEngine.StandIn
 
         // ---- Invoke ----
 
-        internal static void ScheduleInvoke(MonoBehaviour mb, string method, float time, float repeat) =>
-            s_Invokes.Add(new PendingInvoke { Target = mb, Method = method, Time = Time.time + time, Repeat = repeat });
-
         internal static void CancelInvoke(MonoBehaviour mb, string method) =>
             s_Invokes.RemoveAll(i => i.Target == (object)mb && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method) =>
-            s_Invokes.Any(i => i.Target == (object)mb && (method == null || i.Method == method));
 
         private static void RunInvokes()
         {

@@ -9,20 +9,12 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase : IClonedByEngine
     {
         private readonly List<(Object target, string method, object argument)> m_PersistentCalls = new List<(Object, string, object)>();
         protected readonly List<Delegate> m_Listeners = new List<Delegate>();
-
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].method;
-
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
 
         public void RemoveAllListeners() => m_Listeners.Clear();
 
@@ -67,25 +59,11 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
 
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);
             InvokeListeners(d => ((UnityAction<T0>)d)(arg0));
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => m_Listeners.Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            InvokePersistent(arg0);
-            InvokeListeners(d => ((UnityAction<T0, T1>)d)(arg0, arg1));
         }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] m_Data = new byte[0];
-        public byte[] data => m_Data;
         public string text => Encoding.UTF8.GetString(m_Data);
         public bool isDone { get; internal set; }
         public void Dispose() { }
@@ -24,7 +23,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data;
         public byte[] data => m_Data;
-        public string contentType { get; set; }
         public void Dispose() { }
     }
 
@@ -43,7 +41,6 @@ namespace UnityEngine.Networking
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
 
         private static readonly HttpClient s_Client = new HttpClient();
@@ -52,7 +49,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url;
@@ -72,23 +68,11 @@ namespace UnityEngine.Networking
         public Result result { get; private set; } = Result.InProgress;
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
         public static UnityWebRequest Put(string uri, string bodyData) =>
             new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(bodyData ?? "")));
 
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-
-        public static UnityWebRequest Post(string uri, string postData) =>
-            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
-
         public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
-
-        public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out string v) ? v : null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -145,8 +129,6 @@ namespace UnityEngine.Networking
                 error = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
             }
         }
-
-        public void Abort() { }
 
         public void Dispose() { }
     }

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -25,12 +24,6 @@ namespace UnityEngine
 
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value ?? "";
-
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() => m_InstanceId;
-
-        internal bool IsAlive => !m_Destroyed;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -61,26 +54,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             (T)Cloner.Instantiate(original, parent, worldPositionStays);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Cloner.Instantiate(original, null, false);
-            Transform t = TransformOf(clone);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T clone = (T)Cloner.Instantiate(original, parent, false);
-            Transform t = TransformOf(clone);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
-
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false);
-
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false);
-
         private static Transform TransformOf(Object o) =>
             o is GameObject go ? go.transform : o is Component c ? c.transform : null;
 
@@ -90,14 +63,6 @@ namespace UnityEngine
         {
             if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
             Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
-            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -111,20 +76,13 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
 
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
             Engine.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
 
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
-
         internal virtual void OnDestroyedByEngine() { }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -168,10 +126,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public bool isStatic { get; set; }
-
-        public Scene scene => m_DontDestroyOnLoad ? SceneManager.DontDestroyScene : SceneManager.GetActiveScene();
-
         public bool activeSelf => m_ActiveSelf;
 
         public bool activeInHierarchy
@@ -197,8 +151,6 @@ namespace UnityEngine
             if (wasActive != isActive)
                 Engine.OnHierarchyActivationChanged(this, isActive);
         }
-
-        public bool CompareTag(string other) => tag == other;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -229,59 +181,18 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type) =>
-            m_Components.FirstOrDefault(c => !c.m_Destroyed && c.GetType().Name == type);
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
-        public Component[] GetComponents(Type type) => m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive) =>
-            Walk(includeInactive).SelectMany(go => go.m_Components).FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
             Walk(includeInactive).SelectMany(go => go.m_Components.Where(c => !c.m_Destroyed).OfType<T>()).ToArray();
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
         public T GetComponentInParent<T>() => GetComponentsInParent<T>(false).FirstOrDefault();
-
-        public T GetComponentInParent<T>(bool includeInactive) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!t.m_GameObject.activeInHierarchy) continue;
-                Component c = t.m_GameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
 
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
@@ -303,10 +214,6 @@ namespace UnityEngine
                     yield return go;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -318,21 +225,10 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject go in Walk(false).ToArray())
-                go.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
-
         public static GameObject Find(string name) => Engine.Roots()
             .SelectMany(r => r.Walk(false)).FirstOrDefault(go => name.Contains("/")
                 ? go.transform.GetPath().EndsWith(name.TrimStart('/'))
                 : go.name == name);
-
-        public static GameObject FindWithTag(string tag) => Engine.Roots().SelectMany(r => r.Walk(false)).FirstOrDefault(go => go.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.Roots().SelectMany(r => r.Walk(false)).Where(go => go.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -348,30 +244,12 @@ namespace UnityEngine
 
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
 
-        public bool CompareTag(string other) => m_GameObject.CompareTag(other);
-
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => m_GameObject.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            m_GameObject.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -394,8 +272,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -407,35 +283,7 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            object result = Messages.InvokeWithResult(this, methodName, value);
-            return result is IEnumerator routine ? StartCoroutine(routine) : null;
-        }
-
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
-
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-
-        public void StopCoroutine(string methodName) => Coroutines.StopByName(this, methodName);
-
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
-
-        public void Invoke(string methodName, float time) => Engine.ScheduleInvoke(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.ScheduleInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => Engine.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -449,13 +297,5 @@ namespace UnityEngine
             Engine.OnScriptableObjectCreated(so);
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type type = TypeFinder.Find(className);
-            return type == null ? null : CreateInstance(type);
-        }
-
-        public void SetDirty() { }
     }
 }

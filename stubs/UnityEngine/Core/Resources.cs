@@ -24,9 +24,6 @@ namespace UnityEngine
     {
         private Action<AsyncOperation> m_Completed;
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed
         {
@@ -71,8 +68,6 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
@@ -85,22 +80,11 @@ namespace UnityEngine
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             ResourceRequest request = new ResourceRequest { m_Asset = Load(path, type) };
             s_Requests.Add((request, Time.frameCount));
             return request;
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string folder = Path.Combine(Root, path);
-            if (!Directory.Exists(folder)) return new T[0];
-            return Directory.GetFiles(folder, "*.asset.json")
-                .Select(f => Load<T>(Path.Combine(path, Path.GetFileName(f).Replace(".asset.json", ""))))
-                .Where(a => a != null).ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets()
@@ -109,8 +93,6 @@ namespace UnityEngine
             op.Complete();
             return op;
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         internal static void UpdateRequests()
         {

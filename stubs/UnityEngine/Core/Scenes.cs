@@ -15,18 +15,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
         public int handle { get; }
-        public int buildIndex => handle;
-        public bool isLoaded => true;
-        public bool IsValid() => name != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = handle;
-            return Engine.Roots().Where(r => r.scene.handle == h).ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -42,10 +30,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        internal static Scene DontDestroyScene { get; } = new Scene("DontDestroyOnLoad", -1);
-
-        public static int sceneCount => 1;
-
         internal static void ResetScenes()
         {
             sceneLoaded = null;
@@ -57,14 +41,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => s_Active;
-
-        public static Scene GetSceneByName(string name) => s_Active.name == name ? s_Active : default;
-
-        public static bool SetActiveScene(Scene scene) { s_Active = scene; return true; }
-
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => s_Loads.Add((new AsyncOperation(), sceneName, mode));
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 

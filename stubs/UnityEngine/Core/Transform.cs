@@ -6,8 +6,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform m_Parent;
@@ -31,14 +29,7 @@ namespace UnityEngine
             set => localRotation = value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-
         public Vector3 lossyScale => m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
-
-        public Vector3 forward => Vector3.forward;
-        public Vector3 up => Vector3.up;
-        public Vector3 right => Vector3.right;
 
         public Transform parent
         {
@@ -57,8 +48,6 @@ namespace UnityEngine
         }
 
         public int childCount => m_Children.Count;
-
-        public bool hasChanged { get; set; }
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -97,14 +86,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray())
-                child.SetParent(null);
-        }
-
         public Transform Find(string n)
         {
             Transform current = this;
@@ -118,32 +99,8 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public Transform FindChild(string n) => Find(n);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-                if (t == p) return true;
-            return false;
-        }
-
-        public void SetPositionAndRotation(Vector3 pos, Quaternion rot) { position = pos; rotation = rot; }
-
-        public void Translate(Vector3 translation) => localPosition += translation;
-        public void Translate(Vector3 translation, Space relativeTo) => localPosition += translation;
-        public void Translate(float x, float y, float z) => localPosition += new Vector3(x, y, z);
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis * angle);
-        public void LookAt(Transform target) { }
-        public void LookAt(Vector3 worldPosition) { }
-
-        public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p) => Vector3.Scale(Inverse(lossyScale), p - position);
-        public Vector3 TransformDirection(Vector3 d) => d;
-        public Vector3 InverseTransformDirection(Vector3 d) => d;
-        public Vector3 TransformVector(Vector3 v) => Vector3.Scale(lossyScale, v);
 
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
@@ -152,9 +109,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Edge { Left, Right, Top, Bottom }
-        public enum Axis { Horizontal, Vertical }
-
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
@@ -166,41 +120,7 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get => localPosition;
-            set => localPosition = value;
-        }
-
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set
-            {
-                Vector2 delta = value - offsetMin;
-                sizeDelta -= delta;
-                anchoredPosition += Vector2.Scale(delta, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set
-            {
-                Vector2 delta = value - offsetMax;
-                sizeDelta += delta;
-                anchoredPosition += Vector2.Scale(delta, pivot);
-            }
-        }
-
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) =>
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
 
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
@@ -211,16 +131,5 @@ namespace UnityEngine
             fourCornersArray[2] = p + new Vector3(r.xMax, r.yMax);
             fourCornersArray[3] = p + new Vector3(r.xMax, r.yMin);
         }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin);
-        }
-
-        public void ForceUpdateRectTransforms() { }
     }
 }

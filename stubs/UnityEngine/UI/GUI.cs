@@ -7,14 +7,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
-
     [Serializable]
-    public class GUIStyleState
-    {
-        public Color textColor = Color.black;
-        public Texture2D background;
-    }
+    public class GUIStyleState { }
 
     [Serializable]
     public class GUIStyle
@@ -26,13 +20,6 @@ namespace UnityEngine
         public FontStyle fontStyle;
         public TextAnchor alignment;
         public bool wordWrap;
-        public bool richText = true;
-        public RectOffset padding = new RectOffset();
-        public RectOffset margin = new RectOffset();
-        public float fixedWidth;
-        public float fixedHeight;
-        public bool stretchWidth;
-        public bool stretchHeight;
 
         public GUIStyle() { }
 
@@ -47,10 +34,6 @@ namespace UnityEngine
             alignment = other.alignment;
             wordWrap = other.wordWrap;
         }
-
-        public static GUIStyle none => new GUIStyle();
-
-        public Vector2 CalcSize(GUIContent content) => new Vector2((content?.text?.Length ?? 0) * Math.Max(fontSize, 12) * 0.6f, Math.Max(fontSize, 12) * 1.4f);
     }
 
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
@@ -60,30 +43,11 @@ namespace UnityEngine
     {
         public int left, right, top, bottom;
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
-    }
-
-    public class GUIContent
-    {
-        public string text { get; set; }
-        public Texture image { get; set; }
-        public string tooltip { get; set; }
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-        public static GUIContent none => new GUIContent("");
     }
 
     public sealed class GUISkin : ScriptableObject
     {
-        public GUIStyle box = new GUIStyle();
         public GUIStyle button = new GUIStyle();
-        public GUIStyle label = new GUIStyle();
-        public GUIStyle toggle = new GUIStyle();
-        public GUIStyle textField = new GUIStyle();
-        public GUIStyle window = new GUIStyle();
     }
 
     public static class GUI
@@ -100,13 +64,9 @@ namespace UnityEngine
         private static GUISkin s_Skin;
 
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
-        public static int depth { get; set; }
         public static bool changed { get; set; }
         public static GUISkin skin => s_Skin ??= ScriptableObject.CreateInstance<GUISkin>();
-        public static Matrix4x4 matrix { get; set; }
 
         /// <summary>The labels of the IMGUI buttons drawn in the last frame.</summary>
         public static IReadOnlyList<string> LastFrameButtons => s_LastFrame;
@@ -181,59 +141,13 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text) => ButtonPressed(text);
         public static bool Button(Rect position, string text, GUIStyle style) => ButtonPressed(text);
-        public static bool Button(Rect position, GUIContent content) => ButtonPressed(content?.text);
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => ButtonPressed(content?.text);
-        public static bool Toggle(Rect position, bool value, string text) => ButtonPressed(text) ? !value : value;
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => ButtonPressed(text) ? !value : value;
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, GUIContent content) { }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static string TextField(Rect position, string text) => TextFieldDrawn(text);
         public static string TextField(Rect position, string text, GUIStyle style) => TextFieldDrawn(text);
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
-        public static void BeginGroup(Rect position) { }
-        public static void EndGroup() { }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
         public static void EndScrollView() { }
         public static void EndScrollView(bool handleScrollWheel) { }
-    }
-
-    public sealed class GUILayoutOption { }
-
-    public static class GUILayout
-    {
-        public static bool Button(string text, params GUILayoutOption[] options) => GUI.ButtonPressed(text);
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.ButtonPressed(text);
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => GUI.ButtonPressed(text) ? !value : value;
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
-        public static string TextField(string text, params GUILayoutOption[] options) => GUI.TextFieldDrawn(text);
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void EndArea() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
-        public static void EndScrollView() { }
-        public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
-        public static GUILayoutOption Width(float width) => new GUILayoutOption();
-        public static GUILayoutOption Height(float height) => new GUILayoutOption();
-        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption();
-    }
-
-    public struct Matrix4x4
-    {
-        public static Matrix4x4 identity => new Matrix4x4();
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4();
     }
 }

@@ -19,11 +19,6 @@ namespace Assets.LorriTra.Addons.Scripts.Components
 
         public Transform Content => content;
 
-        protected override void Awake()
-        {
-            base.Awake();
-        }
-
         public void SnapTo(int index, bool immediate)
         {
             int count = content != null ? content.childCount : 0;
