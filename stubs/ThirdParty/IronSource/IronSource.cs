@@ -61,12 +61,6 @@ public sealed class IronSource
             Post(() => IronSourceEvents.RaiseShowFailed(error));
             return;
         }
-        if (IronSourceStandIn.ShowFails)
-        {
-            IronSourceError error = new IronSourceError(520, "Show failed (switch set by IronSourceStandIn.ShowFails)");
-            Post(() => IronSourceEvents.RaiseShowFailed(error));
-            return;
-        }
         m_Showing = true;
         IronSourcePlacement placement = new IronSourcePlacement(placementName);
         Post(() =>
@@ -137,7 +131,4 @@ public static class IronSourceStandIn
             IronSource.Agent.OnAvailabilitySwitchChanged(value);
         }
     }
-
-    /// <summary>While true, showRewardedVideo raises onRewardedVideoAdShowFailedEvent instead of the rewarded sequence.</summary>
-    public static bool ShowFails { get; set; }
 }

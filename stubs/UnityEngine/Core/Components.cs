@@ -355,11 +355,9 @@ namespace UnityEngine
     public struct SortingLayer
     {
         private static readonly SortingLayer[] s_Layers = Enumerable.Range(0, 10)
-            .Select(i => new SortingLayer { id = i, name = i == 0 ? "Default" : (i - 1).ToString(), value = i }).ToArray();
+            .Select(i => new SortingLayer { id = i }).ToArray();
 
         public int id { get; private set; }
-        public string name { get; private set; }
-        public int value { get; private set; }
 
         public static SortingLayer[] layers => s_Layers;
     }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Root;
         internal object m_Waiting;
         internal float m_WaitUntil;
         internal bool m_Done;
@@ -56,7 +55,7 @@ namespace UnityEngine.StandIn
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { m_Owner = owner, m_Root = routine };
+            Coroutine co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             s_Running.Add(co);
             Advance(co);

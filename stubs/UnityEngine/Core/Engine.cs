@@ -20,27 +20,17 @@ namespace UnityEngine.StandIn
             public bool Started;
         }
 
-        private sealed class PendingInvoke
-        {
-            public MonoBehaviour Target;
-            public string Method;
-            public float Time;
-            public float Repeat;
-        }
-
         private static readonly List<GameObject> s_Roots = new List<GameObject>();
         private static readonly List<MonoBehaviour> s_Scripts = new List<MonoBehaviour>();
         private static readonly Dictionary<MonoBehaviour, ScriptState> s_States = new Dictionary<MonoBehaviour, ScriptState>();
         private static readonly List<ScriptableObject> s_ScriptableObjects = new List<ScriptableObject>();
         private static readonly List<(Object obj, float time)> s_PendingDestroy = new List<(Object, float)>();
-        private static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
         private static readonly List<Action> s_EndOfFrameActions = new List<Action>();
         private static readonly List<Action> s_InputEvents = new List<Action>();
         private static MainThreadContext s_Context;
         private static Thread s_MainThread;
         private static DateTime s_StartTime;
         private static DateTime s_LastFrameTime;
-        private static bool s_InFrame;
 
         /// <summary>Raised at the start of every frame, before scripts run (input is applied here).</summary>
         public static event Action BeforeFrame;
@@ -60,7 +50,6 @@ namespace UnityEngine.StandIn
             s_States.Clear();
             s_ScriptableObjects.Clear();
             s_PendingDestroy.Clear();
-            s_Invokes.Clear();
             s_EndOfFrameActions.Clear();
             s_InputEvents.Clear();
             Coroutines.Clear();
@@ -90,38 +79,29 @@ namespace UnityEngine.StandIn
             float delta = (float)(now - s_LastFrameTime).TotalSeconds;
             s_LastFrameTime = now;
             Time.Advance(Mathf.Clamp(delta, 0f, Time.maximumDeltaTime));
-            s_InFrame = true;
-            try
-            {
-                BeforeFrame?.Invoke();
-                s_Context?.Pump();
-                Resources.UpdateRequests();
-                SceneManager.UpdateLoads();
-                RunStarts();
-                // The event system's turn: what a touch creates is started next frame, as in Unity.
-                foreach (Action input in s_InputEvents.ToArray()) Safe(input);
-                s_InputEvents.Clear();
-                RunInvokes();
-                ForEachActive("Update");
-                Coroutines.Step(CoroutinePhase.Update);
-                Animator.UpdateAll();
-                ParticleSystem.UpdateAll(Time.deltaTime);
-                ForEachActive("LateUpdate");
-                GUI.BeginFrame();
-                ForEachActive("OnGUI");
-                GUI.EndFrame();
-                Coroutines.Step(CoroutinePhase.EndOfFrame);
-                foreach (Action action in s_EndOfFrameActions.ToArray()) Safe(action);
-                s_EndOfFrameActions.Clear();
-                ProcessDestroys();
-                Input.EndFrame();
-                PlayerPrefs.FlushIfDirty();
-                AfterFrame?.Invoke();
-            }
-            finally
-            {
-                s_InFrame = false;
-            }
+            BeforeFrame?.Invoke();
+            s_Context?.Pump();
+            Resources.UpdateRequests();
+            SceneManager.UpdateLoads();
+            RunStarts();
+            // The event system's turn: what a touch creates is started next frame, as in Unity.
+            foreach (Action input in s_InputEvents.ToArray()) Safe(input);
+            s_InputEvents.Clear();
+            ForEachActive("Update");
+            Coroutines.Step(CoroutinePhase.Update);
+            Animator.UpdateAll();
+            ParticleSystem.UpdateAll(Time.deltaTime);
+            ForEachActive("LateUpdate");
+            GUI.BeginFrame();
+            ForEachActive("OnGUI");
+            GUI.EndFrame();
+            Coroutines.Step(CoroutinePhase.EndOfFrame);
+            foreach (Action action in s_EndOfFrameActions.ToArray()) Safe(action);
+            s_EndOfFrameActions.Clear();
+            ProcessDestroys();
+            Input.EndFrame();
+            PlayerPrefs.FlushIfDirty();
+            AfterFrame?.Invoke();
         }
 
         /// <summary>Runs frames at about 60 per second for the given time (wall clock, as on a device).</summary>
@@ -390,7 +370,6 @@ namespace UnityEngine.StandIn
                 bool awoken = s_States.TryGetValue(mb, out ScriptState state) && state.Awoken;
                 Deactivate(mb);
                 Coroutines.StopAll(mb);
-                CancelInvoke(mb, null);
                 if (awoken) Messages.Invoke(mb, "OnDestroy", null);
                 s_States.Remove(mb);
                 s_Scripts.Remove(mb);
@@ -398,24 +377,6 @@ namespace UnityEngine.StandIn
             c.m_Destroyed = true;
             if (removeFromObject) c.gameObject.m_Components.Remove(c);
             c.OnDestroyedByEngine();
-        }
-
-        // ---- Invoke ----
-
-        internal static void CancelInvoke(MonoBehaviour mb, string method) =>
-            s_Invokes.RemoveAll(i => i.Target == (object)mb && (method == null || i.Method == method));
-
-        private static void RunInvokes()
-        {
-            foreach (PendingInvoke invoke in s_Invokes.ToArray())
-            {
-                if (invoke.Time > Time.time || !s_Invokes.Contains(invoke)) continue;
-                if (invoke.Target.m_Destroyed) { s_Invokes.Remove(invoke); continue; }
-                if (invoke.Repeat > 0) invoke.Time += invoke.Repeat;
-                else s_Invokes.Remove(invoke);
-                if (invoke.Target.isActiveAndEnabled || invoke.Target.gameObject.activeInHierarchy)
-                    Messages.Invoke(invoke.Target, invoke.Method, null);
-            }
         }
 
         /// <summary>Main-thread context: awaits resume inside the player loop, as in Unity.</summary>

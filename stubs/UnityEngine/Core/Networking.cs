@@ -13,7 +13,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data = new byte[0];
         public string text => Encoding.UTF8.GetString(m_Data);
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
 
@@ -89,7 +88,6 @@ namespace UnityEngine.Networking
         private void Finish()
         {
             isDone = true;
-            if (downloadHandler != null) downloadHandler.isDone = true;
             m_Operation.Complete();
         }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
@@ -22,14 +21,13 @@ namespace UnityEngine
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            time = deltaTime = unscaledTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
 
         internal static void Advance(float delta)
         {
-            unscaledDeltaTime = delta;
             unscaledTime += delta;
             deltaTime = delta * timeScale;
             time += deltaTime;
@@ -67,7 +65,6 @@ namespace UnityEngine
         public static string identifier { get; set; } = "com.game.footballclub";
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused { get; internal set; } = true;
         public static int targetFrameRate { get; set; } = -1;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -78,16 +75,12 @@ namespace UnityEngine
         /// <summary>URLs opened by the game, in order (nothing is opened here).</summary>
         public static List<string> OpenedUrls { get; } = new List<string>();
 
-        public static bool QuitRequested { get; private set; }
-
         internal static void ResetState(string data, string persistent)
         {
             dataPath = data;
             persistentDataPath = persistent;
             Directory.CreateDirectory(persistent);
             OpenedUrls.Clear();
-            QuitRequested = false;
-            isFocused = true;
         }
 
         public static void OpenURL(string url)
@@ -153,35 +146,22 @@ namespace UnityEngine
         public static int graphicsMemorySize => 1024;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, Mouse0 = 323, Mouse1 = 324 }
 
     public static class Input
     {
         private static bool s_Held, s_Down, s_Up;
-        private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount => s_Held || s_Up ? 1 : 0;
 
         public static Touch[] touches => touchCount > 0 ? new[] { GetTouch(0) } : new Touch[0];
 
-        public static Touch GetTouch(int index) => new Touch
-        {
-            fingerId = 0,
-            position = mousePosition,
-            phase = s_Down ? TouchPhase.Began : s_Up ? TouchPhase.Ended : TouchPhase.Stationary,
-            tapCount = 1
-        };
+        public static Touch GetTouch(int index) => new Touch { position = mousePosition };
 
         public static bool GetMouseButton(int button) => button == 0 && s_Held;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
@@ -191,7 +171,6 @@ namespace UnityEngine
         {
             s_Held = s_Down = s_Up = false;
             mousePosition = Vector3.zero;
-            s_KeysDown.Clear();
         }
 
         /// <summary>Presses the pointer at a screen position (used by the host's tap and swipe).</summary>
@@ -214,7 +193,6 @@ namespace UnityEngine
         {
             s_Down = false;
             s_Up = false;
-            s_KeysDown.Clear();
         }
     }
 
@@ -261,11 +239,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public abstract class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -21,8 +21,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = null; }
-        public BaseInputModule currentInputModule { get; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -32,15 +31,11 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
         public bool dragging { get; set; }
         public bool eligibleForClick { get; set; } = true;
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public List<GameObject> hovered { get; } = new List<GameObject>();
     }
 
@@ -54,7 +49,6 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public abstract class BaseInputModule : UIBehaviour { }
 
     public abstract class BaseRaycaster : UIBehaviour { }
 
@@ -127,7 +121,6 @@ namespace UnityEngine.StandIn
     {
         private static PointerEventData s_Data;
 
-        public static GameObject Hovered { get; private set; }
 
         /// <summary>Whether a pointer event would reach this object (no parent CanvasGroup blocks raycasts).</summary>
         public static bool IsReachable(GameObject go)
@@ -155,11 +148,10 @@ namespace UnityEngine.StandIn
                 Input.SimulatePress(position);
                 // A disabled EventSystem sends no pointer events.
                 if (EventSystem.current == null) return;
-                s_Data = new PointerEventData(EventSystem.current) { position = position, pressPosition = position };
+                s_Data = new PointerEventData(EventSystem.current) { position = position };
                 Enter(go);
                 s_Data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, s_Data, ExecuteEvents.pointerDownHandler)
                                       ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-                s_Data.rawPointerPress = go;
                 s_Data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
                 LastPressTaken = s_Data.pointerPress != null || s_Data.pointerDrag != null;
             });
@@ -190,7 +182,6 @@ namespace UnityEngine.StandIn
             {
                 if (s_Data == null) return;
                 Vector2 position = PositionOf(go);
-                s_Data.delta = position - s_Data.position;
                 s_Data.position = position;
                 Input.SimulateMove(position);
                 // A swipe moves past the drag threshold: its release is no click.
@@ -211,8 +202,6 @@ namespace UnityEngine.StandIn
 
         private static void Enter(GameObject go)
         {
-            Hovered = go;
-            s_Data.pointerEnter = go;
             s_Data.hovered.Clear();
             for (Transform t = go.transform; t != null; t = t.parent)
             {
@@ -226,7 +215,6 @@ namespace UnityEngine.StandIn
             foreach (GameObject go in s_Data.hovered.ToArray())
                 if (go) ExecuteEvents.Execute(go, s_Data, ExecuteEvents.pointerExitHandler);
             s_Data.hovered.Clear();
-            Hovered = null;
         }
     }
 }

@@ -65,7 +65,6 @@ namespace UnityEngine
 
         public static Color color { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
-        public static bool changed { get; set; }
         public static GUISkin skin => s_Skin ??= ScriptableObject.CreateInstance<GUISkin>();
 
         /// <summary>The labels of the IMGUI buttons drawn in the last frame.</summary>
@@ -94,7 +93,7 @@ namespace UnityEngine
         internal static string TextFieldDrawn(string text)
         {
             int field = s_DrawingFields.Count + 1;
-            if (enabled && s_Typed.TryGetValue(field, out string typed)) { s_Typed.Remove(field); text = typed; changed = true; }
+            if (enabled && s_Typed.TryGetValue(field, out string typed)) { s_Typed.Remove(field); text = typed; }
             s_DrawingFields.Add(text ?? "");
             return text;
         }
@@ -135,7 +134,7 @@ namespace UnityEngine
             s_DrawingEnabled.Add(enabled);
             if (s_Drawing.Count - 1 != s_PendingPress || text != s_PendingLabel || !enabled) return false;
             s_PendingPress = -1;
-            LastPressDone = changed = true;
+            LastPressDone = true;
             return true;
         }
 
