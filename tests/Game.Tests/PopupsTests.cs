@@ -43,6 +43,7 @@ namespace Game.Tests
             game.Tap("m_NotificationsToggle");
             Assert.Equal(NPPopupView.NPPopupStates.NeverAskAgain, game.LocalUser.Services.NPPopupStates);
             Assert.Contains("support@example.com", UM_SocialService.ShownMailDialogs.Last().Recipients);
+            Assert.Contains("Version: v" + Application.version, UM_SocialService.ShownMailDialogs.Last().Text);
             game.Tap("m_ToPrivacyButton");
             Assert.Equal("https://example.com/privacy", Application.OpenedUrls.Last());
 
