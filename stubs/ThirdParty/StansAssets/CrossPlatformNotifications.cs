@@ -1,5 +1,5 @@
 // Stand-in for Stan's Assets Ultimate Mobile local notifications (the client the game schedules and clears with).
-// Not Stan's Assets' code. Scheduled requests are kept: pending until their time comes (wall clock), delivered after.
+// Not Stan's Assets' code. Scheduled requests are kept in memory for the run: pending until their time comes (wall clock), delivered after.
 // Removing all pending or delivered notifications clears them here and in AN_NotificationManager (the same device).
 using System;
 using System.Collections.Generic;
