@@ -46,8 +46,6 @@ namespace SA.Android.App
 
     public sealed class AN_ProxyActivity : AN_Activity
     {
-        public bool IsFinished { get; private set; }
-
         /// <summary>Starts the intent and answers Android's RESULT_OK on the main thread.</summary>
         public void StartActivityForResult(AN_Intent intent, Action<AN_ActivityResult> callback)
         {
@@ -58,7 +56,6 @@ namespace SA.Android.App
 
         public void Finish()
         {
-            IsFinished = true;
             Debug.Log("[Stan's Assets] proxy activity finished");
         }
     }

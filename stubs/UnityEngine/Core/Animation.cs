@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: it keeps parameters and the current state only. Animation events that only
+// Stand-in for Unity's Animator: it keeps parameters only. Animation events that only
 // the clips held are shipped as data (PrefabWiring.json) and sent one frame after the trigger, parameter or
 // state that starts them. Written for this project; not Unity's code.
 using System;
@@ -12,9 +12,7 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_Hash;
         internal float m_Length;
-        internal float m_NormalizedTime;
 
         public float length => m_Length;
     }
@@ -39,7 +37,6 @@ namespace UnityEngine
         private readonly Dictionary<string, List<(Component target, string method)>> m_Events =
             new Dictionary<string, List<(Component, string)>>();
         private readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
-        private string m_State = "";
 
         public AnimatorControllerParameter[] parameters => m_Parameters.Select(p => new AnimatorControllerParameter
         {
@@ -47,18 +44,16 @@ namespace UnityEngine
             type = p.Value is bool ? AnimatorControllerParameterType.Bool : p.Value is int ? AnimatorControllerParameterType.Int : AnimatorControllerParameterType.Float
         }).ToArray();
 
-        public static int StringToHash(string name) => name == null ? 0 : name.GetHashCode();
-
         public void SetTrigger(string name) { m_Parameters[name] = true; Fire(name); }
         public void SetBool(string name, bool value) { m_Parameters[name] = value; Fire(name + "=" + value.ToString().ToLowerInvariant()); }
         public bool GetBool(string name) => m_Parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetInteger(string name, int value) { m_Parameters[name] = value; Fire(name + "=" + value); }
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer, float normalizedTime) { m_State = stateName; Fire(stateName); }
+        public void Play(string stateName, int layer, float normalizedTime) => Fire(stateName);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo { m_Hash = StringToHash(m_State), m_Length = 1f, m_NormalizedTime = 1f };
+            new AnimatorStateInfo { m_Length = 1f };
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => m_Behaviours.OfType<T>().ToArray();
 

@@ -175,7 +175,6 @@ namespace UnityEngine
             public MinMaxCurve startRotation = new MinMaxCurve(0f);
             public int maxParticles = 1000;
             public float duration = 5f;
-            public float simulationSpeed = 1f;
             public readonly List<Burst> bursts = new List<Burst> { new Burst(0f, 1) };
             public readonly List<Component> colliders = new List<Component>();
             public readonly List<ParticleSystemForceField> influences = new List<ParticleSystemForceField>();
@@ -192,18 +191,14 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public float constant { get; set; }
-            public float constantMin { get; set; }
-            public float constantMax { get; set; }
-            public MinMaxCurve(float constant) { this.constant = constantMin = constantMax = constant; }
+            public MinMaxCurve(float constant) { this.constant = constant; }
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
         {
             public Color color { get; set; }
-            public Color colorMin { get; set; }
-            public Color colorMax { get; set; }
-            public MinMaxGradient(Color color) { this.color = colorMin = colorMax = color; }
+            public MinMaxGradient(Color color) { this.color = color; }
         }
 
         public struct Burst
@@ -211,8 +206,7 @@ namespace UnityEngine
             public float time { get; set; }
             public MinMaxCurve count { get; set; }
             public int cycleCount { get; set; }
-            public float repeatInterval { get; set; }
-            public Burst(float time, short count) { this.time = time; this.count = count; cycleCount = 1; repeatInterval = 0.01f; }
+            public Burst(float time, short count) { this.time = time; this.count = count; cycleCount = 1; }
         }
 
         public struct MainModule
@@ -317,7 +311,7 @@ namespace UnityEngine
             for (int i = 0; i < m_Particles.Count; i++)
             {
                 Particle p = m_Particles[i];
-                p.remainingLifetime -= deltaTime * m_Data.simulationSpeed;
+                p.remainingLifetime -= deltaTime;
                 m_Particles[i] = p;
                 if (hasTrigger && !m_Entered.Contains(i) && p.remainingLifetime <= p.startLifetime / 2f)
                 {

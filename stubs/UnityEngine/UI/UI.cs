@@ -188,12 +188,10 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         [SerializeField] private RectTransform m_FillRect;
-        [SerializeField] private RectTransform m_HandleRect;
 
         public RectTransform fillRect { get => m_FillRect; set => m_FillRect = value; }
         public Direction direction { get; set; }
@@ -209,7 +207,6 @@ namespace UnityEngine.UI
         protected virtual void Set(float input, bool sendCallback)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers) newValue = Mathf.Round(newValue);
             if (m_Value == newValue) return;
             m_Value = newValue;
             if (sendCallback) m_OnValueChanged.Invoke(newValue);
@@ -226,7 +223,6 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         private Vector2 m_NormalizedPosition;
