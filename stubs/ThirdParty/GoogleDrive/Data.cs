@@ -1,6 +1,5 @@
 // Stand-in for the UnityGoogleDrive library's Drive data types (the part the game vendored without them).
 // Not that library's code. A file's id is its path relative to GoogleDriveSettings.LocalFolder ('/' separated).
-using System;
 using System.Collections.Generic;
 
 namespace Assets.LorriTra.Core.Scripts.DataSystem.LiveOperations.GameConfigurationVersioning.Versioning.GoogleDriveConnection.Runtime.API.Data
@@ -14,8 +13,6 @@ namespace Assets.LorriTra.Core.Scripts.DataSystem.LiveOperations.GameConfigurati
         public string Id { get; internal set; }
         public string Name { get; internal set; }
         public string MimeType { get; internal set; }
-        public long? Size { get; internal set; }
-        public DateTime? ModifiedTime { get; internal set; }
 
         /// <summary>The file's bytes, for a download.</summary>
         public byte[] Content { get; internal set; }

@@ -20,7 +20,7 @@ namespace Assets.LorriTra.Core.Scripts.DataSystem.LiveOperations.GameConfigurati
 
         public sealed class ListRequest : GoogleDriveRequest<FileList>
         {
-            /// <summary>The fields to answer, e.g. "files(id, size, modifiedTime)"; none means all.</summary>
+            /// <summary>The fields to answer, e.g. "files(id)"; none means all.</summary>
             public List<string> Fields { get; set; }
 
             /// <summary>The search query.</summary>
@@ -118,9 +118,6 @@ namespace Assets.LorriTra.Core.Scripts.DataSystem.LiveOperations.GameConfigurati
                 if (Wants(fields, "id")) file.Id = Id;
                 if (Wants(fields, "name")) file.Name = Name;
                 if (Wants(fields, "mimeType")) file.MimeType = MimeType;
-                if (Wants(fields, "size") && !IsFolder) file.Size = new FileInfo(Path).Length;
-                if (Wants(fields, "modifiedTime"))
-                    file.ModifiedTime = IsFolder ? Directory.GetLastWriteTimeUtc(Path) : System.IO.File.GetLastWriteTimeUtc(Path);
                 return file;
             }
 
