@@ -107,6 +107,22 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate
                 delegate (AsyncResult<Dictionary<ConfigurationVersion, string>> result)
                 {
                     Debug.LogError("Iteration actor error " + result.Process.GetDetails());
+                    if (index < m_ActorUseOrder.Count - 1)
+                    {
+                        IterateOverActors(index + 1, configStateNeeded, report);
+                    }
+                    else
+                    {
+                        if (configStateNeeded.Count > 0)
+                        {
+                            m_ReportDetails += "\n <color=red>GameConfigUpdate: all configStates have not been updated </color>" + " among the " + m_ActorUseOrder.Count + " actors. (remaining: " + configStateNeeded.Count + ")";
+                        }
+                        Config.m_AvailableConfigHandlers.ForEach(delegate (ModelHandlerSO so) { so.BuildSubHandlers(); });
+                        Debug.Log(m_ReportDetails);
+                        report.CompleteProcess(ErrorTypes.OK);
+                        OnConfigReady?.Invoke();
+                        m_IsConfigReady = true;
+                    }
                 }
                 );
             m_ActorUseOrder[index].GetEntry(process, configStateNeeded);
