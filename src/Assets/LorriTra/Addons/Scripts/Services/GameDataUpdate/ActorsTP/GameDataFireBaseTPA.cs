@@ -210,7 +210,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
             {
                 Debug.LogError("FireBase> Firestore: invalid userToken");
 
-                report.CompleteProcess(entriesNeeded, ErrorTypes.OK);
+                report.CompleteProcess(new Dictionary<ConfigurationVersion, string>(), ErrorTypes.FirebaseFirestoreError);
                 return;
             }
             
@@ -231,8 +231,8 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
             fireStoreRequest.SetRequestHeader("Content-Type", "application/json");
             fireStoreRequest.SetRequestHeader("Accept", "application/json");
 
+            fireStoreRequest.timeout = m_TimeoutFirestore / 1000;
             UnityWebRequestAsyncOperation httpAsyncOp = fireStoreRequest.SendWebRequest();
-            httpAsyncOp.webRequest.timeout = m_TimeoutFirestore / 1000;
             httpAsyncOp.completed += (AsyncOperation asynOperation) => FireStoreRequestCompleted(report, fireStoreRequest, entriesNeeded);
         }
 
@@ -306,6 +306,10 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
 
                 foreach (FirestoreResult result in firestoreResult.items)
                 {
+                    if (!String.IsNullOrEmpty(result.missing))
+                    {
+                        continue;
+                    }
                     Debug.Log(result.found.fields.config.stringValue);
                     GameConfigurationData gameConfigurationData = JsonUtility.FromJson<GameConfigurationData>(result.found.fields.config.stringValue);
                     
