@@ -18,7 +18,9 @@ namespace Assets.Scripts.Game.Components
 
             for (int i = 0; i < resultParticlesCount; i++)
             {
-                if (particles[i].remainingLifetime > 0 && particles[i].remainingLifetime <= (1 - m_TimePlaySfx))
+                float threshold = (1 - m_TimePlaySfx) * particles[i].startLifetime;
+                float remaining = particles[i].remainingLifetime;
+                if (remaining > 0 && remaining <= threshold && remaining + Time.deltaTime > threshold)
                 {
                     this.PlaySfx();
                 }
