@@ -36,8 +36,11 @@ namespace Assets.Scripts.Game.Components
             {
                 if (m_ParticleSystem)
                 {
-                    if (value && !m_ParticleSystem.isEmitting)
-                        m_ParticleSystem.Play();
+                    if (value)
+                    {
+                        if (!m_ParticleSystem.isEmitting)
+                            m_ParticleSystem.Play();
+                    }
                     else
                         m_ParticleSystem.Stop();
                 }
