@@ -88,6 +88,11 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Globals
                 tuples.Add((afkDurationInRatio, 0));
             }
             
+            if (globalWeight == 0 && tuples.Count > 0)
+            {
+                return tuples[0].avgIncome;
+            }
+
             return tuples.Sum(tuple => tuple.ratio / globalWeight * tuple.avgIncome);
         }
     }
