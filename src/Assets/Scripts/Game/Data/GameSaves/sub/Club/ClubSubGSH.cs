@@ -185,7 +185,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
             appearance.m_JerseyKey = string.IsNullOrEmpty(JerseyKey)
                 ? ClubConfig.m_ClubJerseyAppearanceHandler.JerseyKeys.FirstOrDefault()
                 : JerseyKey;
-            appearance.m_ClubColors = appearance.m_ClubColors.Length == 0
+            appearance.m_ClubColors = appearance.m_ClubColors == null || appearance.m_ClubColors.Length == 0
                 ? new[] {"#FF00FFFF", "#0000FFFF", "#FFFFFFFF"}
                 : appearance.m_ClubColors;
 
@@ -229,13 +229,19 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
         public void RemovePlayer(PlayerSubGSH player)
         {
             if (m_AvailablePlayers.Remove(player))
+            {
+                Data.m_AvailablePlayers.Remove(player.PlayerData);
                 OnPlayerLeave?.Invoke(player);
+            }
         }
 
         public void AddPlayer(PlayerSubGSH player)
         {
             if (m_AvailablePlayers.Contains(player)) return;
             m_AvailablePlayers.Add(player);
+            Data.m_AvailablePlayers.Add(player.PlayerData);
+            player.OnRateChange += rating => { ComputeRating(); };
+            ComputeRating();
             OnNewPlayer?.Invoke(player);
         }
         
