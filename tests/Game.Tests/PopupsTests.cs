@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Assets.LorriTra.Addons.Scripts.Data.Currency;
 using Assets.LorriTra.Core.Scripts.Sounds;
+using Assets.LorriTra.Core.Scripts.Utils.Time;
 using Assets.Scripts.Game.Data.GameConfigurations.Globals;
 using Assets.Scripts.Game.Data.GameConfigurations.ServiceGlobals;
 using Assets.Scripts.Game.Data.GameSaves;
@@ -147,6 +148,13 @@ namespace Game.Tests
             Assert.Contains(pending, n => n.Content.Body == "A daily event is waiting for your club!");
             Engine.SendApplicationPause(false);
             Assert.Empty(UM_NotificationCenter.Client.PendingNotifications);
+
+            // Leaving at 23:30: a reminder due before the 9:00-21:00 range waits for the next morning, not a day more.
+            game.LocalUser.DeltaCheatTime += (long)(DorrobexDate.Now.Date.AddHours(23.5) - DorrobexDate.Now).TotalMilliseconds;
+            Engine.SendApplicationPause(true);
+            var basic = UM_NotificationCenter.Client.PendingNotifications.Where(n => n.Content.Title == "FC Hometown 🇫🇷 needs you!").ToList();
+            Assert.Equal(reminders, basic.Count);
+            Assert.All(basic, n => Assert.True(n.FireTime < DateTime.UtcNow.AddHours(12.5)));
         }
 
         [Fact]

@@ -175,8 +175,20 @@ namespace Assets.Scripts.Game.MediatorControllers
                         {
                             if (!conf.m_NotifTimeRange.IsCancelled)
                             {
-                                maVariable = maVariable.Date.AddDays(1)
-                                    .AddHours((int)conf.m_NotifTimeRange.StartTimeRange[j]);
+                                if (maVariable.Hour < (int)conf.m_NotifTimeRange.StartTimeRange[j])
+                                {
+                                    maVariable = maVariable.Date
+                                        .AddHours((int)conf.m_NotifTimeRange.StartTimeRange[j]);
+                                }
+                                else if (j < conf.m_NotifTimeRange.StartTimeRange.Length - 1)
+                                {
+                                    continue;
+                                }
+                                else
+                                {
+                                    maVariable = maVariable.Date.AddDays(1)
+                                        .AddHours((int)conf.m_NotifTimeRange.StartTimeRange[0]);
+                                }
                             
                                 m_BasicReminders.Add(new Notifications(msg, title, maVariable,
                                     NotificationsType.Basic));
