@@ -150,7 +150,7 @@ namespace Assets.Scripts.Game.MediatorControllers
         {
             ClubSubGSH clubHandler = m_GlobalGameData.GetClubOfAPlayer(playerHandler);
             int maxSkillLevel = GetMaxSkillLevel(clubHandler, playerHandler);
-            bool isMaxed = playerHandler.GetSkillLevel(skillId) >= maxSkillLevel;
+            bool isMaxed = maxSkillLevel <= 0;
             return GetAmountOfSkillLevelPossible(playerHandler, skillId, amountOfLevel).Item1 > 0 && !isMaxed;
         }
 
