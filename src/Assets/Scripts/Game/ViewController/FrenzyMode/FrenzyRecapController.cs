@@ -129,6 +129,8 @@ namespace Assets.Scripts.Game.ViewController.FrenzyMode
 
         private void UpdateAdsAvailabilityState(bool _)
         {
+            if (!m_IsContextAvailable)
+                return;
             UnityEngine.Debug.Log($"UpdateAdsAvailabilityState => AdsService: {m_AdsService.IsAvailable}, Internet:{Mediators.GetMC<ServicesMC>().InternetAvailability}");
             if (m_AdsService.IsAvailable)
             {
