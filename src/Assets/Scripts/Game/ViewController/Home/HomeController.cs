@@ -146,6 +146,7 @@ namespace Assets.Scripts.Game.ViewController.Home
                 }
                 else
                 {
+                    m_CheckCollectionEventCoroutine = null;
                     yield break; //Stop the routine, new call to StartCheck will be done on appropriate event
                 }
             }
