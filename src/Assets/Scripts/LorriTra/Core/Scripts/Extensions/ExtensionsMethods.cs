@@ -23,7 +23,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils
 
                 rect = new Rect((Vector2)transform.position - (size * transform.pivot), size);
 
-                rect.position = new Vector2(rect.position.x, Screen.height - rect.position.y - (transform.sizeDelta.y));
+                rect.position = new Vector2(rect.position.x, Screen.height - rect.position.y - size.y);
             }
             else
             {
@@ -44,7 +44,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils
         public static T Rand<T>(this List<T> list, Func<T, double> selector)
         {
             var total = list.Sum(selector);
-            var randPos = UnityEngine.Random.Range(0, (int)total);
+            var randPos = UnityEngine.Random.Range(0f, (float)total);
             double progress = 0;
             T val = list.Find(weight =>
             {
@@ -128,7 +128,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils
         }
         public static DateTime Now(this DateTime t)
         {
-            return Now(t);
+            return DateTime.Now;
         }
 
         public static string Translate(this string key)
@@ -292,9 +292,9 @@ namespace Assets.LorriTra.Core.Scripts.Utils
             }
 
             output = Math.Round(output, 3);
-            if (output + 0.1 > target)
+            if (Math.Abs(originalTo - output) < 0.1)
             {
-                output = target;
+                output = originalTo;
             }
             return output;
         }
