@@ -106,7 +106,8 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
             }
             for (int i = 0; i < m_AsyncSubProcess.Count; i++)
             {
-                report += intent + m_AsyncSubProcess[i] + " : " + m_AsyncSubProcess[i].m_Error + "\n" + m_AsyncSubProcess[i].GetDetailsRecursive(ref report, intentLevel);
+                report += intent + m_AsyncSubProcess[i] + " : " + m_AsyncSubProcess[i].m_Error + "\n";
+                m_AsyncSubProcess[i].GetDetailsRecursive(ref report, intentLevel);
             }
             return report;
         }
