@@ -33,6 +33,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
         {
             this.onCompleteOK = onCompleteOK;
             this.onCompleteError = onCompleteError;
+            Subject = subject;
             this.startTime = UnityEngine.Time.time;
         }
 
@@ -137,8 +138,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
                 return null;
             }
 
-            Subject = subject;
-            AsyncProcessReport process = new AsyncProcessReport();
+            AsyncProcessReport process = new AsyncProcessReport(subject);
             process.Name = keyName;
             if (neededToComplete)
             {
@@ -220,7 +220,8 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
         {
             string report = "";
             int intentLevel = 0;
-            report += "Base : " + m_Error + "\n" + GetDetailsRecurcive(ref report, ref intentLevel);
+            report += "Base : " + m_Error + "\n";
+            GetDetailsRecurcive(ref report, ref intentLevel);
             return report;
         }
 
@@ -234,8 +235,10 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
             }
             for (int i = 0; i < m_AsyncProcessKeys.Count; i++)
             {
-                report += intent + m_AsyncProcessKeys[i] + " : " + m_AsyncProcess[i].m_Error + "\n" + m_AsyncProcess[i].GetDetailsRecurcive(ref report, ref intentLevel);
+                report += intent + m_AsyncProcessKeys[i] + " : " + m_AsyncProcess[i].m_Error + "\n";
+                m_AsyncProcess[i].GetDetailsRecurcive(ref report, ref intentLevel);
             }
+            intentLevel--;
             return report;
         }
     }
