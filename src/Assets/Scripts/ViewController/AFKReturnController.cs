@@ -141,6 +141,7 @@ namespace Assets.Scripts.ViewController.Popups
         
         void UpdateAdsAvailabilityState(bool _)
         {
+            if (!m_IsContextAvailable) return;
             Debug.Log($"UpdateAdsAvailabilityState => AdsService: {m_AdsService.IsAvailable}, Internet:{Mediators.GetMC<ServicesMC>().InternetAvailability}");
 
             if (m_AdsService.IsAvailable) {
