@@ -44,7 +44,7 @@ public class ParticleTriggerLifeTime : MonoBehaviour
     /// <returns></returns>
     public double DeliverCurrentParticleRevenue()
     {
-        double result = (m_ParticlesRevenue.Count > 0) ? m_ParticlesRevenue[Mathf.Max(0, Mathf.Min(m_ParticlesRevenue.Count, m_ParticleRevenueIndex))] : 0;
+        double result = (m_ParticlesRevenue.Count > 0) ? m_ParticlesRevenue[Mathf.Max(0, Mathf.Min(m_ParticlesRevenue.Count - 1, m_ParticleRevenueIndex))] : 0;
         m_ParticleRevenueIndex = Mathf.Min(Mathf.Max(0, m_ParticlesRevenue.Count - 1), m_ParticleRevenueIndex + 1);
         return result;
     }
