@@ -103,7 +103,7 @@ namespace Game.Tests
             Assert.Equal("https://example.com/terms", Application.OpenedUrls.Last());
             game.Tap("m_DisagreeButton");
             Assert.Equal(GDPRState.Refused, game.LocalUser.GDPRState);
-            Assert.Contains(Debug.History, l => l.StartsWith("[Tenjin] opt in params: ip_address"));
+            Assert.Contains(Debug.History, l => l.StartsWith("[Tenjin] opt out params: ip_address"));
             game.ChooseCountry("France");
 
             game.Tap("m_AdsWatchButton");

@@ -1,4 +1,4 @@
-// Stand-in for the Tenjin Unity SDK (instance, connect, deferred deeplink, events, GDPR opt-in the game calls).
+// Stand-in for the Tenjin Unity SDK (instance, connect, deferred deeplink, events, GDPR opt-in and opt-out the game calls).
 // Not Tenjin's code. There is no attribution server: the deferred deeplink answer only says that no Tenjin link
 // was clicked and whether this is the first session of the process. Calls are logged as "[Tenjin] ..." lines.
 using System;
@@ -35,7 +35,7 @@ public class BaseTenjin : MonoBehaviour
     private readonly List<Tenjin.DeferredDeeplinkDelegate> m_DeeplinkCallbacks = new List<Tenjin.DeferredDeeplinkDelegate>();
     private Dictionary<string, string> m_DeeplinkData;
     private bool m_OptedIn;
-    private List<string> m_OptInParams;
+    private List<string> m_OptOutParams;
 
     internal string ApiKey { get; set; }
 
@@ -76,19 +76,19 @@ public class BaseTenjin : MonoBehaviour
     public void OptIn()
     {
         m_OptedIn = true;
-        m_OptInParams = null;
+        m_OptOutParams = null;
         Debug.Log("[Tenjin] opt in");
     }
 
-    public void OptInParams(List<string> parameters)
+    public void OptOutParams(List<string> parameters)
     {
-        m_OptInParams = parameters == null ? new List<string>() : new List<string>(parameters);
-        Debug.Log("[Tenjin] opt in params: " + string.Join(", ", m_OptInParams));
+        m_OptOutParams = parameters == null ? new List<string>() : new List<string>(parameters);
+        Debug.Log("[Tenjin] opt out params: " + string.Join(", ", m_OptOutParams));
     }
 
     private string OptInState()
     {
-        if (m_OptInParams != null) return "sending only " + string.Join(", ", m_OptInParams);
+        if (m_OptOutParams != null) return "not sending " + string.Join(", ", m_OptOutParams);
         return m_OptedIn ? "opted in" : "no opt-in given";
     }
 

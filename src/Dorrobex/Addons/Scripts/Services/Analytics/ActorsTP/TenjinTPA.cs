@@ -70,7 +70,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.Analytics.ActorsTP
             {
                 var paramsList = new List<string>
                 { "ip_address", "advertising_id", "developer_device_id", "limit_ad_tracking", "referrer", "iad", "platform", "os_version", "locale", "device_model", "build_id" };
-                m_TenjinInstance.OptInParams(paramsList);
+                m_TenjinInstance.OptOutParams(paramsList);
             }
         }
         
