@@ -209,11 +209,11 @@ namespace Assets.LorriTra.Addons.Scripts.ViewControllers.ListDisplayer
                 if (start)
                     newElement.SetAsFirstSibling();
 
-                if (OnClipElementBlank != null && !string.IsNullOrEmpty(ViewModel))
+                if (OnClipElementBlank != null && string.IsNullOrEmpty(ViewModel))
                 {
                     OnClipElementBlank?.Invoke(m_DeltaDisplay + index, viewSlot.key);
                 }
-                else if (OnClipElementView != null && string.IsNullOrEmpty(ViewModel))
+                else if (OnClipElementView != null && !string.IsNullOrEmpty(ViewModel))
                 {
                     OnClipElementView?.Invoke(m_DeltaDisplay + index, viewSlot.key, sub);
                 }
