@@ -93,7 +93,7 @@ namespace Assets.LorriTra.Core.Scripts.Loadings
                 {
                     m_ReportDetails += string.Format("        -{0} <color=green>{1}</color>\n",process.Name, subReport.m_Error);
                     Progression += m_ProgressPerExecution;
-                    OnExecutionProgress.Invoke(Progression);
+                    OnExecutionProgress?.Invoke(Progression);
                     logReport.CompleteProcess(ErrorTypes.OK);
                 };
                 subReport.onCompleteError += delegate
