@@ -50,6 +50,13 @@ namespace Assets.LorriTra.Core.Scripts.DataSystem.LiveOperations.GameConfigurati
 
                 GoogleDriveFiles.Download(request.ResponseData.Files[0].Id).Send().OnDone += jsonFile =>
                 {
+                    if (jsonFile == null || jsonFile.Content == null)
+                    {
+                        string df = $"Failed to download '{fileName}' file.";
+                        Debug.Log(df);
+                        onFail?.Invoke(df);
+                        return;
+                    }
                     string f = Encoding.UTF8.GetString(jsonFile.Content);
                     onSuccess?.Invoke(new GoogleDriveResult() { value = f, fileID=request.ResponseData.Files[0].Id});
                 };
