@@ -119,7 +119,7 @@ namespace LorriTra
             m_iItemSize = new Vector2(elem.preferredWidth, elem.preferredHeight);
 
             if (m_LayoutGroup != null)
-                m_OffsetBetweenEachItem = m_LayoutGroup.spacing + elem.preferredWidth;
+                m_OffsetBetweenEachItem = m_LayoutGroup.spacing + (m_SnapSettings.ScrollingIsHorizontal() ? elem.preferredWidth : elem.preferredHeight);
 
             m_IndexItemTargeted = m_SnapSettings.GetFirstItemTarget().GetSiblingIndex();
             ClampIndex(ref m_IndexItemTargeted);
@@ -208,7 +208,7 @@ namespace LorriTra
 
         private void ClampIndex(ref int index)
         {
-            for (int i = 0; i < index; i++)
+            for (int i = index - 1; i >= 0; i--)
                 if (!content.GetChild(i).gameObject.activeSelf)
                     index = index - 1;
         }
@@ -267,7 +267,7 @@ namespace LorriTra
 
         private void UpdateItemSelected()
         {
-            float result = (m_EndDragPosition.x - m_StartDragPosition.x);
+            float result = m_SnapSettings.ScrollingIsHorizontal() ? (m_EndDragPosition.x - m_StartDragPosition.x) : (m_EndDragPosition.y - m_StartDragPosition.y);
             result /= m_OffsetBetweenEachItem;
 
             m_IndexItemTargeted += -Mathf.RoundToInt(result);
