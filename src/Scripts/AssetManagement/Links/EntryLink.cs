@@ -26,8 +26,8 @@ namespace Assets.LorriTra.Core.Scripts.AssetManagement.Links
     [Serializable]
     public abstract class KeyValueSerialized<T, TKey> : EntryLink
     {
-        [field: SerializeField] public TKey ID { get; }
-        [field: SerializeField] public T Link { get; }
+        [field: SerializeField] public TKey ID { get; private set; }
+        [field: SerializeField] public T Link { get; private set; }
 
         public override object GetLink()
         {
