@@ -145,7 +145,10 @@ namespace Assets.LorriTra.Core.Scripts.Sounds
             if (config is ConfigFrenzy configFrenzy)
             {
                 if(configFrenzy.m_TimeBeforeAppearing > 0)
-                    StartCoroutine(WaitTimeToPlay(configFrenzy.m_PersonnalIDConfig, assetID, configFrenzy.m_Volume, configFrenzy.m_TimeBeforeAppearing, configFrenzy.m_MaxPitch, configFrenzy.m_MinPitch));
+                {
+                    if (!m_SfxCooldowns.Contains(configFrenzy.m_PersonnalIDConfig))
+                        StartCoroutine(WaitTimeToPlay(configFrenzy.m_PersonnalIDConfig, assetID, configFrenzy.m_Volume, configFrenzy.m_TimeBeforeAppearing, configFrenzy.m_MaxPitch, configFrenzy.m_MinPitch));
+                }
                 else
                     PlaySimpleSFX(config, assetID, keyID);
 
@@ -272,7 +275,8 @@ namespace Assets.LorriTra.Core.Scripts.Sounds
         private IEnumerator WaitTimeToPlay(string keyID, string assetID, float volume, float seconds, float maxPitch = 1f, float minPitch = 1f)
         {
             yield return new WaitForSeconds(seconds);
-            PlaySimpleSFX(volume, assetID, keyID, minPitch, maxPitch);
+            if (volume > 0)
+                Play(keyID, assetID, volume, UnityEngine.Random.Range(minPitch, maxPitch));
         }
 
         public Coroutine StartCountDown(float timeTotal)
@@ -357,10 +361,10 @@ namespace Assets.LorriTra.Core.Scripts.Sounds
 
         public void StopAllLooping(bool immediate)
         {
-            for (int i = 0; i < m_SfxLooping.Count; i++)
+            foreach (var key in m_SfxLooping.Keys.ToList())
             {
-                StartCoroutine(FadeMusic(m_SfxLooping[m_SfxLooping.Keys.ElementAt(i)],
-                    m_SfxLooping.Keys.ElementAt(i), m_SfxLooping.Keys.ElementAt(i).m_CurveFadeOut, immediate, true));
+                StartCoroutine(FadeMusic(m_SfxLooping[key],
+                    key, key.m_CurveFadeOut, immediate, true));
             }
         }
 
@@ -369,7 +373,7 @@ namespace Assets.LorriTra.Core.Scripts.Sounds
 
             m_KeyToConfig[idSfx].ForEach(config =>
             {
-                if(config is ConfigLoopSfx configLoop)
+                if(config is ConfigLoopSfx configLoop && m_SfxLooping.ContainsKey(configLoop))
                     StartCoroutine(FadeMusic(m_SfxLooping[configLoop], configLoop, configLoop.m_CurveFadeOut, immediate, true));
 
             });
