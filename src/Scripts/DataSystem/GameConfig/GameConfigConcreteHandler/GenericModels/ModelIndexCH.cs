@@ -14,6 +14,7 @@ namespace Assets.LorriTra.Core.Scripts.DataSystem.GameConfig
                 if (Data.m_ListData.Count == 0)
                 {
                     Debug.Log("No config level registered");
+                    return;
                 }
 
                 m_SelectedIndex = Mathf.Clamp(value, 0, Data.m_ListData.Count-1);
