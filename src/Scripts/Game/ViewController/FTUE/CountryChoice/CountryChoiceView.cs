@@ -130,7 +130,7 @@ namespace Assets.Scripts.Game.ViewController.FTUE.CountryChoice
         {
             if (m_DeviceCountry != null)
             {
-                Vector2 containerPos = new Vector2(m_FlagContainer.transform.position.x, Mathf.Abs(m_FlagContainer.transform.position.x + m_DeviceCountry.transform.localPosition.y) - m_FlagContainer.transform.parent.transform.position.y / 2);
+                Vector2 containerPos = new Vector2(m_FlagContainer.transform.localPosition.x, Mathf.Abs(m_FlagContainer.transform.localPosition.y + m_DeviceCountry.transform.localPosition.y) - m_FlagContainer.transform.parent.transform.localPosition.y / 2);
                 m_FlagContainer.transform.localPosition = containerPos;
             }
         }
