@@ -101,12 +101,14 @@ namespace Assets.LorriTra.Core.Scripts.Router
             m_SpecificSystem = specificSystem;
             m_SpecificSystem.Initialize(this, state);
                 
-            m_Corouter = GetComponent<Corouter>() ?? gameObject.AddComponent<Corouter>();
+            m_Corouter = GetComponent<Corouter>();
+            if (m_Corouter == null) m_Corouter = gameObject.AddComponent<Corouter>();
             
             GlobalData = data;
             Services = new ThirdPartyServiceHandler(GlobalData);
             
-            AssetManager = GetComponent<AssetManager>() ?? gameObject.AddComponent<AssetManager>();
+            AssetManager = GetComponent<AssetManager>();
+            if (AssetManager == null) AssetManager = gameObject.AddComponent<AssetManager>();
 
             //Create Routes
             foreach (Route routeType in Enum.GetValues(typeof(Route)))
