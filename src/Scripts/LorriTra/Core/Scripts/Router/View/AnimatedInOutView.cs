@@ -29,6 +29,7 @@ namespace Assets.LorriTra.Core.Scripts.Router.View
 
             m_CurrentCallback = OnDismissEnd;
              
+            ListenStates(false);
             ListenStates(true);
             
             if (m_DismissAnim.Count > m_DismissStateIndex && m_ViewAnimator)
