@@ -187,6 +187,7 @@ namespace Game.Tests
             game.Tap("m_WantToRateStateSureButton");
             Assert.True(game.WaitFor(() => AN_Activity.StartedIntents.Count > intents));
             Assert.True(game.WaitFor(() => !game.Screen.Contains("(AppRatingView)")));
+            Assert.Equal(intents + 1, AN_Activity.StartedIntents.Count);
             Assert.Contains("market://details?id=" + Application.identifier, AN_Activity.StartedIntents.Last().Data.OriginalString);
         }
 

@@ -29,19 +29,6 @@ namespace SA.Android.App
     {
         /// <summary>Every intent started, oldest first.</summary>
         public static List<AN_Intent> StartedIntents { get; } = new List<AN_Intent>();
-
-        public void StartActivity(AN_Intent intent)
-        {
-            StartedIntents.Add(intent);
-            Debug.Log("[Stan's Assets] start activity: " + intent);
-        }
-    }
-
-    public sealed class AN_MainActivity : AN_Activity
-    {
-        public static AN_MainActivity Instance { get; } = new AN_MainActivity();
-
-        private AN_MainActivity() { }
     }
 
     public sealed class AN_ProxyActivity : AN_Activity

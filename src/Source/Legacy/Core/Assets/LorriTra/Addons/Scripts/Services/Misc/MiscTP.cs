@@ -61,9 +61,6 @@ namespace Assets.LorriTra.Addons.Scripts.Services.Misc
             Uri deeplinkURl = new Uri("market://details?id=" + deeplink);
             AN_Intent intent = new AN_Intent("android.intent.action.VIEW", deeplinkURl);
 
-            var activity = (AN_Activity) AN_MainActivity.Instance;
-            
-            activity.StartActivity(intent);
             var proxy = new AN_ProxyActivity();
 
             proxy.StartActivityForResult(intent, result => {
@@ -138,7 +135,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.Misc
 
         private bool MustRemoveSpecialCharacters()
         {
-            return (m_ANBuildVersion != null && m_ANBuildVersion.SDK_INT <= 22);
+            return (ANBuildVersion != null && ANBuildVersion.SDK_INT <= 22);
         }
 
         public void ScheduleNotification3(string notifContent, long delay = 10L, string title = null)
