@@ -157,6 +157,8 @@ namespace Assets.Scripts.ViewController.Popups.UserLevelling
         }
         private void UpdateAdsAvailabilityState(bool val)
         {
+            if (!m_IsContextAvailable)
+                return;
             Debug.Log($"UpdateAdsAvailabilityState => AdsService (user leveling): {m_AdsService.IsAvailable}, Internet:{Mediators.GetMC<ServicesMC>().InternetAvailability}");
             if (m_AdsService.IsAvailable)
             {
