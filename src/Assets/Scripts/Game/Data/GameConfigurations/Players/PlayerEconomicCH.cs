@@ -19,7 +19,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Players
 
         public List<GKColorSubCH> m_GKColor;
 
-        public List<PlayerSkillsUpgradesSugCH> m_PlayerSkillsUpgrades;
+        public List<PlayerSkillsUpgradesSubCH> m_PlayerSkillsUpgrades;
 
         private readonly List<string> m_StarsPrefabID = new List<string>()
         {
@@ -47,8 +47,8 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Players
             m_GKColor = Data.m_GKColor.Select(data => new GKColorSubCH(data, Context, this).BuildData<GKColorSubCH>()).ToList<GKColorSubCH>();
 
             m_PlayerSkillsUpgrades = Data.m_PlayerSkillsUpgrades
-                .Select(data => new PlayerSkillsUpgradesSugCH(data, Context, this).BuildData<PlayerSkillsUpgradesSugCH>())
-                .ToList<PlayerSkillsUpgradesSugCH>();
+                .Select(data => new PlayerSkillsUpgradesSubCH(data, Context, this).BuildData<PlayerSkillsUpgradesSubCH>())
+                .ToList<PlayerSkillsUpgradesSubCH>();
         }
 
         public PlayerEconomicSubCH GetSpecsByRank(int rank)
@@ -173,6 +173,6 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Players
 
         public List<GKColorSubCHData> m_GKColor;
 
-        public List<PlayerSkillsUpgradesSugCHData> m_PlayerSkillsUpgrades;
+        public List<PlayerSkillsUpgradesSubCHData> m_PlayerSkillsUpgrades;
     }
 }

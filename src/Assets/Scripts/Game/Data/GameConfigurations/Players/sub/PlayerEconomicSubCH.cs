@@ -124,9 +124,9 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Players.sub
 
     #region Skills Upgrade Suggestion
 
-    public class PlayerSkillsUpgradesSugCH : ModelSubCH<PlayerSkillsUpgradesSugCHData, PlayerEconomicCH>
+    public class PlayerSkillsUpgradesSubCH : ModelSubCH<PlayerSkillsUpgradesSubCHData, PlayerEconomicCH>
     {
-        public PlayerSkillsUpgradesSugCH(PlayerSkillsUpgradesSugCHData data, DataContext context, PlayerEconomicCH mainHandler)
+        public PlayerSkillsUpgradesSubCH(PlayerSkillsUpgradesSubCHData data, DataContext context, PlayerEconomicCH mainHandler)
             : base(data, context, mainHandler)
         {
         }
@@ -140,7 +140,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Players.sub
     }
 
     [Serializable]
-    public class PlayerSkillsUpgradesSugCHData
+    public class PlayerSkillsUpgradesSubCHData
     {
         public int m_NbSkillsCounting;
         public int m_MinUpgradesPossible;
