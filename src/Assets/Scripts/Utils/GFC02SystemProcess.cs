@@ -33,7 +33,7 @@ namespace Assets.Scripts.Utils
 
             switch (State) {
                 case RouterState.First:
-                    preLoadChain.ScheduleExecution(new ExecutionProcess(Router.Services.Get<FireBaseTP>().Initialize, 0));
+                    preLoadChain.ScheduleExecution(new ExecutionProcess(Router.Services.Get<FirebaseTP>().Initialize, 0));
                     break;
                 case RouterState.Restart:
                     break;

@@ -34,11 +34,11 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate
 
         public GameDataUpdateTP(ThirdPartyContext context) : base(context)
         {
-            m_ManifestActor = Get<GameDataFireBaseTPA>();
+            m_ManifestActor = Get<GameDataFirebaseTPA>();
             m_ConfigSaveActor = Get<GameDataLocalTPA>();
             m_GameSaveStateActor = Get<GameDataLocalTPA>();
             m_ActorUseOrder.Add(Get<GameDataLocalTPA>());
-            m_ActorUseOrder.Add(Get<GameDataFireBaseTPA>());
+            m_ActorUseOrder.Add(Get<GameDataFirebaseTPA>());
             GameState = GameSave.GetGSH<LocalUserGSH>();
             m_SaveLocalActor = m_GameSaveStateActor;
         }

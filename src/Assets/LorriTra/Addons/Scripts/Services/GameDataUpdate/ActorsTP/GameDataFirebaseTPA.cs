@@ -15,20 +15,20 @@ using Assets.LorriTra.Core.Scripts.Utils.Errors;
 
 namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
 {
-    public class GameDataFireBaseTPA : GameDataThirdPartyActor
+    public class GameDataFirebaseTPA : GameDataThirdPartyActor
     {
-        // FireBase Remote Config
+        // Firebase Remote Config
         private const string m_RemoteConfigKey_VersionManifest = "version_manifest";
         private TimeSpan m_RemoteConfigTimeSpan = TimeSpan.FromMinutes(60);
 
-        // FireBase Firestore
+        // Firebase Firestore
         private string m_ProjectId = "your-project-id";
         private string m_DatabaseId = "(default)";
         private string m_CollectionId = "test_collection";
         private int m_TimeoutRemoteConfig = 15000;
         private int m_TimeoutFirestore = 15000;
 
-        public GameDataFireBaseTPA(ThirdPartyContext context) : base(context) { }
+        public GameDataFirebaseTPA(ThirdPartyContext context) : base(context) { }
         public override void Initialize(AsyncProcessReport report)
         {
             Debug.Log("FirebaseTPA Initialize");
@@ -206,9 +206,9 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
                 documentArray.Add(documentBaseUrl + entry.Value);
             }
             
-            if (String.IsNullOrEmpty(Services.Get<FireBaseTP>().CurrentUserToken))
+            if (String.IsNullOrEmpty(Services.Get<FirebaseTP>().CurrentUserToken))
             {
-                Debug.LogError("FireBase> Firestore: invalid userToken");
+                Debug.LogError("Firebase> Firestore: invalid userToken");
 
                 report.CompleteProcess(new Dictionary<ConfigurationVersion, string>(), ErrorTypes.FirebaseFirestoreError);
                 return;
@@ -225,15 +225,15 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
                 Debug.Log("<color=yellow>[Firebase Firestore]</color> Fetching url " + url + "\n... PostData : " + json);
             }
 
-            var fireStoreRequest = UnityWebRequest.Put(url, json);
-            fireStoreRequest.method = "POST";
-            fireStoreRequest.SetRequestHeader("Authorization", "Bearer " + Services.Get<FireBaseTP>().CurrentUserToken);
-            fireStoreRequest.SetRequestHeader("Content-Type", "application/json");
-            fireStoreRequest.SetRequestHeader("Accept", "application/json");
+            var firestoreRequest = UnityWebRequest.Put(url, json);
+            firestoreRequest.method = "POST";
+            firestoreRequest.SetRequestHeader("Authorization", "Bearer " + Services.Get<FirebaseTP>().CurrentUserToken);
+            firestoreRequest.SetRequestHeader("Content-Type", "application/json");
+            firestoreRequest.SetRequestHeader("Accept", "application/json");
 
-            fireStoreRequest.timeout = m_TimeoutFirestore / 1000;
-            UnityWebRequestAsyncOperation httpAsyncOp = fireStoreRequest.SendWebRequest();
-            httpAsyncOp.completed += (AsyncOperation asynOperation) => FireStoreRequestCompleted(report, fireStoreRequest, entriesNeeded);
+            firestoreRequest.timeout = m_TimeoutFirestore / 1000;
+            UnityWebRequestAsyncOperation httpAsyncOp = firestoreRequest.SendWebRequest();
+            httpAsyncOp.completed += (AsyncOperation asynOperation) => FirestoreRequestCompleted(report, firestoreRequest, entriesNeeded);
         }
 
         #region FirestoreJsonParsing
@@ -278,7 +278,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate.ActorsTP
         }
         #endregion FirestoreJsonParsing
 
-        private void FireStoreRequestCompleted(AsyncProcess<Dictionary<ConfigurationVersion, string>> report, UnityWebRequest request, Dictionary<ConfigurationVersion, string> entriesNeeded)
+        private void FirestoreRequestCompleted(AsyncProcess<Dictionary<ConfigurationVersion, string>> report, UnityWebRequest request, Dictionary<ConfigurationVersion, string> entriesNeeded)
         {
             Dictionary<ConfigurationVersion, string> entriesResult = new Dictionary<ConfigurationVersion, string>();
 

@@ -10,12 +10,12 @@ using Assets.LorriTra.Core.Scripts.Utils.Errors;
 
 namespace Assets.LorriTra.Addons.Scripts.Services.FireBase
 {
-    public class FireBaseTP : ThirdPartyService
+    public class FirebaseTP : ThirdPartyService
     {
         public DependencyStatus FirebaseDependencyStatus { get; private set; } = DependencyStatus.UnavilableMissing;
         private int m_TimeoutFirebaseInit = 20000;
         private int m_TimeoutFirebaseLogin = 15000;
-        public FireBaseTP(ThirdPartyContext context) : base(context) { }
+        public FirebaseTP(ThirdPartyContext context) : base(context) { }
 
         public string CurrentUserToken { get; private set; }
 
