@@ -24,14 +24,14 @@ namespace Assets.Scripts.Game.Components
             burst.cycleCount = particleNumb < m_BurstCycle ? particleNumb : m_BurstCycle;
             burst.count = particleNumb / burst.cycleCount;
             m_Ps.emission.SetBurst(0, burst);
-            var arrivedGuard = burst.cycleCount * (particleNumb / burst.cycleCount);
+            var arrivingParticleCount = burst.cycleCount * (particleNumb / burst.cycleCount);
 
             var particleTrigger = GetComponent<ParticleTriggerLifeTime>();
-            double particleRev = amountToCollect / arrivedGuard;
-            for (int i = 0; i < arrivedGuard; i++)
+            double revenuePerParticle = amountToCollect / arrivingParticleCount;
+            for (int i = 0; i < arrivingParticleCount; i++)
             {
-                particleTrigger.m_ParticlesRevenue.Add(i < arrivedGuard - 1 ? particleRev : amountToCollect);
-                amountToCollect -= particleRev;
+                particleTrigger.m_ParticlesRevenue.Add(i < arrivingParticleCount - 1 ? revenuePerParticle : amountToCollect);
+                amountToCollect -= revenuePerParticle;
             }
             particleTrigger.OnParticleReachDestination = onParticleReach;
 

@@ -7,14 +7,14 @@ namespace Assets.Scripts.Game.Components
     public class PlaySFXParticleSystem : MonoBehaviour
     {
         [SerializeField] private string m_KeySFX = null;
-        [SerializeField] private ParticleSystem m_ParticuSystem = null;
+        [SerializeField] private ParticleSystem m_ParticleSystem = null;
 
         [SerializeField, Header("Time (lifetime) that particule will play Sfx"), Range(0,1)] private float m_TimePlaySfx;
 
         public void Update()
         {
-            ParticleSystem.Particle[] particles = new ParticleSystem.Particle[m_ParticuSystem.main.maxParticles];
-            var resultParticlesCount = m_ParticuSystem.GetParticles(particles);
+            ParticleSystem.Particle[] particles = new ParticleSystem.Particle[m_ParticleSystem.main.maxParticles];
+            var resultParticlesCount = m_ParticleSystem.GetParticles(particles);
 
             for (int i = 0; i < resultParticlesCount; i++)
             {

@@ -391,7 +391,7 @@ namespace Assets.Scripts.Game.MediatorControllers {
         #region Debug GUI
 
         public int m_SelectedClubIndex;
-        private bool m_GUIfirst;
+        private bool m_IsFirstGUIDraw;
         private int m_GUISelectedRank;
 
         public override void OnGUI(MediatorControllerGUI infos) {
@@ -402,13 +402,13 @@ namespace Assets.Scripts.Game.MediatorControllers {
 
         public override void OnDisplay() {
             base.OnDisplay();
-            m_GUIfirst = true;
+            m_IsFirstGUIDraw = true;
         }
 
         private void DrawSelectionFormations(MediatorControllerGUI infos, ClubSubGSH selectedClub) {
-            if (m_GUIfirst) {
+            if (m_IsFirstGUIDraw) {
                 CheckRefreshDelayMinDuration(infos.m_SelectedClub);
-                m_GUIfirst = false;
+                m_IsFirstGUIDraw = false;
             }
 
 

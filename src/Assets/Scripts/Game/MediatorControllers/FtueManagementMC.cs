@@ -132,11 +132,11 @@ namespace Assets.Scripts.Game.MediatorControllers
         private bool Validation_II()
         {
 
-            var temps = FtueConfig.II_TWithoutTaping + FtueConfig.II_TIncreaseValuePerCollect * UserInfos.PlayerCollectNumb;
+            var requiredIdleTime = FtueConfig.II_TWithoutTaping + FtueConfig.II_TIncreaseValuePerCollect * UserInfos.PlayerCollectNumb;
 
             return Club.FilledSlots >= FtueConfig.II_MinNumberFilled
                    && UserInfos.PlayerCollectNumb < FtueConfig.II_MaxNumberCollectDone
-                   && UserInfos.ElapsedTimeWithoutSwiping > temps
+                   && UserInfos.ElapsedTimeWithoutSwiping > requiredIdleTime
                    && ValidationGeneric();
         }
 

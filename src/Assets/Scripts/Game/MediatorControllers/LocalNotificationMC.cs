@@ -94,8 +94,8 @@ namespace Assets.Scripts.Game.MediatorControllers
                         if (IsTestDevice || Application.isEditor)
                         {
                             // Log
-                            DateTime millisecs = System.DateTime.Now + TimeSpan.FromSeconds(timeInterval.TotalSeconds);
-                            debugLog += $" - {temp.m_NotificationType} in {timeInterval.TotalSeconds}s ({millisecs}): {temp.m_Title} / {temp.m_Text}\n";
+                            DateTime fireTime = System.DateTime.Now + TimeSpan.FromSeconds(timeInterval.TotalSeconds);
+                            debugLog += $" - {temp.m_NotificationType} in {timeInterval.TotalSeconds}s ({fireTime}): {temp.m_Title} / {temp.m_Text}\n";
 
                         }
 
@@ -138,7 +138,7 @@ namespace Assets.Scripts.Game.MediatorControllers
                 for (int i = 0; i < conf.TimerReminders.Length; i++)
                 {
                     var now = DorrobexDate.Now;
-                    DateTime maVariable = now.AddSeconds(conf.TimerReminders[i]);
+                    DateTime reminderTime = now.AddSeconds(conf.TimerReminders[i]);
                     
                     string msg;
                     string title = "";
@@ -153,7 +153,7 @@ namespace Assets.Scripts.Game.MediatorControllers
                                 .CountryFlagEmoji) ?? "";
                             
                             msg =   conf.m_NotifLayout.TextBotIDFTUE.Translate(Mediators.GetMC<RevenueGenerationMC>()
-                                    .GetDisplayForm(Mediators.GetMC<RevenueGenerationMC>().GenerateRevenueProcess(maVariable, false))) ?? "";
+                                    .GetDisplayForm(Mediators.GetMC<RevenueGenerationMC>().GenerateRevenueProcess(reminderTime, false))) ?? "";
                         }
                         else
                         {
@@ -161,13 +161,13 @@ namespace Assets.Scripts.Game.MediatorControllers
                                 m_GlobalGSH.m_ActiveClubsHandlers[0].CountryFlagEmoji) ?? "";
                             
                             msg =   conf.m_NotifLayout.TextBotID.Translate(Mediators.GetMC<RevenueGenerationMC>()
-                                    .GetDisplayForm(Mediators.GetMC<RevenueGenerationMC>().GenerateRevenueProcess(maVariable, false))) ?? "";
+                                    .GetDisplayForm(Mediators.GetMC<RevenueGenerationMC>().GenerateRevenueProcess(reminderTime, false))) ?? "";
                         }
                         
-                        if (CheckGoodTimeRange(conf.m_NotifTimeRange.StartTimeRange[j], conf.m_NotifTimeRange.EndTimeRange[j], maVariable))
+                        if (CheckGoodTimeRange(conf.m_NotifTimeRange.StartTimeRange[j], conf.m_NotifTimeRange.EndTimeRange[j], reminderTime))
                         {
 
-                            m_BasicReminders.Add(new Notifications(msg, title, maVariable,
+                            m_BasicReminders.Add(new Notifications(msg, title, reminderTime,
                                 NotificationsType.Basic));
                             break;
                         }
@@ -175,9 +175,9 @@ namespace Assets.Scripts.Game.MediatorControllers
                         {
                             if (!conf.m_NotifTimeRange.IsCancelled)
                             {
-                                if (maVariable.Hour < (int)conf.m_NotifTimeRange.StartTimeRange[j])
+                                if (reminderTime.Hour < (int)conf.m_NotifTimeRange.StartTimeRange[j])
                                 {
-                                    maVariable = maVariable.Date
+                                    reminderTime = reminderTime.Date
                                         .AddHours((int)conf.m_NotifTimeRange.StartTimeRange[j]);
                                 }
                                 else if (j < conf.m_NotifTimeRange.StartTimeRange.Length - 1)
@@ -186,11 +186,11 @@ namespace Assets.Scripts.Game.MediatorControllers
                                 }
                                 else
                                 {
-                                    maVariable = maVariable.Date.AddDays(1)
+                                    reminderTime = reminderTime.Date.AddDays(1)
                                         .AddHours((int)conf.m_NotifTimeRange.StartTimeRange[0]);
                                 }
                             
-                                m_BasicReminders.Add(new Notifications(msg, title, maVariable,
+                                m_BasicReminders.Add(new Notifications(msg, title, reminderTime,
                                     NotificationsType.Basic));
                                 break;
                             }
@@ -246,12 +246,12 @@ namespace Assets.Scripts.Game.MediatorControllers
 
         public bool CheckGoodTimeRange(float startTime, float endTimes, DateTime date)
         {
-            float conv;
-            conv = date.Hour + (date.Minute / 60f);
+            float hourOfDay;
+            hourOfDay = date.Hour + (date.Minute / 60f);
             if (startTime >= 0 && startTime <= 23
                 && endTimes >= 0 && endTimes <= 23
                 && endTimes > startTime
-                && conv < endTimes && conv > startTime)
+                && hourOfDay < endTimes && hourOfDay > startTime)
             {
                 return true;
             }

@@ -214,15 +214,15 @@ namespace Assets.Scripts.Game.MediatorControllers
             ClubEconomicSpecsSubCH clubConfig = ClubEconomics.GetSpecsByClubNumber(GlobalGameData.ActiveClubCount);
             PlayerEconomicSubCH playerConfig = PlayerEconomics.GetSpecsByRank(playerHandler.Rank);
 
-            float xpMinGetXp = ConfigsEconomicGlobals.BaseChancesToGetXP;
-            float clubLevelMinGetXp = clubConfig.ChancesToGetXp;
-            float playerEopr = playerConfig.ChancesToGetXP;
-            float timmerGenWeight = ConfigsEconomicGlobals.NbIncomeGenerationsWeightingFactor;
+            float baseXpChance = ConfigsEconomicGlobals.BaseChancesToGetXP;
+            float clubXpChance = clubConfig.ChancesToGetXp;
+            float playerXpChance = playerConfig.ChancesToGetXP;
+            float incomeGenerationsWeight = ConfigsEconomicGlobals.NbIncomeGenerationsWeightingFactor;
 
             float xpEarned = 0;
             if (!GameSave.GetGSH<GlobalGSH>().User.LockedXPGain)
             {
-                float totalPercentage = xpMinGetXp + clubLevelMinGetXp + playerEopr + (nbIncomeGeneration * timmerGenWeight);
+                float totalPercentage = baseXpChance + clubXpChance + playerXpChance + (nbIncomeGeneration * incomeGenerationsWeight);
 
                 if (UnityEngine.Random.Range(0f, 1f) < (totalPercentage / 100))
                 {

@@ -71,11 +71,11 @@ namespace Assets.Scripts.Game.MediatorControllers
 
             var xp = UserData.Currency.GetAmount(CurrencyType.XP) + amount;
             var level = UserData.Level;
-            var nxpNeeeded = 0;
-            while((nxpNeeeded = ConfigUser.GetXpNeededToLevelUp(level)) > 0 && xp >= nxpNeeeded)
+            var xpNeeded = 0;
+            while((xpNeeded = ConfigUser.GetXpNeededToLevelUp(level)) > 0 && xp >= xpNeeded)
             {
                 level++;
-                xp -= nxpNeeeded;
+                xp -= xpNeeded;
             }
 
             if(level != UserData.Level)

@@ -69,9 +69,9 @@ namespace Assets.Scripts.ViewController.Player
             m_View.Stats.Country = m_PlayerData.Country;
             m_View.Appearance = m_PlayerData.Appearance;
 
-            ClubAppearance clubaAppearance = m_PlayerData.Club.Appearance;
+            ClubAppearance clubAppearance = m_PlayerData.Club.Appearance;
 
-            clubaAppearance.m_ClubColors = new string[3]
+            clubAppearance.m_ClubColors = new string[3]
             {m_PlayerData.Club.Appearance.m_ClubColors[0],
             m_PlayerData.Club.Appearance.m_ClubColors[1],
             m_PlayerData.Club.Appearance.m_ClubColors[2]
@@ -79,11 +79,11 @@ namespace Assets.Scripts.ViewController.Player
 
             if (m_PlayerData.JerseyNumber == 0)
             {
-                clubaAppearance.m_ClubColors[0] = Mediators.GetMC<PlayerManagementMC>().GetColorGoalKeeper(clubaAppearance.m_ClubColors[0]);
+                clubAppearance.m_ClubColors[0] = Mediators.GetMC<PlayerManagementMC>().GetColorGoalKeeper(clubAppearance.m_ClubColors[0]);
                 m_View.IsGoalkeeper = true;
             }
 
-            m_View.ClubAppearance = clubaAppearance;
+            m_View.ClubAppearance = clubAppearance;
             m_View.CardAppearance = m_PlayerData.ConfigAppearance;
 
             m_RevenueGenerationMc = Mediators.GetMC<RevenueGenerationMC>();

@@ -57,9 +57,9 @@ namespace Assets.Scripts.ViewController.Player
             m_View.ClubAppearance = clubAppearance;
             
             var playerManagementMediator = Mediators.GetMC<ClubManagementMC>();
-            var rngMediator = Mediators.GetMC<RevenueGenerationMC>();
+            var revenueGenerationMC = Mediators.GetMC<RevenueGenerationMC>();
 
-            m_View.DisplayedCost = rngMediator.GetDisplayForm(playerManagementMediator.GetRecruitmentCost(m_PlayerHandler));
+            m_View.DisplayedCost = revenueGenerationMC.GetDisplayForm(playerManagementMediator.GetRecruitmentCost(m_PlayerHandler));
             m_View.EnoughSCToPurchase = GameSave.GetGSH<GlobalGSH>().User.Currency.CanSpend(CurrencyType.SC, playerManagementMediator.GetRecruitmentCost(m_PlayerHandler));
 
             m_View.OnBuyButtonClicked += Buy;

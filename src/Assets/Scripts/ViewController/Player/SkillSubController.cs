@@ -81,9 +81,9 @@ namespace Assets.Scripts.ViewController.Player
 
                     m_UpgradeCount = training.Item1;
 
-                    double SCamount = GameSave.GetGSH<GlobalGSH>().User.Currency.Get(Assets.LorriTra.Addons.Scripts.Data.Currency.CurrencyType.SC).Amount;
+                    double softCurrencyAmount = GameSave.GetGSH<GlobalGSH>().User.Currency.Get(Assets.LorriTra.Addons.Scripts.Data.Currency.CurrencyType.SC).Amount;
 
-                    m_View.GetComponent<Button>().interactable = m_UpgradeCount > 0 && !double.IsNaN(SCamount);
+                    m_View.GetComponent<Button>().interactable = m_UpgradeCount > 0 && !double.IsNaN(softCurrencyAmount);
 
                     if ( m_UpgradeCount == 0 )
                         m_UpgradeCount = 1;

@@ -28,9 +28,9 @@ namespace Assets.LorriTra.Addons.Scripts.Data.Currency
             return m_AvailableCurrencyHandlers.Find((ch) => ch.Id == id);
         }
 
-        public CurrencyDisplaySubCH GetDisplayingSpecsByExposant(int exposant)
+        public CurrencyDisplaySubCH GetDisplaySpecsByExponent(int exponent)
         {
-            return m_DisplayCurrencyHandlers[Mathf.Min(exposant, m_DisplayCurrencyHandlers.Count - 1)];
+            return m_DisplayCurrencyHandlers[Mathf.Min(exponent, m_DisplayCurrencyHandlers.Count - 1)];
         }
     }
 }

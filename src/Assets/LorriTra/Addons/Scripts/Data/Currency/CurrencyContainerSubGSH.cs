@@ -72,20 +72,20 @@ namespace Assets.LorriTra.Addons.Scripts.Data.Currency
 
             if (amount == 0 || double.IsNaN(amount))
             {
-                return 0 + ConfigCurrency.GetDisplayingSpecsByExposant(0)[translationID].m_Name;
+                return 0 + ConfigCurrency.GetDisplaySpecsByExponent(0)[translationID].m_Name;
             }
 
             int sign = Math.Sign(amount);
             double value = double.IsInfinity(Math.Abs(amount)) ? double.MaxValue : Math.Abs(amount);
-            int exposant = (int)Math.Floor(Math.Log10(value));
+            int exponent = (int)Math.Floor(Math.Log10(value));
 
             if(value < 1)
             {
-                exposant = 0;
+                exponent = 0;
             }
 
-            CurrencyDisplaySubCH displayingHandler = ConfigCurrency.GetDisplayingSpecsByExposant(exposant);
-            double unit = Math.Pow(10, exposant - displayingHandler[translationID].m_UnitNumber + 1);
+            CurrencyDisplaySubCH displayingHandler = ConfigCurrency.GetDisplaySpecsByExponent(exponent);
+            double unit = Math.Pow(10, exponent - displayingHandler[translationID].m_UnitNumber + 1);
             string baseNumberText = ((value / unit) * sign).ToString();
 
             string resultText = "";

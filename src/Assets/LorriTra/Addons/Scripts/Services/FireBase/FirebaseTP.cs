@@ -89,21 +89,21 @@ namespace Assets.LorriTra.Addons.Scripts.Services.FireBase
 
                         //Setup BackendRequest
                         FirebaseUser firebaseUser = auth.CurrentUser;
-                        Task<string> task2 = firebaseUser.TokenAsync(true);
-                        if(await Task.WhenAny(task2, Task.Delay(m_TimeoutFirebaseLogin)) == task2)
+                        Task<string> tokenTask = firebaseUser.TokenAsync(true);
+                        if(await Task.WhenAny(tokenTask, Task.Delay(m_TimeoutFirebaseLogin)) == tokenTask)
                         {
-                            if (task2.IsCanceled)
+                            if (tokenTask.IsCanceled)
                             {
                                 Debug.LogError("Firebase Auth: TokenAsync was canceled.");
                                 errorType = ErrorTypes.FirebaseAuthError;
                             }
-                            else if (task2.IsFaulted)
+                            else if (tokenTask.IsFaulted)
                             {
-                                Debug.LogError("Firebase Auth: TokenAsync encountered an error: " + task2.Exception);
+                                Debug.LogError("Firebase Auth: TokenAsync encountered an error: " + tokenTask.Exception);
                                 errorType = ErrorTypes.FirebaseAuthError;
                             } else
                             {
-                                CurrentUserToken = task2.Result;
+                                CurrentUserToken = tokenTask.Result;
                                 errorType = ErrorTypes.OK;
                             }
                         }

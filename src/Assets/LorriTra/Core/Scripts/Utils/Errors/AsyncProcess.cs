@@ -91,23 +91,23 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
         public string GetDetails()
         {
             string report = "";
-            int intentLevel = 0;
-            report += "Base : " + m_Error + "\n" + GetDetailsRecursive(ref report, intentLevel);
+            int indentLevel = 0;
+            report += "Base : " + m_Error + "\n" + GetDetailsRecursive(ref report, indentLevel);
             return report;
         }
 
-        protected string GetDetailsRecursive(ref string report, int intentLevel)
+        protected string GetDetailsRecursive(ref string report, int indentLevel)
         {
-            intentLevel++;
-            string intent = "";
-            for (int i = 0; i < intentLevel; i++)
+            indentLevel++;
+            string indent = "";
+            for (int i = 0; i < indentLevel; i++)
             {
-                intent += "      ";
+                indent += "      ";
             }
             for (int i = 0; i < m_AsyncSubProcess.Count; i++)
             {
-                report += intent + m_AsyncSubProcess[i] + " : " + m_AsyncSubProcess[i].m_Error + "\n";
-                m_AsyncSubProcess[i].GetDetailsRecursive(ref report, intentLevel);
+                report += indent + m_AsyncSubProcess[i] + " : " + m_AsyncSubProcess[i].m_Error + "\n";
+                m_AsyncSubProcess[i].GetDetailsRecursive(ref report, indentLevel);
             }
             return report;
         }

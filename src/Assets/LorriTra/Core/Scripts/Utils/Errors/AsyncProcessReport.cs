@@ -219,26 +219,26 @@ namespace Assets.LorriTra.Core.Scripts.Utils.Errors
         public string GetDetails()
         {
             string report = "";
-            int intentLevel = 0;
+            int indentLevel = 0;
             report += "Base : " + m_Error + "\n";
-            GetDetailsRecurcive(ref report, ref intentLevel);
+            GetDetailsRecursive(ref report, ref indentLevel);
             return report;
         }
 
-        private string GetDetailsRecurcive(ref string report, ref int intentLevel)
+        private string GetDetailsRecursive(ref string report, ref int indentLevel)
         {
-            intentLevel++;
-            string intent = "";
-            for (int i = 0; i < intentLevel; i++)
+            indentLevel++;
+            string indent = "";
+            for (int i = 0; i < indentLevel; i++)
             {
-                intent += "      ";
+                indent += "      ";
             }
             for (int i = 0; i < m_AsyncProcessKeys.Count; i++)
             {
-                report += intent + m_AsyncProcessKeys[i] + " : " + m_AsyncProcess[i].m_Error + "\n";
-                m_AsyncProcess[i].GetDetailsRecurcive(ref report, ref intentLevel);
+                report += indent + m_AsyncProcessKeys[i] + " : " + m_AsyncProcess[i].m_Error + "\n";
+                m_AsyncProcess[i].GetDetailsRecursive(ref report, ref indentLevel);
             }
-            intentLevel--;
+            indentLevel--;
             return report;
         }
     }

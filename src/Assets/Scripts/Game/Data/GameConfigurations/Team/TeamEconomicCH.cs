@@ -67,11 +67,11 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Team
 
         public SkillAppearanceSubCH GetAppearanceBySkillID(int skillID, int appearanceCategory)
         {
-            int skillID2Way = skillID + 6 * appearanceCategory;
-            if(skillID2Way >= m_SkillAppearancesHandlers.Count)
+            int appearanceIndex = skillID + 6 * appearanceCategory;
+            if(appearanceIndex >= m_SkillAppearancesHandlers.Count)
                 Debug.LogError("There is no skill for id "+skillID + " at category : "+appearanceCategory);
 
-            return m_SkillAppearancesHandlers[skillID2Way];
+            return m_SkillAppearancesHandlers[appearanceIndex];
         }
 
         public PositionsFactorsSubCH GetPositionFactorsByID(int skillID)

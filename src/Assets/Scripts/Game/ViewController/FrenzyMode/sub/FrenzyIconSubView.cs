@@ -160,8 +160,8 @@ namespace Assets.Scripts.Game.ViewController.FrenzyMode.sub
             particleSystemMain.duration = 2f;
             particleSystemMain.startLifetime = 2f;
 
-            var particleOSlSystemSizeOverLifetimeModule = m_ParticleSystem.sizeOverLifetime;
-            particleOSlSystemSizeOverLifetimeModule.enabled = true;
+            var particleSysSizeOverLifetime = m_ParticleSystem.sizeOverLifetime;
+            particleSysSizeOverLifetime.enabled = true;
 
             var particleSysColorOverLifetime = m_ParticleSystem.colorOverLifetime;
             particleSysColorOverLifetime.enabled = true;

@@ -29,7 +29,7 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
         private UserInfosSubGSH UserInfos { get; set; }
         public PlayerSubGSH Data { get; set; }
         public event Action OnUserClick;
-        public event Action OnUserRecolt;
+        public event Action OnUserCollect;
         public RectTransform T { get
             {
                 return m_View.m_RectTransform;
@@ -194,7 +194,7 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
             
             UserInfos.PlayerCollectNumb++;
             Services.Get<AnalyticsTP>().SCCollected();
-            this.OnUserRecolt?.Invoke();
+            this.OnUserCollect?.Invoke();
             
         }
 

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
     {
         [SerializeField] private TextMeshProUGUI m_SoftCurrencyAmount;
         [SerializeField] private Button m_PlayerDetailsButton;
-        [SerializeField] private Transform m_FXRecoltStartPosition;
+        [SerializeField] private Transform m_FXCollectStartPosition;
         [SerializeField] private TextMeshProUGUI m_AmountAddedTxt;
         [SerializeField] private PlayerAppearanceView m_AppearanceView;
 
@@ -303,14 +303,14 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
             MoneyAttractParticleLifeCycle newAttractFx = Object.Instantiate(this.AssetBank.GetAsset<MoneyAttractParticleLifeCycle>(m_FXAssetKeySC), transform);
             var particleSCValues = ((GlobalGFCMediatorView)GlobalMediator).GetCurrencyColliderAndAttractors(CurrencyType.SC);
             newAttractFx.Initialize(particleSCValues?.Item1, particleSCValues?.Item2,  factorJuicy, amountSCToCollect, ((GlobalGFCMediatorView)GlobalMediator).OnCollectParticleSC);
-            newAttractFx.transform.position = m_FXRecoltStartPosition?.position ?? transform.position;
+            newAttractFx.transform.position = m_FXCollectStartPosition?.position ?? transform.position;
 
             if(amountXPToCollect > 0)
             {
                 MoneyAttractParticleLifeCycle newAttractFx2 = Object.Instantiate(this.AssetBank.GetAsset<MoneyAttractParticleLifeCycle>(m_FXAssetKeyXP), this.transform);
                 var particleXPValues = ((GlobalGFCMediatorView)GlobalMediator).GetCurrencyColliderAndAttractors(CurrencyType.XP);
                 newAttractFx2.Initialize(particleXPValues?.Item1, particleXPValues?.Item2,  factorJuicy, amountXPToCollect, ((GlobalGFCMediatorView)GlobalMediator).OnCollectParticleXP);
-                newAttractFx2.transform.position = m_FXRecoltStartPosition?.position ?? transform.position;
+                newAttractFx2.transform.position = m_FXCollectStartPosition?.position ?? transform.position;
             }
             
         }
