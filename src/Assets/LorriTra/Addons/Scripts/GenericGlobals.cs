@@ -19,7 +19,7 @@ namespace Assets.LorriTra.Addons.Scripts
         public const string PrefabPresetsFolderPath = "Assets/GFX/Presets/";
         public const string AssetManagementAssetPath = "Data/Asset Management/";
         public const string ExecutionProcessAssetPath = "Assets/LorriTra/Addons/EditorResources/ExecutionProcessSettings.asset";
-        public static string TopLayer = ((int)Enum.GetNames(typeof(Route)).Length+1).ToString();
+        public static string TopLayer = (Enum.GetNames(typeof(Route)).Length+1).ToString();
         public const int UIPlaneDistance = 10;//Do not change, used by others 
         public const string TransitionScene = "Empty";
     }

@@ -94,7 +94,7 @@ namespace Assets.Scripts.Game.MediatorControllers
                         if (IsTestDevice || Application.isEditor)
                         {
                             // Log
-                            DateTime fireTime = System.DateTime.Now + TimeSpan.FromSeconds(timeInterval.TotalSeconds);
+                            DateTime fireTime = System.DateTime.Now + timeInterval;
                             debugLog += $" - {temp.m_NotificationType} in {timeInterval.TotalSeconds}s ({fireTime}): {temp.m_Title} / {temp.m_Text}\n";
 
                         }

@@ -256,7 +256,7 @@ namespace Assets.LorriTra.Core.Scripts.Router
         
         private IEnumerator NewRouteProcess(MainController rootMainController, Route routeName)
         {
-            RouterLayer newRoute = CreateRoute((Route)routeName);
+            RouterLayer newRoute = CreateRoute(routeName);
             newRoute.sortingLayerProgress = m_RouteLayers[routeName].sortingLayerProgress;
             
             newRoute.AddView(rootMainController);

@@ -86,7 +86,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Clubs
                 }
             }
 
-            var lerpPercentage = (float)(numberOfUpdates - leftCost.NumberOfUpdates) / (float)(rightCost.NumberOfUpdates - leftCost.NumberOfUpdates);
+            var lerpPercentage = (float)(numberOfUpdates - leftCost.NumberOfUpdates) / (rightCost.NumberOfUpdates - leftCost.NumberOfUpdates);
 
             var nbOfSec = Mathf.Lerp(leftCost.NumberOfSeconds, rightCost.NumberOfSeconds, lerpPercentage);
             var nbOfSecDecrease = Mathf.Lerp(leftCost.NbSecondsToDecreaseCost, rightCost.NbSecondsToDecreaseCost, lerpPercentage);

@@ -172,7 +172,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
 
             // create missing variable
             var cityNamesSubCH = ClubConfig.GetClubCityNamesByCountryCode(CountryTag);
-            var appearance = (ClubAppearance) data.m_Appearance;
+            var appearance = data.m_Appearance;
             appearance.m_TypeName = string.IsNullOrEmpty(appearance.m_TypeName)
                 ? cityNamesSubCH?.ClubTypeNames.ClubTypes.FirstOrDefault()
                 : appearance.m_TypeName;
