@@ -54,8 +54,7 @@ namespace Assets.Scripts.ViewController.Home
             m_View.OnLevelUpGetClicked += OpenLevelUpPopUp;
             m_View.InFrenzyMode += FrenzyStateChange;
 
-            ContentAvailabilityTypes availability = ContentAvailabilityTypes.ClubDetails;
-            m_View.SetClubDetailsState(m_FtueManagement.IsContentAvailable(availability) ? ClubDetailsState.Normal : ClubDetailsState.Hidden);
+            m_View.SetClubDetailsState(m_FtueManagement.IsContentAvailable(ContentAvailabilityTypes.ClubDetails) ? ClubDetailsState.Normal : ClubDetailsState.Hidden);
             m_View.OnClubDetailsClicked.AddListener(OpenClubDetails);
 
             m_SelectedClub.OnClubDetailsChange += OnClubDetailsChanged;
@@ -101,8 +100,7 @@ namespace Assets.Scripts.ViewController.Home
         public override void OnGetFocus()
         {
             base.OnGetFocus();
-            ContentAvailabilityTypes availability = ContentAvailabilityTypes.ClubDetails;
-            m_View.SetClubDetailsState(m_FtueManagement.IsContentAvailable(availability) ? ClubDetailsState.Normal : ClubDetailsState.Hidden);
+            m_View.SetClubDetailsState(m_FtueManagement.IsContentAvailable(ContentAvailabilityTypes.ClubDetails) ? ClubDetailsState.Normal : ClubDetailsState.Hidden);
         }
 
         private void RefreshXPBar(double xpValue)

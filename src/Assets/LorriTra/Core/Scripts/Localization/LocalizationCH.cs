@@ -44,8 +44,7 @@ namespace Assets.LorriTra.Core.Scripts.Localization
         // ----------------------------------------------------------------
         public void InitializeIdealTranslation(string gameStateLanguageKey)
         {
-            LanguageMetaDataSubCH selectedLangue = GetLanguageHandler(gameStateLanguageKey);
-            SwitchLanguage(selectedLangue);
+            SwitchLanguage(GetLanguageHandler(gameStateLanguageKey));
 
             //We need to load the language used in case of fallback to not send a blank key
             if (m_LanguageSettings.m_UseDefaultLanguageWhenNoKey)

@@ -46,12 +46,11 @@ namespace Assets.LorriTra.Core.Scripts.Utils
             var total = list.Sum(selector);
             var randPos = UnityEngine.Random.Range(0f, (float)total);
             double progress = 0;
-            T val = list.Find(weight =>
+            return list.Find(weight =>
             {
                 progress += selector(weight);
                 return progress > randPos;
             });
-            return val;
         }
 
         public static string FindChildPathByRecursion(this Transform aParent, string aName)
@@ -221,8 +220,7 @@ namespace Assets.LorriTra.Core.Scripts.Utils
 
         private static bool CanBeParsed(string dateString)
         {
-            DateTime date = default;
-            return DateTime.TryParse(dateString, out date);
+            return DateTime.TryParse(dateString, out _);
         }
         public static string TimeSpanToStringWithExplicitUnits(this TimeSpan ts, bool displayMS = true, bool displayS = true, bool displayM = true, bool displayH = true)
         {

@@ -51,8 +51,7 @@ namespace Assets.Scripts.ViewController.Home.sub
         
         private void OnWantPlayAds()
         {
-            var position = m_AdContext;
-            Mediators.GetMC<UserManagementMC>().LaunchAdGDPR(position, new AdsCallbacks(OnAdsWatched, OnAdsCanceled, OnAdsError));
+            Mediators.GetMC<UserManagementMC>().LaunchAdGDPR(m_AdContext, new AdsCallbacks(OnAdsWatched, OnAdsCanceled, OnAdsError));
         }
 
         private void GlobalBoostIndexChanged(int index)

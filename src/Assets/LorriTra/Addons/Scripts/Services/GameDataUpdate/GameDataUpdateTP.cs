@@ -133,7 +133,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate
         }
         private Dictionary<ConfigurationVersion, string> CheckGameConfigAssetValidity(Dictionary<ConfigurationVersion, string> needed)
         {
-            Dictionary<ConfigurationVersion, string> result = needed.Where(
+            return needed.Where(
                 delegate (KeyValuePair<ConfigurationVersion, string> pair)
                 {
                     ModelHandlerSO handler = Config.GetHandlerByExternalKey(pair.Key.ExternalKey);
@@ -155,7 +155,6 @@ namespace Assets.LorriTra.Addons.Scripts.Services.GameDataUpdate
                     return true;
                 }
                 ).ToDictionary(pair => pair.Key, pair => pair.Value);
-            return result;
         }
         public async void Initialize(AsyncProcessReport report)
         {

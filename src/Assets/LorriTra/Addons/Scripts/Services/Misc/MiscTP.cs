@@ -38,8 +38,7 @@ namespace Assets.LorriTra.Addons.Scripts.Services.Misc
             builder.SetText(string.IsNullOrEmpty(content) ? cH.MessageContent.Translate(m_Globaldata.m_ActiveClubsHandlers[0].ClubName, m_Globaldata.m_ActiveClubsHandlers[0].CountryFlagEmoji) : content); 
 			
             SA_ScreenUtil.TakeScreenshot((screenshot) => {
-                Texture2D tex = screenshot;
-                builder.AddImage(tex);
+                builder.AddImage(screenshot);
                 sharing_client.SystemSharingDialog(builder, (result) => {
                     if (result.IsSucceeded)
                     {

@@ -98,22 +98,18 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.PlayerGeneration {
 
         #region List Country
         public List<string> GetClubCountryAvailable() {
-            var getTagForAvailableCountry = Data.m_CountryClub
+            return Data.m_CountryClub
                 .Where(data => data.m_AvailableCountry)
                 .Select(data => data.m_ClubCountryTag)
                 .ToList();
-
-            return getTagForAvailableCountry;
         }
 
         public List<string> GetCultureInfoNameAvailable()
         {
-            var getTagForAvailableCountry = Data.m_CountryClub
+            return Data.m_CountryClub
                 .Where(data => data.m_AvailableCountry)
                 .Select(data => data.m_CultureInfoName)
                 .ToList();
-
-            return getTagForAvailableCountry;
         }
         #endregion
 

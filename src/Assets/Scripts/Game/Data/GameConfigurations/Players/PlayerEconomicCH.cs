@@ -151,14 +151,12 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Players
             PlayerLevelingInfoCH firstLevel = GetLevelingSpecsByLevel(startLevel);
             PlayerLevelingInfoCH secondLevel = GetLevelingSpecsByLevel(finalLevel);
 
-            LevelUpBonuses levelUpBonuses = new LevelUpBonuses()
+            return new LevelUpBonuses()
             {
                 BonusGenerationBoostSpeed = secondLevel.GenerationBoostSpeed - firstLevel.GenerationBoostSpeed,
                 BonusIncomeBoost = secondLevel.IncomeBoost - firstLevel.IncomeBoost,
                 BonusIncomeAFKBoost = secondLevel.IncomeAFKBoost - firstLevel.IncomeAFKBoost
             };
-
-            return levelUpBonuses;
         }
     }
 

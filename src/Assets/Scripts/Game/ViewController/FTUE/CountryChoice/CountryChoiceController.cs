@@ -34,8 +34,7 @@ namespace Assets.Scripts.Game.ViewController.FTUE.CountryChoice
             m_PlayerConfig = Config.GetCH<PlayerGenerationCH>();
             List<string> countryTag = m_PlayerConfig.GetClubCountryAvailable();
             List<string> cultureInfoName = m_PlayerConfig.GetCultureInfoNameAvailable();
-            SystemLanguage gameSystem = Config.GetCH<LocalizationCH>().SelectedLanguage;
-            m_View.SelectedTag = m_PlayerConfig.GetCountryTagBySystemLanguage(gameSystem);
+            m_View.SelectedTag = m_PlayerConfig.GetCountryTagBySystemLanguage(Config.GetCH<LocalizationCH>().SelectedLanguage);
             m_View.CultureInfoTag = m_PlayerConfig.GetCountryTagToCompareWith(CultureInfo.CurrentCulture.Name);
 
             m_View.InitializeContext(AssociateTagAndCultureName(countryTag, cultureInfoName));

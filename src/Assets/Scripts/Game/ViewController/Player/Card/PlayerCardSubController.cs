@@ -153,8 +153,7 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
                 return;
             }
 
-            bool isReplceableActive = ClubManagementMC.GetBuyableRankMax() > Data.Rank;
-            m_View.IsReplaceable = isReplceableActive;
+            m_View.IsReplaceable = ClubManagementMC.GetBuyableRankMax() > Data.Rank;
             
             int [] nbAvailableUpgradeSkills = PlayerManagementMC.GetNumberOfUpgradableSkills(Data);
             m_View.AvailableSkillUpgrades = ConfigPlayers.GetStateSkillsUpgradeByNbAvailable(nbAvailableUpgradeSkills);
@@ -205,16 +204,14 @@ namespace Assets.Scripts.Game.ViewController.Player.Card
 
         private void DisplayPlayerDetails()
         {
-            PlayerDetailsController playerDetails = new PlayerDetailsController(m_ClubHandler, Data);
-            GoTo(playerDetails);
+            GoTo(new PlayerDetailsController(m_ClubHandler, Data));
             this.OnUserClick?.Invoke();
             
         }
 
         private void OpenReplacementScreen()
         {
-            TransferController transferController = new TransferController(m_ClubHandler, Data, null, null);
-            GoTo(transferController);
+            GoTo(new TransferController(m_ClubHandler, Data, null, null));
         }
 
 

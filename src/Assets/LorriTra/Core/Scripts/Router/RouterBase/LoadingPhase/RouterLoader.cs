@@ -238,9 +238,7 @@ namespace Assets.LorriTra.Core.Scripts.Router.RouterBase.LoadingPhase
         private void OnPreloadError(AsyncProcessReport report)
         {
 
-            var errorDisplayController = new ErrorDisplayerController(report);
-
-            m_Router.GoTo(errorDisplayController, false);
+            m_Router.GoTo(new ErrorDisplayerController(report), false);
         }
 
         private void KillProcess()
