@@ -10,6 +10,7 @@ using Assets.Scripts.Game.Data.GameSaves;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.Data.GameSaves.sub;
 using UnityEngine;
+using Assets.LorriTra.Addons.Scripts;
 
 namespace Assets.Scripts.Game.MediatorControllers
 {
@@ -161,13 +162,13 @@ namespace Assets.Scripts.Game.MediatorControllers
 
         public int[] GetNumberOfUpgradableSkills(PlayerSubGSH playerHandler)
         {
-            int[] amounts = new int[6];
+            int[] amounts = new int[SpecificGlobals.NumberOfSkillsPerPlayer];
             if (playerHandler.IsFtuePlayer)
             {
                 return amounts;
             }
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < SpecificGlobals.NumberOfSkillsPerPlayer; i++)
             {
                 amounts[i] = GetAmountOfSkillLevelPossible(playerHandler, i, 50).Item1;
             }

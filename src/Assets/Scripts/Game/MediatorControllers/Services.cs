@@ -177,10 +177,10 @@ namespace Assets.Scripts.Game.MediatorControllers
             NPPopupSubCH NPPopupCH = Config.GetCH<ServiceGlobalsCH>().m_NPPopupHandler;
 
             return (m_ServiceSubData.NPPopupStates != NPPopupView.NPPopupStates.NeverAskAgain ||
-                DorrobexDate.NowLong - m_ServiceSubData.LastimeNPPopupShown > NPPopupCH.MinCalendarTimePlayedSinceRefusal.Ticks / 10000) &&
+                DorrobexDate.NowLong - m_ServiceSubData.LastimeNPPopupShown > NPPopupCH.MinCalendarTimePlayedSinceRefusal.Ticks / TimeSpan.TicksPerMillisecond) &&
                 m_NbNPPopupInSameSession < NPPopupCH.MaxDisplaySession &&
                 m_ServiceSubData.NPPopupStates != NPPopupView.NPPopupStates.Accepted &&
-                NPPopupCH.MinCalendarTimePlayed.Ticks / 10000 < DorrobexDate.NowLong - GameSave.GetGSH<LocalUserGSH>().InstallDate &&
+                NPPopupCH.MinCalendarTimePlayed.Ticks / TimeSpan.TicksPerMillisecond < DorrobexDate.NowLong - GameSave.GetGSH<LocalUserGSH>().InstallDate &&
                 m_ServiceSubData.NbNPPopupShown * NPPopupCH.MinCumulativeTimeSinceLastNPPopupIncreaseValue + NPPopupCH.MinCumulativeTimeSinceLastNPPopup
                 < DorrobexDate.NowLong - m_ServiceSubData.LastimeNPPopupShown;
         }

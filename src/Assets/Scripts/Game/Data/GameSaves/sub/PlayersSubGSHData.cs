@@ -10,6 +10,7 @@ using UnityEngine;
 using Assets.Scripts.Game.Data.GameConfigurations.Players.sub;
 using Assets.Scripts.Game.Data.GameSaves.sub.Club;
 using Assets.Scripts.Game.Data.GameConfigurations.Team.sub;
+using Assets.LorriTra.Addons.Scripts;
 
 namespace Assets.Scripts.Game.Data.GameSaves.sub
 {
@@ -39,7 +40,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub
 			m_LastGenerationRevenue = DorrobexDate.NowLong;
 			m_LastCollectDate = DorrobexDate.NowLong;
 			m_Appearance = appearance;
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < SpecificGlobals.NumberOfSkillsPerPlayer; i++)
 			{
 				m_Skills.Add(1);
 			}

@@ -1,6 +1,7 @@
 using Assets.LorriTra.Core.Scripts.Router.View.Mediator;
 using UnityEngine;
 using UnityEngine.Events;
+using Assets.LorriTra.Addons.Scripts;
 
 namespace Assets.LorriTra.Core.Scripts.Router.View.Transition
 {
@@ -31,7 +32,7 @@ namespace Assets.LorriTra.Core.Scripts.Router.View.Transition
         public override void ApplySortingIndex(int indexStart, string layerIndex)
         {
             m_CanvasUi.worldCamera = UICamera;
-            m_CanvasUi.planeDistance = 10;
+            m_CanvasUi.planeDistance = GenericGlobals.UIPlaneDistance;
             m_CanvasUi.sortingOrder = indexStart;
             m_CanvasUi.sortingLayerName = layerIndex;
         }

@@ -17,6 +17,7 @@ using Assets.Scripts.Game.Data.GameConfigurations.Team;
 using Assets.Scripts.Game.Data.GameConfigurations.Team.sub;
 using UnityEngine;
 using Object = System.Object;
+using Assets.LorriTra.Addons.Scripts;
 
 namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
 {
@@ -60,7 +61,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
         public string JerseyKey => Data.m_Appearance.m_JerseyKey;
 
         public int EmptySlots => m_AvailablePlayers == null || m_AvailablePlayers.Count <= 0
-            ? 11
+            ? SpecificGlobals.NumberOfPlayersMaxPerClub
             : m_AvailablePlayers.FindAll(data => data.IsFtuePlayer).Count;
 
         public int FilledSlots => m_AvailablePlayers == null || m_AvailablePlayers.Count <= 0
@@ -355,7 +356,7 @@ namespace Assets.Scripts.Game.Data.GameSaves.sub.Club
             var rates = Config.GetCH<FtueCH>().InitialPlayerRates;
             var genCH = Config.GetCH<PlayerGenerationCH>();
             var ftueCH = Config.GetCH<FtueCH>();
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < SpecificGlobals.NumberOfPlayersMaxPerClub; i++)
             {
                 var data =
                     genCH.GeneratePlayer(CountryTag, rates.Length > i ? rates[i] : ftueCH.StartRank - 1, i);
