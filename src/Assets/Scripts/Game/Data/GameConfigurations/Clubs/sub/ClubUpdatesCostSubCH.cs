@@ -24,7 +24,7 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Clubs.sub
         /// <summary>
         /// Increasing speed value of updates
         /// </summary>
-        public int NbSecondsToDecreaseCost => Data.m_NbSecondsToDecreaseCost;
+        public long NbSecondsToDecreaseCost => Data.m_NbSecondsToDecreaseCost;
 
         /// <summary>
         /// String format of time

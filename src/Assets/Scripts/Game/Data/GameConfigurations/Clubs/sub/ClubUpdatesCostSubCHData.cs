@@ -7,13 +7,13 @@ namespace Assets.Scripts.Game.Data.GameConfigurations.Clubs.sub
     {
         public int m_NumberOfUpdates;
         public int m_NumberOfSeconds;
-        public int m_NbSecondsToDecreaseCost;
+        public long m_NbSecondsToDecreaseCost;
 
         public ClubUpdatesCostSubCHData()
         {
         }
 
-        public ClubUpdatesCostSubCHData(int numberOfUpdates, int numberOfSeconds, int nbSecondsToDecreaseCost)
+        public ClubUpdatesCostSubCHData(int numberOfUpdates, int numberOfSeconds, long nbSecondsToDecreaseCost)
         {
             m_NumberOfUpdates = numberOfUpdates;
             m_NumberOfSeconds = numberOfSeconds;
